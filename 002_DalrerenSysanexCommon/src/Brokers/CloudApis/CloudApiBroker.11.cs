@@ -1,0 +1,35 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis;
+
+namespace Dalreren.Sysanex.Common.Brokers.CloudApis;
+
+/// <summary>
+/// Provides operations for communicating with the Cloud API.
+/// </summary>
+internal partial class CloudApiBroker : ICloudApiBroker
+{
+    [JsonSerializable(typeof(Models.Web.UserInfoResponse))]
+    [JsonSerializable(typeof(HttpValidationProblem))]
+    [JsonSerializable(typeof(Models.Web.ChangeAccountSettingsRequest))]
+    [JsonSerializable(typeof(Models.Web.ChangePasswordRequest))]
+    [JsonSerializable(typeof(List<Models.TranslationTerm>))]
+    [JsonSerializable(typeof(Models.Web.AgreementRequest))]
+    [JsonSerializable(typeof(Models.Services.Foundations.Authentications.CloudAuthenticationRequest))]
+    [JsonSerializable(typeof(Models.Services.Foundations.Authentications.CloudAuthenticationResponse))]
+    [JsonSerializable(typeof(Models.Services.Foundations.Authentications.CloudAuthenticationResponseV1))]
+    [JsonSerializable(typeof(Models.Firmware))]
+    [JsonSerializable(typeof(List<Models.Firmware>))]
+    [JsonSerializable(typeof(Models.DeviceSettingMetadataMediaCollection))]
+    [JsonSerializable(typeof(Models.Document))]
+    [JsonSerializable(typeof(List<Models.Document>))]
+    [JsonSerializable(typeof(Models.PeripheralStatistics.PeripheralStatisticRequest))]
+    [JsonSerializable(typeof(Models.PeripheralStatistics.PeripheralStatisticResponse))]
+    [JsonSerializable(typeof(Models.Presets.Preset[]))]
+    [JsonSerializable(typeof(Models.Web.SubmitReportRequest))]
+    [JsonSerializable(typeof(byte[]))]
+    [JsonSourceGenerationOptions(UseStringEnumConverter = true)]
+    internal sealed partial class ApiJsonContext : JsonSerializerContext
+    {
+    }
+}

@@ -1,0 +1,50 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Caching.Distributed;
+using Microsoft.Extensions.Logging;
+using Dalreren.Sysanex.Common.Models;
+using Dalreren.Sysanex.Common.Models.Presets;
+using Dalreren.Sysanex.Common.Models.Services.Foundations.Authentications;
+using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis;
+using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis.Exceptions;
+using Dalreren.Sysanex.Common.Models.Web;
+using Dalreren.Sysanex.Common.Models.PeripheralStatistics;
+using Document = Dalreren.Sysanex.Common.Models.Document;
+
+namespace Dalreren.Sysanex.Common.Brokers.CloudApis
+{
+    /// <summary>
+    /// Broker for communicating with the Cloud API.
+    /// </summary>
+    internal partial class CloudApiBroker : ICloudApiBroker
+    {
+        /// <summary>
+        /// Source-generated JSON context for AOT-compatible serialization/deserialization.
+        /// </summary>
+        [JsonSourceGenerationOptions(
+            UseStringEnumConverter = true)]
+        [JsonSerializable(typeof(UserInfoResponse))]
+        [JsonSerializable(typeof(HttpValidationProblem))]
+        [JsonSerializable(typeof(ChangeAccountSettingsRequest))]
+        [JsonSerializable(typeof(ChangePasswordRequest))]
+        [JsonSerializable(typeof(List<TranslationTerm>))]
+        [JsonSerializable(typeof(AgreementRequest))]
+        [JsonSerializable(typeof(CloudAuthenticationRequest))]
+        [JsonSerializable(typeof(CloudAuthenticationResponse))]
+        [JsonSerializable(typeof(CloudAuthenticationResponseV1))]
+        [JsonSerializable(typeof(Firmware))]
+        [JsonSerializable(typeof(List<Firmware>))]
+        [JsonSerializable(typeof(DeviceSettingMetadataMediaCollection))]
+        [JsonSerializable(typeof(Document))]
+        [JsonSerializable(typeof(List<Document>))]
+        [JsonSerializable(typeof(PeripheralStatisticRequest))]
+        [JsonSerializable(typeof(PeripheralStatisticResponse))]
+        [JsonSerializable(typeof(Preset[]))]
+        [JsonSerializable(typeof(SubmitReportRequest))]
+        [JsonSerializable(typeof(byte[]))]
+
+        internal sealed partial class ApiJsonContext : JsonSerializerContext;
+    }
+}

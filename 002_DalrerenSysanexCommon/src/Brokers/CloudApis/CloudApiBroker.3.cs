@@ -1,0 +1,45 @@
+#pragma warning disable CA1001
+using Dalreren.Sysanex.Common.Configuration;
+using Dalreren.Sysanex.Common.Models;
+using Dalreren.Sysanex.Common.Models.Peripherals;
+using Dalreren.Sysanex.Common.Models.PeripheralStatistics;
+using Dalreren.Sysanex.Common.Models.Presets;
+using Dalreren.Sysanex.Common.Models.Services.Foundations.Authentications;
+using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis;
+using Dalreren.Sysanex.Common.Models.Web;
+using Dalreren.Sysanex.Common.Services.Foundations.Storages;
+using Polly;
+using Polly.Retry;
+using System.Buffers;
+using System.Net.Http.Json;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
+
+namespace Dalreren.Sysanex.Common.Brokers.CloudApis;
+
+internal partial class CloudApiBroker : ICloudApiBroker
+{
+    [JsonSourceGenerationOptions(UseStringEnumConverter = true)]
+    [JsonSerializable(typeof(UserInfoResponse))]
+    [JsonSerializable(typeof(HttpValidationProblem))]
+    [JsonSerializable(typeof(ChangeAccountSettingsRequest))]
+    [JsonSerializable(typeof(ChangePasswordRequest))]
+    [JsonSerializable(typeof(List<TranslationTerm>))]
+    [JsonSerializable(typeof(AgreementRequest))]
+    [JsonSerializable(typeof(CloudAuthenticationRequest))]
+    [JsonSerializable(typeof(CloudAuthenticationResponse))]
+    [JsonSerializable(typeof(CloudAuthenticationResponseV1))]
+    [JsonSerializable(typeof(Firmware))]
+    [JsonSerializable(typeof(List<Firmware>))]
+    [JsonSerializable(typeof(DeviceSettingMetadataMediaCollection))]
+    [JsonSerializable(typeof(Document))]
+    [JsonSerializable(typeof(List<Document>))]
+    [JsonSerializable(typeof(PeripheralStatisticRequest))]
+    [JsonSerializable(typeof(PeripheralStatisticResponse))]
+    [JsonSerializable(typeof(Preset[]))]
+    [JsonSerializable(typeof(SubmitReportRequest))]
+    [JsonSerializable(typeof(byte[]))]
+    internal sealed partial class ApiJsonContext : JsonSerializerContext;
+}

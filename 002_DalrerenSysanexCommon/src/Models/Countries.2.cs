@@ -1,0 +1,568 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace Dalreren.Sysanex.Common.Models;
+
+/// <summary>
+/// A fixed table of countries built once in the static constructor.
+/// </summary>
+public class Countries
+{
+    private static readonly List<Country> AllCountries;
+
+    /// <summary>
+    /// Returns the single shared list, not a copy. Any change a caller makes is seen by every later
+    /// caller.
+    /// </summary>
+    public static List<Country> All()
+    {
+        return AllCountries;
+    }
+
+    static Countries()
+    {
+        // Must equal the number of entries below. If it is larger, null slots are left at the end.
+        // If it is smaller, an assignment throws and the type initializer fails.
+        const int size = 249;
+        var countries = new List<Country>(size);
+
+        // SetCount sizes the list up front so entries can be written straight through a span. The
+        // span is only valid while the list is not resized, so nothing may Add to it during the
+        // fill.
+        CollectionsMarshal.SetCount(countries, size);
+        var span = CollectionsMarshal.AsSpan(countries);
+        var index = 0;
+
+        // The entries are in English-name order. Each one gives the alpha-2 code, the name, the
+        // alpha-3 code and a three-digit numeric code kept as text so leading zeros survive.
+        span[index] = new Country("AF", "Afghanistan", "AFG", "004");
+        index += 1;
+        span[index] = new("AX", "Åland Islands", "ALA", "248");
+        index += 1;
+        span[index] = new("AL", "Albania", "ALB", "008");
+        index += 1;
+        span[index] = new("DZ", "Algeria", "DZA", "012");
+        index += 1;
+        span[index] = new("AS", "American Samoa", "ASM", "016");
+        index += 1;
+        span[index] = new("AD", "Andorra", "AND", "020");
+        index += 1;
+        span[index] = new("AO", "Angola", "AGO", "024");
+        index += 1;
+        span[index] = new("AI", "Anguilla", "AIA", "660");
+        index += 1;
+        span[index] = new("AQ", "Antarctica", "ATA", "010");
+        index += 1;
+        span[index] = new("AG", "Antigua and Barbuda", "ATG", "028");
+        index += 1;
+        span[index] = new("AR", "Argentina", "ARG", "032");
+        index += 1;
+        span[index] = new("AM", "Armenia", "ARM", "051");
+        index += 1;
+        span[index] = new("AW", "Aruba", "ABW", "533");
+        index += 1;
+        span[index] = new("AU", "Australia", "AUS", "036");
+        index += 1;
+        span[index] = new("AT", "Austria", "AUT", "040");
+        index += 1;
+        span[index] = new("AZ", "Azerbaijan", "AZE", "031");
+        index += 1;
+        span[index] = new("BS", "Bahamas", "BHS", "044");
+        index += 1;
+        span[index] = new("BH", "Bahrain", "BHR", "048");
+        index += 1;
+        span[index] = new("BD", "Bangladesh", "BGD", "050");
+        index += 1;
+        span[index] = new("BB", "Barbados", "BRB", "052");
+        index += 1;
+        span[index] = new("BY", "Belarus", "BLR", "112");
+        index += 1;
+        span[index] = new("BE", "Belgium", "BEL", "056");
+        index += 1;
+        span[index] = new("BZ", "Belize", "BLZ", "084");
+        index += 1;
+        span[index] = new("BJ", "Benin", "BEN", "204");
+        index += 1;
+        span[index] = new("BM", "Bermuda", "BMU", "060");
+        index += 1;
+        span[index] = new("BT", "Bhutan", "BTN", "064");
+        index += 1;
+        span[index] = new("BO", "Bolivia, Plurinational State of", "BOL", "068");
+        index += 1;
+        span[index] = new("BQ", "Bonaire, Sint Eustatius and Saba", "BES", "535");
+        index += 1;
+        span[index] = new("BA", "Bosnia and Herzegovina", "BIH", "070");
+        index += 1;
+        span[index] = new("BW", "Botswana", "BWA", "072");
+        index += 1;
+        span[index] = new("BV", "Bouvet Island", "BVT", "074");
+        index += 1;
+        span[index] = new("BR", "Brazil", "BRA", "076");
+        index += 1;
+        span[index] = new("IO", "British Indian Ocean Territory", "IOT", "086");
+        index += 1;
+        span[index] = new("BN", "Brunei Darussalam", "BRN", "096");
+        index += 1;
+        span[index] = new("BG", "Bulgaria", "BGR", "100");
+        index += 1;
+        span[index] = new("BF", "Burkina Faso", "BFA", "854");
+        index += 1;
+        span[index] = new("BI", "Burundi", "BDI", "108");
+        index += 1;
+        span[index] = new("KH", "Cambodia", "KHM", "116");
+        index += 1;
+        span[index] = new("CM", "Cameroon", "CMR", "120");
+        index += 1;
+        span[index] = new("CA", "Canada", "CAN", "124");
+        index += 1;
+        span[index] = new("CV", "Cabo Verde", "CPV", "132");
+        index += 1;
+        span[index] = new("KY", "Cayman Islands", "CYM", "136");
+        index += 1;
+        span[index] = new("CF", "Central African Republic", "CAF", "140");
+        index += 1;
+        span[index] = new("TD", "Chad", "TCD", "148");
+        index += 1;
+        span[index] = new("CL", "Chile", "CHL", "152");
+        index += 1;
+        span[index] = new("CN", "China", "CHN", "156");
+        index += 1;
+        span[index] = new("CX", "Christmas Island", "CXR", "162");
+        index += 1;
+        span[index] = new("CC", "Cocos (Keeling) Islands", "CCK", "166");
+        index += 1;
+        span[index] = new("CO", "Colombia", "COL", "170");
+        index += 1;
+        span[index] = new("KM", "Comoros", "COM", "174");
+        index += 1;
+        span[index] = new("CG", "Congo", "COG", "178");
+        index += 1;
+        span[index] = new("CD", "Congo, the Democratic Republic of the", "COD", "180");
+        index += 1;
+        span[index] = new("CK", "Cook Islands", "COK", "184");
+        index += 1;
+        span[index] = new("CR", "Costa Rica", "CRI", "188");
+        index += 1;
+        span[index] = new("CI", "Côte d'Ivoire", "CIV", "384");
+        index += 1;
+        span[index] = new("HR", "Croatia", "HRV", "191");
+        index += 1;
+        span[index] = new("CU", "Cuba", "CUB", "192");
+        index += 1;
+        span[index] = new("CW", "Curaçao", "CUW", "531");
+        index += 1;
+        span[index] = new("CY", "Cyprus", "CYP", "196");
+        index += 1;
+        span[index] = new("CZ", "Czech Republic", "CZE", "203");
+        index += 1;
+        span[index] = new("DK", "Denmark", "DNK", "208");
+        index += 1;
+        span[index] = new("DJ", "Djibouti", "DJI", "262");
+        index += 1;
+        span[index] = new("DM", "Dominica", "DMA", "212");
+        index += 1;
+        span[index] = new("DO", "Dominican Republic", "DOM", "214");
+        index += 1;
+        span[index] = new("EC", "Ecuador", "ECU", "218");
+        index += 1;
+        span[index] = new("EG", "Egypt", "EGY", "818");
+        index += 1;
+        span[index] = new("SV", "El Salvador", "SLV", "222");
+        index += 1;
+        span[index] = new("GQ", "Equatorial Guinea", "GNQ", "226");
+        index += 1;
+        span[index] = new("ER", "Eritrea", "ERI", "232");
+        index += 1;
+        span[index] = new("EE", "Estonia", "EST", "233");
+        index += 1;
+        span[index] = new("ET", "Ethiopia", "ETH", "231");
+        index += 1;
+        span[index] = new("FK", "Falkland Islands (Malvinas)", "FLK", "238");
+        index += 1;
+        span[index] = new("FO", "Faroe Islands", "FRO", "234");
+        index += 1;
+        span[index] = new("FJ", "Fiji", "FJI", "242");
+        index += 1;
+        span[index] = new("FI", "Finland", "FIN", "246");
+        index += 1;
+        span[index] = new("FR", "France", "FRA", "250");
+        index += 1;
+        span[index] = new("GF", "French Guiana", "GUF", "254");
+        index += 1;
+        span[index] = new("PF", "French Polynesia", "PYF", "258");
+        index += 1;
+        span[index] = new("TF", "French Southern Territories", "ATF", "260");
+        index += 1;
+        span[index] = new("GA", "Gabon", "GAB", "266");
+        index += 1;
+        span[index] = new("GM", "Gambia", "GMB", "270");
+        index += 1;
+        span[index] = new("GE", "Georgia", "GEO", "268");
+        index += 1;
+        span[index] = new("DE", "Germany", "DEU", "276");
+        index += 1;
+        span[index] = new("GH", "Ghana", "GHA", "288");
+        index += 1;
+        span[index] = new("GI", "Gibraltar", "GIB", "292");
+        index += 1;
+        span[index] = new("GR", "Greece", "GRC", "300");
+        index += 1;
+        span[index] = new("GL", "Greenland", "GRL", "304");
+        index += 1;
+        span[index] = new("GD", "Grenada", "GRD", "308");
+        index += 1;
+        span[index] = new("GP", "Guadeloupe", "GLP", "312");
+        index += 1;
+        span[index] = new("GU", "Guam", "GUM", "316");
+        index += 1;
+        span[index] = new("GT", "Guatemala", "GTM", "320");
+        index += 1;
+        span[index] = new("GG", "Guernsey", "GGY", "831");
+        index += 1;
+        span[index] = new("GN", "Guinea", "GIN", "324");
+        index += 1;
+        span[index] = new("GW", "Guinea-Bissau", "GNB", "624");
+        index += 1;
+        span[index] = new("GY", "Guyana", "GUY", "328");
+        index += 1;
+        span[index] = new("HT", "Haiti", "HTI", "332");
+        index += 1;
+        span[index] = new("HM", "Heard Island and McDonald Islands", "HMD", "334");
+        index += 1;
+        span[index] = new("VA", "Holy See (Vatican City State)", "VAT", "336");
+        index += 1;
+        span[index] = new("HN", "Honduras", "HND", "340");
+        index += 1;
+        span[index] = new("HK", "Hong Kong", "HKG", "344");
+        index += 1;
+        span[index] = new("HU", "Hungary", "HUN", "348");
+        index += 1;
+        span[index] = new("IS", "Iceland", "ISL", "352");
+        index += 1;
+        span[index] = new("IN", "India", "IND", "356");
+        index += 1;
+        span[index] = new("ID", "Indonesia", "IDN", "360");
+        index += 1;
+        span[index] = new("IR", "Iran, Islamic Republic of", "IRN", "364");
+        index += 1;
+        span[index] = new("IQ", "Iraq", "IRQ", "368");
+        index += 1;
+        span[index] = new("IE", "Ireland", "IRL", "372");
+        index += 1;
+        span[index] = new("IM", "Isle of Man", "IMN", "833");
+        index += 1;
+        span[index] = new("IL", "Israel", "ISR", "376");
+        index += 1;
+        span[index] = new("IT", "Italy", "ITA", "380");
+        index += 1;
+        span[index] = new("JM", "Jamaica", "JAM", "388");
+        index += 1;
+        span[index] = new("JP", "Japan", "JPN", "392");
+        index += 1;
+        span[index] = new("JE", "Jersey", "JEY", "832");
+        index += 1;
+        span[index] = new("JO", "Jordan", "JOR", "400");
+        index += 1;
+        span[index] = new("KZ", "Kazakhstan", "KAZ", "398");
+        index += 1;
+        span[index] = new("KE", "Kenya", "KEN", "404");
+        index += 1;
+        span[index] = new("KI", "Kiribati", "KIR", "296");
+        index += 1;
+        span[index] = new("KP", "Korea, Democratic People's Republic of", "PRK", "408");
+        index += 1;
+        span[index] = new("KR", "Korea, Republic of", "KOR", "410");
+        index += 1;
+        span[index] = new("KW", "Kuwait", "KWT", "414");
+        index += 1;
+        span[index] = new("KG", "Kyrgyzstan", "KGZ", "417");
+        index += 1;
+        span[index] = new("LA", "Lao People's Democratic Republic", "LAO", "418");
+        index += 1;
+        span[index] = new("LV", "Latvia", "LVA", "428");
+        index += 1;
+        span[index] = new("LB", "Lebanon", "LBN", "422");
+        index += 1;
+        span[index] = new("LS", "Lesotho", "LSO", "426");
+        index += 1;
+        span[index] = new("LR", "Liberia", "LBR", "430");
+        index += 1;
+        span[index] = new("LY", "Libya", "LBY", "434");
+        index += 1;
+        span[index] = new("LI", "Liechtenstein", "LIE", "438");
+        index += 1;
+        span[index] = new("LT", "Lithuania", "LTU", "440");
+        index += 1;
+        span[index] = new("LU", "Luxembourg", "LUX", "442");
+        index += 1;
+        span[index] = new("MO", "Macao", "MAC", "446");
+        index += 1;
+        span[index] = new("MK", "Macedonia, the former Yugoslav Republic of", "MKD", "807");
+        index += 1;
+        span[index] = new("MG", "Madagascar", "MDG", "450");
+        index += 1;
+        span[index] = new("MW", "Malawi", "MWI", "454");
+        index += 1;
+        span[index] = new("MY", "Malaysia", "MYS", "458");
+        index += 1;
+        span[index] = new("MV", "Maldives", "MDV", "462");
+        index += 1;
+        span[index] = new("ML", "Mali", "MLI", "466");
+        index += 1;
+        span[index] = new("MT", "Malta", "MLT", "470");
+        index += 1;
+        span[index] = new("MH", "Marshall Islands", "MHL", "584");
+        index += 1;
+        span[index] = new("MQ", "Martinique", "MTQ", "474");
+        index += 1;
+        span[index] = new("MR", "Mauritania", "MRT", "478");
+        index += 1;
+        span[index] = new("MU", "Mauritius", "MUS", "480");
+        index += 1;
+        span[index] = new("YT", "Mayotte", "MYT", "175");
+        index += 1;
+        span[index] = new("MX", "Mexico", "MEX", "484");
+        index += 1;
+        span[index] = new("FM", "Micronesia, Federated States of", "FSM", "583");
+        index += 1;
+        span[index] = new("MD", "Moldova, Republic of", "MDA", "498");
+        index += 1;
+        span[index] = new("MC", "Monaco", "MCO", "492");
+        index += 1;
+        span[index] = new("MN", "Mongolia", "MNG", "496");
+        index += 1;
+        span[index] = new("ME", "Montenegro", "MNE", "499");
+        index += 1;
+        span[index] = new("MS", "Montserrat", "MSR", "500");
+        index += 1;
+        span[index] = new("MA", "Morocco", "MAR", "504");
+        index += 1;
+        span[index] = new("MZ", "Mozambique", "MOZ", "508");
+        index += 1;
+        span[index] = new("MM", "Myanmar", "MMR", "104");
+        index += 1;
+        span[index] = new("NA", "Namibia", "NAM", "516");
+        index += 1;
+        span[index] = new("NR", "Nauru", "NRU", "520");
+        index += 1;
+        span[index] = new("NP", "Nepal", "NPL", "524");
+        index += 1;
+        span[index] = new("NL", "Netherlands", "NLD", "528");
+        index += 1;
+        span[index] = new("NC", "New Caledonia", "NCL", "540");
+        index += 1;
+        span[index] = new("NZ", "New Zealand", "NZL", "554");
+        index += 1;
+        span[index] = new("NI", "Nicaragua", "NIC", "558");
+        index += 1;
+        span[index] = new("NE", "Niger", "NER", "562");
+        index += 1;
+        span[index] = new("NG", "Nigeria", "NGA", "566");
+        index += 1;
+        span[index] = new("NU", "Niue", "NIU", "570");
+        index += 1;
+        span[index] = new("NF", "Norfolk Island", "NFK", "574");
+        index += 1;
+        span[index] = new("MP", "Northern Mariana Islands", "MNP", "580");
+        index += 1;
+        span[index] = new("NO", "Norway", "NOR", "578");
+        index += 1;
+        span[index] = new("OM", "Oman", "OMN", "512");
+        index += 1;
+        span[index] = new("PK", "Pakistan", "PAK", "586");
+        index += 1;
+        span[index] = new("PW", "Palau", "PLW", "585");
+        index += 1;
+        span[index] = new("PS", "Palestine, State of", "PSE", "275");
+        index += 1;
+        span[index] = new("PA", "Panama", "PAN", "591");
+        index += 1;
+        span[index] = new("PG", "Papua New Guinea", "PNG", "598");
+        index += 1;
+        span[index] = new("PY", "Paraguay", "PRY", "600");
+        index += 1;
+        span[index] = new("PE", "Peru", "PER", "604");
+        index += 1;
+        span[index] = new("PH", "Philippines", "PHL", "608");
+        index += 1;
+        span[index] = new("PN", "Pitcairn", "PCN", "612");
+        index += 1;
+        span[index] = new("PL", "Poland", "POL", "616");
+        index += 1;
+        span[index] = new("PT", "Portugal", "PRT", "620");
+        index += 1;
+        span[index] = new("PR", "Puerto Rico", "PRI", "630");
+        index += 1;
+        span[index] = new("QA", "Qatar", "QAT", "634");
+        index += 1;
+        span[index] = new("RE", "Réunion", "REU", "638");
+        index += 1;
+        span[index] = new("RO", "Romania", "ROU", "642");
+        index += 1;
+        span[index] = new("RU", "Russian Federation", "RUS", "643");
+        index += 1;
+        span[index] = new("RW", "Rwanda", "RWA", "646");
+        index += 1;
+        span[index] = new("BL", "Saint Barthélemy", "BLM", "652");
+        index += 1;
+        span[index] = new("SH", "Saint Helena, Ascension and Tristan da Cunha", "SHN", "654");
+        index += 1;
+        span[index] = new("KN", "Saint Kitts and Nevis", "KNA", "659");
+        index += 1;
+        span[index] = new("LC", "Saint Lucia", "LCA", "662");
+        index += 1;
+        span[index] = new("MF", "Saint Martin (French part)", "MAF", "663");
+        index += 1;
+        span[index] = new("PM", "Saint Pierre and Miquelon", "SPM", "666");
+        index += 1;
+        span[index] = new("VC", "Saint Vincent and the Grenadines", "VCT", "670");
+        index += 1;
+        span[index] = new("WS", "Samoa", "WSM", "882");
+        index += 1;
+        span[index] = new("SM", "San Marino", "SMR", "674");
+        index += 1;
+        span[index] = new("ST", "Sao Tome and Principe", "STP", "678");
+        index += 1;
+        span[index] = new("SA", "Saudi Arabia", "SAU", "682");
+        index += 1;
+        span[index] = new("SN", "Senegal", "SEN", "686");
+        index += 1;
+        span[index] = new("RS", "Serbia", "SRB", "688");
+        index += 1;
+        span[index] = new("SC", "Seychelles", "SYC", "690");
+        index += 1;
+        span[index] = new("SL", "Sierra Leone", "SLE", "694");
+        index += 1;
+        span[index] = new("SG", "Singapore", "SGP", "702");
+        index += 1;
+        span[index] = new("SX", "Sint Maarten (Dutch part)", "SXM", "534");
+        index += 1;
+        span[index] = new("SK", "Slovakia", "SVK", "703");
+        index += 1;
+        span[index] = new("SI", "Slovenia", "SVN", "705");
+        index += 1;
+        span[index] = new("SB", "Solomon Islands", "SLB", "090");
+        index += 1;
+        span[index] = new("SO", "Somalia", "SOM", "706");
+        index += 1;
+        span[index] = new("ZA", "South Africa", "ZAF", "710");
+        index += 1;
+        span[index] = new("GS", "South Georgia and the South Sandwich Islands", "SGS", "239");
+        index += 1;
+        span[index] = new("SS", "South Sudan", "SSD", "728");
+        index += 1;
+        span[index] = new("ES", "Spain", "ESP", "724");
+        index += 1;
+        span[index] = new("LK", "Sri Lanka", "LKA", "144");
+        index += 1;
+        span[index] = new("SD", "Sudan", "SDN", "729");
+        index += 1;
+        span[index] = new("SR", "Suriname", "SUR", "740");
+        index += 1;
+        span[index] = new("SJ", "Svalbard and Jan Mayen", "SJM", "744");
+        index += 1;
+        span[index] = new("SZ", "Swaziland", "SWZ", "748");
+        index += 1;
+        span[index] = new("SE", "Sweden", "SWE", "752");
+        index += 1;
+        span[index] = new("CH", "Switzerland", "CHE", "756");
+        index += 1;
+        span[index] = new("SY", "Syrian Arab Republic", "SYR", "760");
+        index += 1;
+        span[index] = new("TW", "Taiwan, Province of China", "TWN", "158");
+        index += 1;
+        span[index] = new("TJ", "Tajikistan", "TJK", "762");
+        index += 1;
+        span[index] = new("TZ", "Tanzania, United Republic of", "TZA", "834");
+        index += 1;
+        span[index] = new("TH", "Thailand", "THA", "764");
+        index += 1;
+        span[index] = new("TL", "Timor-Leste", "TLS", "626");
+        index += 1;
+        span[index] = new("TG", "Togo", "TGO", "768");
+        index += 1;
+        span[index] = new("TK", "Tokelau", "TKL", "772");
+        index += 1;
+        span[index] = new("TO", "Tonga", "TON", "776");
+        index += 1;
+        span[index] = new("TT", "Trinidad and Tobago", "TTO", "780");
+        index += 1;
+        span[index] = new("TN", "Tunisia", "TUN", "788");
+        index += 1;
+        span[index] = new("TR", "Turkey", "TUR", "792");
+        index += 1;
+        span[index] = new("TM", "Turkmenistan", "TKM", "795");
+        index += 1;
+        span[index] = new("TC", "Turks and Caicos Islands", "TCA", "796");
+        index += 1;
+        span[index] = new("TV", "Tuvalu", "TUV", "798");
+        index += 1;
+        span[index] = new("UG", "Uganda", "UGA", "800");
+        index += 1;
+        span[index] = new("UA", "Ukraine", "UKR", "804");
+        index += 1;
+        span[index] = new("AE", "United Arab Emirates", "ARE", "784");
+        index += 1;
+        span[index] = new("GB", "United Kingdom", "GBR", "826");
+        index += 1;
+        span[index] = new("US", "United States", "USA", "840");
+        index += 1;
+        span[index] = new("UM", "United States Minor Outlying Islands", "UMI", "581");
+        index += 1;
+        span[index] = new("UY", "Uruguay", "URY", "858");
+        index += 1;
+        span[index] = new("UZ", "Uzbekistan", "UZB", "860");
+        index += 1;
+        span[index] = new("VU", "Vanuatu", "VUT", "548");
+        index += 1;
+        span[index] = new("VE", "Venezuela, Bolivarian Republic of", "VEN", "862");
+        index += 1;
+        span[index] = new("VN", "Viet Nam", "VNM", "704");
+        index += 1;
+        span[index] = new("VG", "Virgin Islands, British", "VGB", "092");
+        index += 1;
+        span[index] = new("VI", "Virgin Islands, U.S.", "VIR", "850");
+        index += 1;
+        span[index] = new("WF", "Wallis and Futuna", "WLF", "876");
+        index += 1;
+        span[index] = new("EH", "Western Sahara", "ESH", "732");
+        index += 1;
+        span[index] = new("YE", "Yemen", "YEM", "887");
+        index += 1;
+        span[index] = new("ZM", "Zambia", "ZMB", "894");
+        index += 1;
+        // The last slot is index 248. No increment follows, so index ends equal to size - 1.
+        span[index] = new("ZW", "Zimbabwe", "ZWE", "716");
+        // Published only after every slot is filled, so readers never see a partly built list.
+        AllCountries = countries;
+    }
+}
+
+public class Country
+{
+    public Country()
+    {
+    }
+
+    /// <summary>
+    /// num3 is stored as text, for example "004". Parsing it to a number would lose the zero
+    /// padding.
+    /// </summary>
+    public Country(string id, string name, string alpha3, string num3)
+    {
+        Id = id;
+        Name = name;
+        Alpha3 = alpha3;
+        Num3 = num3;
+    }
+
+    public string Id { get; set; }
+    public string Alpha3 { get; set; }
+    public string Num3 { get; set; }
+    public string Name { get; set; }
+    /// <summary>
+    /// The table never sets this, so listed countries keep DateTime.MinValue.
+    /// </summary>
+    public DateTime Created { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace Dalreren.Sysanex.Common.Models.Web;
+
+public class ResendEmailRequest
+{
+    public string Email { get; set; }
+    /// <summary>
+    /// The language defaults to "en-US" when it is not set.
+    /// </summary>
+    public string Language { get; set; } = "en-US";
+}

@@ -1,0 +1,15 @@
+namespace Dalreren.Sysanex.Common.Testing;
+
+public enum TestReturnCode
+{
+    /// <summary>
+    /// Passed is 0 and every other code is non-zero, for example Skipped = 4.
+    /// </summary>
+    Passed = 0,
+    Failed = 1,
+    FailedLostConnection = 2,
+    FailedUserAbort = 3,
+    Skipped = 4,
+    NotTested = 5,
+    Testing = 6
+}

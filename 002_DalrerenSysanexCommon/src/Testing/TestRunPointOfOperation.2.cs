@@ -1,0 +1,8 @@
+namespace Dalreren.Sysanex.Common.Testing;
+
+public enum TestRunPointOfOperation
+{
+    BeforeTest,
+    DuringTest,
+    AfterTest
+}

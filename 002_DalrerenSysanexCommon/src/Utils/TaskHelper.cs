@@ -1,0 +1,64 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Dalreren.Sysanex.Common.Utils {
+	/// <summary>
+	/// Helpers for task management
+	/// </summary>
+	public class TaskHelper {
+		/// <summary>
+		/// Run an orphan task of type fireforget. In this case it means that the task
+		/// needs to set done.Set() when finished
+		/// </summary>
+		/// <param name="action">Action when the new task is started.</param>
+        public static void Run(Action<ManualResetEventSlim> action)
+        {
+            // Blocks the caller until done is set, or up to int.MaxValue milliseconds.
+            TaskHelper.RunAndWait(int.MaxValue, action);
+        }
+		/// <summary>
+		/// Run an orphan task of type wait and success/failure. In this case it means that the task
+		/// needs to set done.Set() when finished
+		/// </summary>
+		/// <param name="timeout">Timeout waiting for the method to be done</param>
+		/// <param name="action">Action to run</param>
+		/// <returns>If done was set or not</returns>
+		public static bool RunAndWait(Int32 timeout, Action<ManualResetEventSlim> action) {
+			var done = new ManualResetEventSlim();
+			Task.Run(() => {
+				//Run the action under a new task so that it does not
+				//interfere this task
+				action(done);
+			});
+			// If the action throws before setting done, the exception goes unobserved and this
+			// waits out the full timeout, then returns false.
+			done.Wait(timeout);
+			return done.IsSet;
+		}
+		/// <summary>
+		/// Run a custom action after timeout
+		/// </summary>
+		/// <param name="timeout">Timeout waiting for the method to be done</param>
+		/// <param name="action">Action to run</param>
+		/// <param name="success">Success action to take if not timeout</param>
+		/// <param name="failure">Failure action to take if timeout</param>
+		public static void RunAndWait(int timeout, Action<ManualResetEventSlim> action, Action success, Action failure)
+        {
+			var done = new ManualResetEventSlim();
+			// The outer task does the waiting so the caller is never blocked.
+			Task.Run(() => {
+				//Run the action under a new task so that it does not
+				//interfere this task
+				Task.Run(() => {
+					action(done);
+				});
+				done.Wait(timeout);
+				if (done.IsSet)
+					success();
+				else
+					failure();
+			});
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using Xeptions;
+
+namespace Dalreren.Sysanex.Common.Maui.Models.Services.Foundations.BiometricAuthentications.Exceptions;
+
+/// <summary>
+/// Carries no inner exception; only the fixed message identifies the failure.
+/// </summary>
+public class NullBiometricAuthenticationException() : Xeption(message: "Biometric authentication is null");

@@ -1,0 +1,36 @@
+using PelteMex.Brokers.Storages;
+using Dalreren.Sysanex.Common.Models;
+using System;
+using Dalreren.Sysanex.Common.Models.Peripherals;
+using System.Threading.Tasks;
+
+namespace PelteMex.Services.Foundations.Peripherals;
+
+public class PeripheralService : IPeripheralService
+{
+    private readonly IStorageBroker storageBroker;
+
+    public PeripheralService(IStorageBroker storageBroker) => this.storageBroker = storageBroker;
+
+    public async ValueTask<Peripheral> GetPeripheralByIdAsync(string peripheralId)
+    {
+        return await storageBroker.SelectPeripheralByIdAsync(peripheralId);
+    }
+
+    public async ValueTask UpsertPeripheralAsync(Peripheral peripheral)
+    {
+        var peripheralToUpdate = await storageBroker.SelectPeripheralByIdAsync(peripheral.Id);
+        // The created timestamp is reset on every upsert, updates included. It always holds the
+        // time of the last write.
+        peripheral.Created = DateTime.UtcNow;
+        // Insert or update is decided by whether the id is already stored.
+        if (peripheralToUpdate is null)
+        {
+            await storageBroker.InsertPeripheralAsync(peripheral);
+        }
+        else
+        {
+            await storageBroker.UpdatePeripheralAsync(peripheral);
+        }
+    }
+}
