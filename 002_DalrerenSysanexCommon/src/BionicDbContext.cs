@@ -30,6 +30,7 @@ public class BionicDbContext : DbContext
     public DbSet<Tag> Tags { get; set; }
     public DbSet<TestResult> TestResults { get; set; }
     public DbSet<TestResultPointList> TestResultPointLists { get; set; }
+    public DbSet<TestSuiteResult> TestSuiteResults { get; set; }
     public DbSet<User> Users { get; set; }
     public DbSet<Setting> Settings { get; set; }
     public DbSet<Variable> Variables { get; set; }

@@ -41,7 +41,7 @@ public class Manager
 	/// Maps each exported type's full name to the assembly that defined it; a later LoadAssembly
 	/// exporting the same name replaces the earlier entry.
 	/// </summary>
-	private readonly Dictionary<string,Assembly> loadedAssemblies;
+	private readonly Dictionary<string,Assembly> loadedAssemblies = new();
 
 	/// <summary>
 	/// Tries Type.GetType first, then falls back to assemblies loaded through LoadAssembly. Needs a
@@ -284,6 +284,10 @@ public class Manager
 
 	static ILoggerFactory? loggerFactory = null;
 	private readonly ILogger? logger;
+	/// <summary>
+	/// The factory set by SetLoggerFactory; until then one writing to the debug output.
+	/// </summary>
+	public ILoggerFactory LoggerFactory => loggerFactory ??= Microsoft.Extensions.Logging.LoggerFactory.Create(b => b.AddDebug());
 	public static void SetLoggerFactory(ILoggerFactory factory)
 	{
 		loggerFactory = factory;

@@ -117,7 +117,8 @@ sealed class FilePreferences(FileStore store) : IPreferences
         store.Set(Key(key, sharedName), value is null ? null : value is DateTime d ? d.ToBinary().ToString() : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
     public T Get<T>(string key, T defaultValue, string? sharedName = null)
     {
-        var text = store.Get(Key(key, sharedName));
+        // A value given to the host as PREFERENCE_<key> in the environment wins (e.g. CloudUrl for a test's server).
+        var text = Environment.GetEnvironmentVariable("PREFERENCE_" + key) ?? store.Get(Key(key, sharedName));
         if (text is null) return defaultValue;
         var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
         try

@@ -8,7 +8,7 @@ namespace Dalreren.Sysanex.Common.Adapters
     /// </summary>
     public class ActionEventArgs : AdapterEventArgs
     {
-        public Action? Action { get; set; }
+        public Models.Actions.Action? Action { get; set; }
 
         public Peripheral? Peripheral { get; set; }
     }

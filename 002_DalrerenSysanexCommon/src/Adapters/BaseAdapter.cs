@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using Brokers.Loggings;
 using Constants;
 using Exceptions;
-using Maintenance;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Models;
@@ -53,7 +52,7 @@ public abstract class BaseAdapter<T>
     public abstract bool IsConnected(Peripheral peripheral);
 
     public abstract Task SendBufferAsync(Peripheral peripheral, byte[] buffer,
-        int packetPostDelay = SEND_BUFFER_POST_DELAY_MS);
+        int packetPostDelay = SEND_BUFFER_POST_DELAY_MS, CancellationToken cancellationToken = default);
 
     public abstract void InvokeVariableProcessed(Peripheral peripheral, Variable variable);
 
@@ -776,7 +775,7 @@ public abstract class BaseAdapter<T>
             var transmitId = buffer[idx++];
             if (transmitId != bulk.TransmitId) logger.LogError($"Mismatch transmit id, expected:{bulk.TransmitId}, got:{transmitId}");
             // there is a bug, so that we my overstepp the last bulk.  Detect this and fix it
-            var m = bulk.BodySize;
+            int m = bulk.BodySize;
             // The last body may carry padding past the declared size. Only the remaining
             // ExpectedSize minus Count bytes are kept, so Count never goes past ExpectedSize.
             if (bulk.ExpectedSize - bulk.Count < bulk.BodySize) m = (int)bulk.ExpectedSize - bulk.Count;
@@ -1431,7 +1430,7 @@ public abstract class BaseAdapter<T>
         return variable;
     }
 
-    public virtual async Task SetVariableNotifyingAsync(Peripheral? peripheral, Variable variable, bool notifying)
+    public virtual async Task SetVariableNotifyingAsync(Peripheral? peripheral, Variable variable, bool notifying, CancellationToken cancellationToken = default)
     {
         var flags = notifying
             ? BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION

@@ -255,7 +255,7 @@ public class DummyAdapter : BaseAdapter<DummyAdapter>, IPeripheralAdapter
         return Task.CompletedTask;
     }
     
-    public Task<int> ReadBatteryForPeripheralByIdAsync(string peripheralId)
+    public Task<int> ReadBatteryForPeripheralByIdAsync(string peripheralId, CancellationToken cancellationToken = default)
     {
         // Disconnected peripherals report 0; connected ones get a random level from 1 to 99.
         return PeripheralIsConnected(peripheralId) 
@@ -356,7 +356,7 @@ public class DummyAdapter : BaseAdapter<DummyAdapter>, IPeripheralAdapter
         throw new NotSupportedException("Bulk upload is not supported by the dummy adapter");
     }
     
-    public override async Task SendBufferAsync(Peripheral peripheral, byte[] buffer, int packetPostDelay = 5)
+    public override async Task SendBufferAsync(Peripheral peripheral, byte[] buffer, int packetPostDelay = 5, CancellationToken cancellationToken = default)
     {
         // The buffer must hold at least 5 bytes; the id is read little-endian from offsets 1..4,
         // after a leading byte.

@@ -17,7 +17,7 @@ public static class DummyReportHelper
     /// </summary>
     public static Report CreateReport(Report report, int rows=10)
     {
-        var r = CreateSmartReport(report.Name, rows);
+        Report r = CreateSmartReport(report.Name, rows);
         if (r==null)
         {
             var bulk = GetBulkForReport(report);
@@ -159,7 +159,7 @@ public static class DummyReportHelper
                 ? ""
                 : "DEVICE_REPORTS.") +
                        name;
-        var alert = BionicConstants.Instance.GetConstant(fullname: fullname);
+        var alert = BionicConstants.Instance.GetConstant(name: fullname);
         if (alert == null || alert.ReportDef == null)
         {
             return null;
@@ -204,7 +204,7 @@ public static class DummyReportHelper
     public static SmartReport CreateBulkTestSmartReport(int rows)
     {
         var fullname = "DEVICE_REPORTS.TOOLBOX_BULK_TEST";
-        var alert = BionicConstants.Instance.GetConstant(fullname: fullname);
+        var alert = BionicConstants.Instance.GetConstant(name: fullname);
         if (alert == null || alert.ReportDef == null)
         {
             return null;

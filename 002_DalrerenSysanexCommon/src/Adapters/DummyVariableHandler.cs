@@ -88,24 +88,24 @@ public class DummyVariableHandler
         return null;
     }
 
-    public void AddVariable<T>(Peripheral peripheral, string svid, T value, bool notify,
+    public DummyVariableHandler AddVariable<T>(Peripheral peripheral, string svid, T value, bool notify = false,
         Func<Variable, Variable> handler = null)
     {
         // String ids are given the "VAR." prefix before they are parsed.
         var v = new Variable("VAR." + svid);
         v.Set<T>(value);
-        AddVariable(peripheral, v, notify, handler);
+        return AddVariable(peripheral, v, notify, handler);
     }
 
-    public void AddVariable<T>(Peripheral peripheral, long vid, T value, bool notify,
+    public DummyVariableHandler AddVariable<T>(Peripheral peripheral, long vid, T value, bool notify = false,
         Func<Variable, Variable> handler = null)
     {
         var v = new Variable(vid);
         v.Set<T>(value);
-        AddVariable(peripheral, v, notify, handler);
+        return AddVariable(peripheral, v, notify, handler);
     }
 
-    public void AddVariable(Peripheral peripheral, Variable v, bool notify, Func<Variable, Variable> handler = null)
+    public DummyVariableHandler AddVariable(Peripheral peripheral, Variable v, bool notify, Func<Variable, Variable> handler = null)
     {
         var i = new DummyVariableInfo(peripheral, v)
         {
@@ -114,6 +114,7 @@ public class DummyVariableHandler
         };
         // Adding again under the same key replaces the earlier entry.
         variableInfos[i.Key] = i;
+        return this;
     }
 
     public void Stop()
@@ -150,7 +151,7 @@ public class DummyVariableHandler
             // FormatException.
             var buffer = Convert.FromHexString(variableType.Name);
 
-            variable.Set(buffer, 0, defaultSize: 20);
+            variable.Set(buffer, 0, maxSize: 20);
         }
         else
         {
@@ -214,7 +215,7 @@ public class DummyVariableHandler
     /// An unknown variable is created on first request with the default handler. The enable flag
     /// takes precedence over the disable flag.
     /// </summary>
-    public Variable GetVariable(Peripheral peripheral, long variableId, byte flags)
+    public Variable GetVariable(Peripheral peripheral, long variableId, byte flags = 0)
     {
         var notify = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION) > 0;
         var disable = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.DISABLE_NOTIFICATION) > 0;
@@ -243,7 +244,7 @@ public class DummyVariableHandler
         return i.Variable;
     }
 
-    public void SetVariable(Peripheral peripheral, Variable variable, byte flags)
+    public void SetVariable(Peripheral peripheral, Variable variable, byte flags = 0)
     {
         var notify = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION) > 0;
         var key = DummyVariableInfo.MakeKey(peripheral, variable.VariableTypeId);

@@ -1,5 +1,4 @@
 using Dalreren.Sysanex.Common.Models;
-using Dalreren.Sysanex.Common.Models.Events;
 using Dalreren.Sysanex.Common.Models.Peripherals;
 using Dalreren.Sysanex.Common.Models.Reports;
 

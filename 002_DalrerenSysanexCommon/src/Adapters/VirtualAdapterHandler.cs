@@ -81,14 +81,14 @@ public class VirtualAdapterHandler
 		return null;
 	}
 
-	public void AddVariable<T>(Peripheral peripheral, string svid, T value, bool notify, Func<Variable, Variable> handler = null)
+	public void AddVariable<T>(Peripheral peripheral, string svid, T value, bool notify = false, Func<Variable, Variable> handler = null)
 	{
 		var longV = new Variable("VAR." + svid);
 		longV.Set(value);
 		AddVariable(peripheral, longV, notify, handler);
 	}
 
-	public void AddVariable<T>(Peripheral peripheral, long vid, T value, bool notify, Func<Variable, Variable> handler = null)
+	public void AddVariable<T>(Peripheral peripheral, long vid, T value, bool notify = false, Func<Variable, Variable> handler = null)
 	{
 		var longV = new Variable(vid);
 		longV.Set(value);
@@ -166,7 +166,7 @@ public class VirtualAdapterHandler
 	/// The first request creates the variable and generates its value. If both flags are set,
 	/// enable wins. With neither flag set, the notification state stays as it was.
 	/// </summary>
-	public Variable GetVariable(Peripheral peripheral, long variableId, byte flags)
+	public Variable GetVariable(Peripheral peripheral, long variableId, byte flags = 0)
 	{
 		var enableNotification = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION) > 0;
 		var disableNotification = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.DISABLE_NOTIFICATION) > 0;
@@ -201,7 +201,7 @@ public class VirtualAdapterHandler
 	/// For an existing entry, Notify ends true only when the enable flag is set and notification
 	/// was off. A set without the flag turns notification off.
 	/// </summary>
-	public void SetVariable(Peripheral peripheral, Variable variable, byte flags)
+	public void SetVariable(Peripheral peripheral, Variable variable, byte flags = 0)
 	{
 		var enableNotification = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION) > 0;
 		var keyValue = VirtualVariableInfo.MakeKey(peripheral, variable.VariableTypeId);

@@ -11,7 +11,7 @@ public static class VirtualReportHelper
 	/// </summary>
 	public static Models.Reports.Report CreateReport(Models.Reports.Report report, int rows = 10)
 	{
-		var r = CreateSmartReport(report.Name, rows);
+		Models.Reports.Report r = CreateSmartReport(report.Name, rows);
 		if (r == null)
 		{
 			byte[] bulk = GetBulkForReport(report);

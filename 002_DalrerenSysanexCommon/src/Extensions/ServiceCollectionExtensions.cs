@@ -142,9 +142,9 @@ public static class ServiceCollectionExtensions
     this IServiceCollection services,
     IConfigurationRoot configurationRoot,
     bool skipSeeding = false,
-    Action<ManagerConfigurator>? config = null)
+    Action<ManagerConfigurator>? configureManager = null)
   {
-    Manager.Instance.Configure(configurationRoot, skipSeeding, services, config);
+    Manager.Instance.Configure(configurationRoot, skipSeeding, services, configureManager);
     return services;
   }
 
@@ -153,13 +153,13 @@ public static class ServiceCollectionExtensions
   /// Only registers ITcpClientService if not a server application
   /// </summary>
   /// <param name="services"></param>
-  /// <param name="configuration"></param>
+  /// <param name="commonConfiguration"></param>
   public static IServiceCollection UseCommonServices(
     this IServiceCollection services,
-    CommonConfiguration? configuration = null)
+    CommonConfiguration? commonConfiguration = null)
   {
     // A null configuration counts as a client; only IsServer set to true skips this block.
-    if (configuration?.IsServer is not true) // Client platforms
+    if (commonConfiguration?.IsServer is not true) // Client platforms
     {
       services
         .AddScoped<ITcpSocketOptions, DefaultTcpSocketOptions>()
@@ -168,8 +168,8 @@ public static class ServiceCollectionExtensions
         .AddScoped<IPeripheralAdapterOptions, DefaultAdapterOptions>()
         .AddTransient<ITcpClientService, TcpClientService>()
         .AddMemoryCache()
-        .ConfigureCloudApi(configuration)
-        .ConfigureCertificatePinning(configuration)
+        .ConfigureCloudApi(commonConfiguration)
+        .ConfigureCertificatePinning(commonConfiguration)
         .RegisterBrokers()
         .RegisterServices()
         .RegisterClients();

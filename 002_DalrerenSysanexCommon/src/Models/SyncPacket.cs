@@ -71,6 +71,9 @@ public class SyncPacket
     [JsonPropertyName("reports")]
     public List<Report> Reports { get; set; } = new();
 
+    [JsonPropertyName("testSuiteResults")]
+    public List<TestSuiteResult> TestSuiteResults { get; set; } = new();
+
     [JsonPropertyName("testResults")]
     public List<TestResult> TestResults { get; set; } = new();
 }

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using Dalreren.Sysanex.Common.Extensions.Text.Json;
 using Dalreren.Sysanex.Common.Testing.Utils;
 using Dalreren.Sysanex.Common.Testing.TestGroups;
 using Dalreren.Sysanex.Common.Testing.TestResultData;
@@ -195,6 +194,41 @@ public abstract class TestBase : ICloneable
 	[Description("Line tension with 0 for no bezier curves upto 255 for full bezier curve tension")]
 	[Category("3. Plotting")]
 	public byte PlotLineTension { get; set; } = 100;
+
+	/// <summary>
+	/// Draw the line as steps
+	/// </summary>
+	[Description("Draw the line as steps")]
+	[Category("3. Plotting")]
+	public bool PlotSteppedLine { get; set; }
+
+	/// <summary>
+	/// Fill the area under the line
+	/// </summary>
+	[Description("Fill the area under the line")]
+	[Category("3. Plotting")]
+	public bool PlotFill { get; set; }
+
+	/// <summary>
+	/// Line color, "auto" lets the plot choose
+	/// </summary>
+	[Description("Line color, 'auto' lets the plot choose")]
+	[Category("3. Plotting")]
+	public string PlotBorderColor { get; set; } = "auto";
+
+	/// <summary>
+	/// Dash length of the line, 0 for a solid line
+	/// </summary>
+	[Description("Dash length of the line, 0 for a solid line")]
+	[Category("3. Plotting")]
+	public byte PlotBorderDashLength { get; set; }
+
+	/// <summary>
+	/// Gap length between dashes
+	/// </summary>
+	[Description("Gap length between dashes")]
+	[Category("3. Plotting")]
+	public byte PlotBorderDashGapLength { get; set; }
 
 	/// <summary>
 	/// What label to display for the Y axis.

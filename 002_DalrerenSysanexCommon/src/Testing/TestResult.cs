@@ -545,6 +545,22 @@ public class TestResult : BaseModel
             }
     }
 
+    /// <summary>
+    /// Empties the outcome before a new run; Id, Created, Test and the stored Vut* values stay.
+    /// </summary>
+    public void Clear()
+    {
+        ReturnCode = TestReturnCode.NotTested;
+        Retries = 0;
+        Iterations = 0;
+        Exception = null;
+        ExceptionMessage = null;
+        Results.Clear();
+        Logs.Clear();
+        LogReportIds.Clear();
+        TestResultPointLists.Clear();
+    }
+
     public void AddLog(string s)
     {
         // Each entry gets a UTC timestamp in the sortable "u" format.

@@ -11,5 +11,11 @@ public enum TestReturnCode
     FailedUserAbort = 3,
     Skipped = 4,
     NotTested = 5,
-    Testing = 6
+    Testing = 6,
+    InProgress = 7,
+    // Step states of a field update (set by the app, not by a test run).
+    Reset = 8,
+    Start = 9,
+    Skip = 10,
+    Complete = 11
 }

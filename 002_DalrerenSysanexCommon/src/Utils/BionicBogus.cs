@@ -89,7 +89,7 @@ public sealed class BionicBogus
     UserFaker = new Faker<User>().CustomInstantiator(f => new User { Created = NextCreated() })
                                  .RuleFor(u => u.Id, (f, u) => f.Internet.Email(u.First, u.Last));
     ClientFaker = new Faker<Client>().CustomInstantiator(f => new Client { Created = NextCreated(), Id = NextId() })
-                                     .RuleFor(c => c.Type, f => f.PickRandom(["iPad", "iPhone"]))
+                                     .RuleFor(c => c.Type, f => f.PickRandom("iPad", "iPhone"))
                                      .RuleFor(c => c.Name, (f, c) => "My " + c.Type);
 
     EventFaker = new Faker<Event>().CustomInstantiator(f => new Event { Created = NextCreated(), Id = NextId() })

@@ -23,7 +23,7 @@ public static class EncodingUtils
     {
         return DefaultEncoding.GetString(buffer);
     }
-    public static string GetString(byte[] buffer, int index, int count)
+    public static string GetString(this byte[] buffer, int index, int count)
     {
         return DefaultEncoding.GetString(buffer, index, count);
     }

@@ -25,6 +25,7 @@ internal partial class CloudApiBroker : ICloudApiBroker
     [JsonSerializable(typeof(CloudAuthenticationResponseV1))]
     [JsonSerializable(typeof(Firmware))]
     [JsonSerializable(typeof(List<Firmware>))]
+    [JsonSerializable(typeof(FirmwareRelease))]
     [JsonSerializable(typeof(DeviceSettingMetadataMediaCollection))]
     [JsonSerializable(typeof(Document))]
     [JsonSerializable(typeof(List<Document>))]

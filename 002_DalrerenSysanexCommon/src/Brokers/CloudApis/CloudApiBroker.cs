@@ -8,7 +8,7 @@ using System.Text.Json.Serialization;
 using Dalreren.Sysanex.Common.Models.Services.Foundations.Authentications;
 using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis;
 using Dalreren.Sysanex.Common.Models.Web;
-using Xeption;
+using Xeptions;
 
 namespace Dalreren.Sysanex.Common.Brokers.CloudApis;
 

@@ -1,5 +1,6 @@
 using Dalreren.Sysanex.Common.Models;
 using Dalreren.Sysanex.Common.Models.Peripherals;
+using Dalreren.Sysanex.Common.Models.PeripheralStatistics;
 using Dalreren.Sysanex.Common.Models.Presets;
 using Dalreren.Sysanex.Common.Models.Reports;
 using Dalreren.Sysanex.Common.Models.Services.Foundations.Authentications;
@@ -40,6 +41,7 @@ interface ICloudApiBroker
     public Task<DeviceSettingMetadataMediaCollection?> SearchMediaAsync(string expression, string includeField);
     public Task<Document?> GetModuleAsync(string id);
     public Task<List<Document>?> GetModulesAsync(string nameStartsWith);
+    public Task<PeripheralStatisticResponse?> PostPeripheralStatisticRequest(PeripheralStatisticRequest peripheralStatisticRequest);
     /// <summary>
     /// Takes presets and returns presets as arrays. Unlike most calls here, the result is not
     /// nullable.

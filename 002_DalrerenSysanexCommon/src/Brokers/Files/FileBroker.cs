@@ -16,5 +16,8 @@ namespace Dalreren.Sysanex.Common.Brokers.Files
 
         public bool FileExists(string path) => 
             File.Exists(path);
+
+        public string GetCacheDirectory() =>
+            Path.GetTempPath();
     }
 }

@@ -49,6 +49,21 @@ namespace Dalreren.Sysanex.Common.Brokers.Storages
         public SysaNextorageBroker(BionicDbContext bionicDbContext) =>
             this.bionicDbContext = bionicDbContext;
 
+        public IQueryable<Customer> SelectAllCustomers() =>
+            this.bionicDbContext.SelectAll<Customer>();
+
+        public async ValueTask<Customer?> SelectCustomerByIdAsync(string customerId) =>
+            await this.bionicDbContext.SelectAsync<Customer>(customerId);
+
+        public async ValueTask<Customer> InsertCustomerAsync(Customer customer) =>
+            await this.bionicDbContext.InsertAsync<Customer>(customer);
+
+        public async ValueTask<Customer?> UpdateCustomerAsync(Customer customer) =>
+            await this.bionicDbContext.UpdateAsync<Customer>(customer);
+
+        public async ValueTask<Customer?> DeleteCustomerAsync(Customer customer) =>
+            await this.bionicDbContext.DeleteAsync<Customer>(customer);
+
         public IQueryable<Document> SelectAllDocuments() =>
             this.bionicDbContext.SelectAll<Document>();
 
@@ -167,6 +182,9 @@ namespace Dalreren.Sysanex.Common.Brokers.Storages
 
         public async ValueTask<TestResult> DeleteTestResultAsync(TestResult testResult) =>
             await this.bionicDbContext.DeleteAsync<TestResult>(testResult);
+
+        public async ValueTask<TestSuiteResult?> InsertTestSuiteResultAsync(TestSuiteResult testSuiteResult) =>
+            await this.bionicDbContext.InsertAsync<TestSuiteResult>(testSuiteResult);
 
         /// <summary>
         /// Translations have batch forms, but TranslationTerm below does not.

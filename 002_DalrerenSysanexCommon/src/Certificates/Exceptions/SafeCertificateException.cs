@@ -37,6 +37,12 @@ public class CertificateExpiredException : CertificatePinningException
 /// </summary>
 public class HostMismatchException : CertificatePinningException
 {
+    public HostMismatchException(string expectedHost, string actual)
+    {
+        ExpectedHost = expectedHost;
+        Actual = actual;
+    }
+
     public string ExpectedHost { get; }
     public string Actual { get; }
 }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Dalreren.Sysanex.Common.Models;
 using Dalreren.Sysanex.Common.Models.Clients.Authentications.Exceptions;
 using Dalreren.Sysanex.Common.Models.Clients.CloudApis.Exceptions;
+using Dalreren.Sysanex.Common.Models.Peripherals;
 using Dalreren.Sysanex.Common.Models.Presets;
 using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis;
 using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis.Exceptions;
@@ -232,10 +233,28 @@ namespace Dalreren.Sysanex.Common.Clients.CloudApis
                 await this.cloudApiService.GetPresetChangesSinceAsync(since).ConfigureAwait(false));
         }
 
-        public async Task SubmitReportAsync(SubmitReportRequest submitReportRequest)
+        public async Task<FirmwareRelease> GetFirmwareReleaseAsync(string id)
+        {
+            return await this.TryCatch(async () =>
+                await this.cloudApiService.GetFirmwareReleaseAsync(id));
+        }
+
+        public async Task<FirmwareRelease> GetLatestFirmwareReleaseAsync(PeripheralType peripheralType)
+        {
+            return await this.TryCatch(async () =>
+                await this.cloudApiService.GetLatestFirmwareReleaseAsync(peripheralType));
+        }
+
+        public async Task DeleteAccountAsync()
         {
             await this.TryCatch(async () =>
-                await this.cloudApiService.SubmitReportAsync(submitReportRequest));
+                await this.cloudApiService.DeleteAccountAsync());
+        }
+
+        public async Task SubmitReportAsync(SubmitReportRequest submitReportRequest, IEnumerable<FileInfo> attachments = null)
+        {
+            await this.TryCatch(async () =>
+                await this.cloudApiService.SubmitReportAsync(submitReportRequest, attachments));
         }
 
         public async Task SyncDataAsync()

@@ -1,10 +1,8 @@
 using Dalreren.Sysanex.Common.Adapters;
 using Dalreren.Sysanex.Common.Constants;
-using Dalreren.Sysanex.Common.Importers;
 using Dalreren.Sysanex.Common.Models.Actions;
 using Dalreren.Sysanex.Common.Models.Notifications;
 using Dalreren.Sysanex.Common.Models.Reports;
-using Dalreren.Sysanex.Common.Models.Users;
 using Dalreren.Sysanex.Common.Utils;
 
 using System;
@@ -96,7 +94,7 @@ namespace Dalreren.Sysanex.Common.Models.Peripherals
         {
             try
             {
-                var info = BionicConstants.Instance.GetDeviceInfo(serial: serialNumber);
+                var info = BionicConstants.Instance.GetDeviceInfo(serialNumber);
                 return info != null;
             }
             catch
@@ -144,7 +142,7 @@ namespace Dalreren.Sysanex.Common.Models.Peripherals
 
             // A recognised format alone is not enough; the serial must also fall in a known device
             // range.
-            DeviceInfo = BionicConstants.Instance.GetDeviceInfo(serial: serialNumber);
+            DeviceInfo = BionicConstants.Instance.GetDeviceInfo(serialNumber.ToString());
             if (DeviceInfo == null)
                 throw new ArgumentException("Serial number is not in range");
 
@@ -317,7 +315,7 @@ namespace Dalreren.Sysanex.Common.Models.Peripherals
             // value is reused.
             if (DeviceAppInfo == null)
             {
-                var info = await Adapter.ReadPeripheralInformationAsync(this);
+                var info = await Adapter.ReadPeripheralInformationAsync(this, default);
                 ProcessFirmwareRevision(info.FirmwareRevision);
             }
 
@@ -376,7 +374,7 @@ namespace Dalreren.Sysanex.Common.Models.Peripherals
         public Task SetVariableValueAsync<T>(string variableId, T value, bool confirm = false)
         {
             var variableConstant = variableId.AsSpan().StartsWith("VAR.", StringComparison.OrdinalIgnoreCase)
-                ? BionicConstants.Instance.GetConstant(key: variableId)
+                ? BionicConstants.Instance.GetConstant(name: variableId)
                 : BionicConstants.Instance.GetConstant($"VAR.{variableId}");
 
             return SetVariableValueAsync<T>(variableConstant.LongValue(), value, confirm);

@@ -5,7 +5,6 @@ using System.Text;
 using Dalreren.Sysanex.Common.Constants;
 using Dalreren.Sysanex.Common.Models.Reports;
 using Dalreren.Sysanex.Common.Utils;
-using Dalreren.Sysanex.Common.Models.Devices;
 
 namespace Dalreren.Sysanex.Common.Models.Reports
 {

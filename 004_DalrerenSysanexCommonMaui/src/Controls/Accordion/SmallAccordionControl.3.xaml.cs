@@ -1,7 +1,3 @@
-using Dalreren.Sysanex.Common.Maui.Controls.ResourcesConverters;
-using Dalreren.Sysanex.Common.Services.Localization;
-using Dalreren.Sysanex.Common.Services.Messenger;
-using Dalreren.Sysanex.Common.Utilities.Theme;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;

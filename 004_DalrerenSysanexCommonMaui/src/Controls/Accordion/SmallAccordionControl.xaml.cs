@@ -124,6 +124,7 @@ public partial class SmallAccordionControl : ContentView
         };
         testAccordion.SetBinding(BindableObject.BindingContextProperty, new Binding(".", source: this));
         testAccordion.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(nameof(AccordionItems)));
+        BindableLayout.SetItemTemplate(testAccordion, CreateSectionItemTemplate(testAccordion, new DataTemplate(CreateChildItemTemplateContent)));
 
         var openingBehavior = new EventToCommandBehavior { EventName = "Expanding" };
         openingBehavior.SetBinding(EventToCommandBehavior.CommandProperty, new Binding(nameof(OpeningCommand)));

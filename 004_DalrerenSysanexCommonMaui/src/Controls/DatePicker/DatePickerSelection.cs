@@ -33,6 +33,11 @@ public sealed partial class DatePickerSelection : ObservableObject
     public bool ShowCompareSummary => IsCompareApplied;
 
     /// <summary>
+    /// Gets a value indicating whether a complete date range is selected in compare mode.
+    /// </summary>
+    public bool IsCompareApplied => Mode == DatePickerMode.DateRange && SelectedDates is { StartDate: not null, EndDate: not null };
+
+    /// <summary>
     /// Gets the selected compare start date when available.
     /// </summary>
     public DateTime? CompareStartDate => SelectedDates?.StartDate;

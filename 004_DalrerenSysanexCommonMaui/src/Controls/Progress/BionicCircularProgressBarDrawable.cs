@@ -6,7 +6,7 @@ public class BionicCircularProgressBarDrawable : IDrawable
 {
 	public double Progress { get; set; } = default;
 
-	private readonly Font BoldFont = new("Geologica-SemiBold.ttf#Geologica SemiBold");
+	private readonly Microsoft.Maui.Graphics.Font BoldFont = new("Geologica-SemiBold.ttf#Geologica SemiBold");
 
 	private int ProgressThickness;
 	private Color ProgressColor;

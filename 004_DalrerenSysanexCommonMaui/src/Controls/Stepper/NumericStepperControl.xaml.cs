@@ -2,7 +2,6 @@ using System.Globalization;
 using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui.Graphics;
 using Dalreren.Sysanex.Common.Maui.Controls.Labels;
-using Dalreren.Sysanex.Common.Maui.Localization.LocalizedStrings;
 using Dalreren.Sysanex.Common.Maui.Resources.Styles;
 
 namespace Dalreren.Sysanex.Common.Maui.Controls.Stepper

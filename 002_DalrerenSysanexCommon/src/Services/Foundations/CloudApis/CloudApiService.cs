@@ -167,7 +167,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
                 // Only the request itself is checked for null. Its four properties go to the
                 // broker unvalidated.
                 return await this.cloudApiBroker.GetFirmwaresAsync(
-                    firmwareRequest.Prefix,
+                    firmwareRequest.RegexPattern,
                     firmwareRequest.Type,
                     firmwareRequest.BoardType,
                     firmwareRequest.DistributionType);

@@ -9,7 +9,7 @@ using Dalreren.Sysanex.Common.Models.Presets;
 using Dalreren.Sysanex.Common.Models.Services.Foundations.Authentications;
 using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis;
 using Dalreren.Sysanex.Common.Models.Services.Foundations.CloudApis.Exceptions;
-using Dalreren.Sysanex.Common.Models.Services.Foundations.Firmwares.Exceptions;
+using Dalreren.Sysanex.Common.Models.Peripherals;
 using Dalreren.Sysanex.Common.Models.Web;
 using System;
 using System.Collections.Generic;
@@ -142,7 +142,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
                     What = $"User Accepted Agreement: {agreement}",
                     Created = now,
                     SyncedAt = now,
-                    EventTypeId = (long)EventType.Id.UserAcceptedAgreement,
+                    EventTypeId = (long)ClientEventType.EulaAcknowledgement,
                     UserId = currentUser.Id,
                     ClientId = this.deviceInfoBroker.GetCurrentClientId(),
                     AppId = this.cloudApiConfiguration.App
@@ -273,8 +273,46 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
         public Task<Preset[]> GetPresetChangesSinceAsync(DateTime since) =>
             throw new NotSupportedException();
 
-        public Task SubmitReportAsync(SubmitReportRequest submitReportRequest) =>
+        public Task SubmitReportAsync(SubmitReportRequest submitReportRequest, IEnumerable<FileInfo> attachments) =>
             throw new NotSupportedException();
+
+        public Task DeleteAccountAsync() =>
+            throw new NotSupportedException();
+
+        public Task<FirmwareRelease> GetFirmwareReleaseAsync(string id) =>
+            throw new NotSupportedException();
+
+        public Task<FirmwareRelease> GetLatestFirmwareReleaseAsync(PeripheralType peripheralType) =>
+            throw new NotSupportedException();
+
+        public Task<Firmware> GetFirmwareAsync(string id) =>
+            TryCatch(async () =>
+            {
+                ValidateOnGetById(id);
+                return await this.cloudApiBroker.GetFirmwareAsync(id);
+            });
+
+        public Task<List<Firmware>> GetFirmwaresAsync(FirmwareRequest firmwareRequest) =>
+            TryCatch(async () =>
+            {
+                ValidateOnGetFirmwares(firmwareRequest);
+                return await this.cloudApiBroker.GetFirmwaresAsync(firmwareRequest.RegexPattern,
+                    firmwareRequest.Type, firmwareRequest.BoardType, firmwareRequest.DistributionType);
+            });
+
+        public Task<Document> GetModuleAsync(string id) =>
+            TryCatch(async () =>
+            {
+                ValidateOnGetById(id);
+                return await this.cloudApiBroker.GetModuleAsync(id);
+            });
+
+        public Task<List<Document>> GetModulesAsync(string nameStartsWith) =>
+            TryCatch(async () =>
+            {
+                ValidateOnGetModules(nameStartsWith);
+                return await this.cloudApiBroker.GetModulesAsync(nameStartsWith);
+            });
 
         public Task SyncCompressedPacketAsync(byte[] compressedSyncPacket) =>
             TryCatch(async () =>
