@@ -10,8 +10,12 @@ namespace CommunityToolkit.Maui
 {
     public static class AppBuilderExtensions
     {
-        /// <summary>The toolkit's pieces here are plain behaviors, converters and views; none needs a handler or service.</summary>
-        public static MauiAppBuilder UseMauiCommunityToolkit(this MauiAppBuilder builder) => builder;
+        /// <summary>The toolkit's pieces here are plain behaviors, converters and views; only the popup service is registered.</summary>
+        public static MauiAppBuilder UseMauiCommunityToolkit(this MauiAppBuilder builder)
+        {
+            Microsoft.Extensions.DependencyInjection.Extensions.ServiceCollectionDescriptorExtensions.TryAddSingleton<IPopupService, PopupService>(builder.Services);
+            return builder;
+        }
     }
 }
 

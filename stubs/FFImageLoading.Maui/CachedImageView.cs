@@ -15,15 +15,15 @@ namespace FFImageLoading.Maui
 
     public class CachedImageView : Image
     {
-        public static readonly BindableProperty CacheTypeProperty = BindableProperty.Create(nameof(CacheType), typeof(CacheType?), typeof(CachedImageView),
+        public static readonly BindableProperty CacheTypeProperty = BindableProperty.Create(nameof(CacheType), typeof(CacheType), typeof(CachedImageView), FFImageLoading.Cache.CacheType.All,
             propertyChanged: (b, _, _) => ((CachedImageView)b).ApplyCache());
 
         public static readonly BindableProperty CacheDurationProperty = BindableProperty.Create(nameof(CacheDuration), typeof(TimeSpan?), typeof(CachedImageView),
             propertyChanged: (b, _, _) => ((CachedImageView)b).ApplyCache());
 
-        public CacheType? CacheType
+        public CacheType CacheType
         {
-            get => (CacheType?)GetValue(CacheTypeProperty);
+            get => (CacheType)GetValue(CacheTypeProperty);
             set => SetValue(CacheTypeProperty, value);
         }
 
@@ -44,7 +44,7 @@ namespace FFImageLoading.Maui
         {
             if (Source is not UriImageSource uriSource)
                 return;
-            uriSource.CachingEnabled = CacheType != Cache.CacheType.None;
+            uriSource.CachingEnabled = CacheType != FFImageLoading.Cache.CacheType.None;
             if (CacheDuration is { } duration)
                 uriSource.CacheValidity = duration;
         }

@@ -60,8 +60,8 @@ public class HorizontalWrapLayout : WrapLayout
             foreach (var child in layout.Where(c => c.Visibility != Visibility.Collapsed))
             {
                 var size = child.Measure(available, double.PositiveInfinity);
-                var needed = lines.Count == 0 || lines[^1].Count == 0 ? size.Width : lineWidth + layout.HorizontalSpacing + size.Width;
-                if (lines.Count == 0 || (needed > available && lines[^1].Count > 0))
+                var needed = lines.Count == 0 ? size.Width : lineWidth + layout.HorizontalSpacing + size.Width;
+                if (lines.Count == 0 || needed > available)
                 {
                     if (lines.Count > 0) height += lineHeight + layout.VerticalSpacing;
                     lines.Add([]);

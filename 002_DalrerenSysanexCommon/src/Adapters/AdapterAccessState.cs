@@ -6,5 +6,5 @@ public enum AdapterAccessState
     /// Unknown comes first, so an unset AdapterAccessState defaults to Unknown rather than any real
     /// state.
     /// </summary>
-    Unknown, UnAvailable, Disabled, Denied, Available
+    Unknown, UnAvailable, Disabled, Denied, Available, PermissionDenied, OperatingSystemDisabled
 }

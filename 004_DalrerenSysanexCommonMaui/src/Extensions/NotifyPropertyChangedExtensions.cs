@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;

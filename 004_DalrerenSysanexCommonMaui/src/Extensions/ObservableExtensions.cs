@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Reactive.Linq;

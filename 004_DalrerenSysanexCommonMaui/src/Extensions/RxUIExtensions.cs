@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System.Reactive.Linq;
 
 namespace Dalreren.Sysanex.Common.Maui.Extensions;

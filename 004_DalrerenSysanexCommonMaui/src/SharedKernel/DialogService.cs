@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using CommunityToolkit.Maui;
 
 namespace Dalreren.Sysanex.Common.Maui.SharedKernel;
 

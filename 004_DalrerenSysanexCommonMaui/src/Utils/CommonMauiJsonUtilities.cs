@@ -7,7 +7,7 @@ using Dalreren.Sysanex.Common.Models.Services.Foundations.Authentications;
 
 namespace Dalreren.Sysanex.Common.Maui.Utils
 {
-    public class CommonMauiJsonUtilities
+    public partial class CommonMauiJsonUtilities
     {
         public static JsonSerializerOptions DefaultOptions { get; } = CreateDefaultOptions();
 

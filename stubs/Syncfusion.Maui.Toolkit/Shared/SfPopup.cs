@@ -71,7 +71,7 @@ public class SfPopup : View
     /// <summary>False: the layer under the popup stays clear.</summary>
     public bool ShowOverlayAlways { get => (bool)GetValue(ShowOverlayAlwaysProperty); set => SetValue(ShowOverlayAlwaysProperty, value); }
     public PopupOverlayMode OverlayMode { get => (PopupOverlayMode)GetValue(OverlayModeProperty); set => SetValue(OverlayModeProperty, value); }
-    /// <summary>Both: the popup takes its content's size, bounded by WidthRequest/HeightRequest when set.</summary>
+    /// <summary>Both: the popup's height follows its content (a WidthRequest set on the popup still applies); None: HeightRequest applies.</summary>
     public PopupAutoSizeMode AutoSizeMode { get => (PopupAutoSizeMode)GetValue(AutoSizeModeProperty); set => SetValue(AutoSizeModeProperty, value); }
     /// <summary>Kept for the caller; the popup opens and closes at once.</summary>
     public double AnimationDuration { get => (double)GetValue(AnimationDurationProperty); set => SetValue(AnimationDurationProperty, value); }
@@ -147,7 +147,6 @@ public class SfPopup : View
             Shadow = style.HasShadow ? new Shadow { Radius = 8, Opacity = 0.2f, Offset = new Point(0, 2) } : null,
             WidthRequest = WidthRequest,
             HeightRequest = AutoSizeMode == PopupAutoSizeMode.Both ? -1 : HeightRequest,
-            MaximumHeightRequest = HeightRequest,
             HorizontalOptions = LayoutOptions.Center,
             VerticalOptions = LayoutOptions.Center,
         };

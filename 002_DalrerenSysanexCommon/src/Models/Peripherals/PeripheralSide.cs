@@ -8,5 +8,6 @@ public enum PeripheralSide
     /// Display names are lower case, unlike the member names; Left is also the default value.
     /// </summary>
     [Display(Name = "left")]  Left  = 0,
-    [Display(Name = "right")] Right = 1
+    [Display(Name = "right")] Right = 1,
+    Unknown = 2
 }

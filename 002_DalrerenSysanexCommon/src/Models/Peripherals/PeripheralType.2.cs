@@ -11,5 +11,6 @@ public enum PeripheralType
     RheoXC,
     RheoWP,
     Navii,
-    PowerKnee
+    PowerKnee,
+    Proprioceptive, PowerHub, RheoKnee, RheoKneeXC, RheoKneeWP, RheoKneeRKA01
 }
