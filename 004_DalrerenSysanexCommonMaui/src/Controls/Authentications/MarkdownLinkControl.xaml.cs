@@ -75,7 +75,7 @@ public partial class MarkdownLinkControl : ContentView
             .UseAdvancedExtensions()
             .Build();
 
-        var doc = Markdown.Parse(text, pipeline);
+        var doc = Markdig.Markdown.Parse(text, pipeline);
 
         var formatted = new FormattedString();
 

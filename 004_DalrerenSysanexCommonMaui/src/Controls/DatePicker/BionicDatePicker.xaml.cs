@@ -241,4 +241,15 @@ public partial class BionicDatePicker
         dateFilterControl.ResetFocus();
         compareDatesFilterControl.ResetSelection();
     }
+
+    /// <summary>
+    /// Apply is enabled only when the visible control holds a complete selection: a date, or a
+    /// range with both ends.
+    /// </summary>
+    private void UpdateApplyButtonState()
+    {
+        ApplyButton.IsEnabled = Mode == DatePickerMode.SingleDate
+            ? dateFilterControl.Date.HasValue
+            : compareDatesFilterControl.SelectedDates is { StartDate: not null, EndDate: not null };
+    }
 }
