@@ -2,6 +2,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Primitives;
+using LayoutAlignment = Microsoft.Maui.Primitives.LayoutAlignment;
 using System;
 using System.Collections.Generic;
 

@@ -154,7 +154,7 @@ public abstract partial class PeripheralSettingValueControlViewModel
     // Pending is set before publishing, so value changes raised meanwhile queue instead of
     // starting a second write.
     writeState = writeState.MarkPending();
-    context.PublishSettingChanged(new(variableId, value, DisplayValue));
+    context.PublishSettingChanged(new VariableSettingChange(variableId, value, DisplayValue));
   }
 
   private void SetValueSilently(double? value)
