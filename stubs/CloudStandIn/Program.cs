@@ -90,10 +90,10 @@ api.MapPost("/Authentication/RefreshToken", (CloudAuthenticationRequest request)
 signedIn.MapGet("/Account/UserInfo", (HttpContext context) =>
 {
     var user = Caller(context)!;
-    return Results.Ok(new UserInfoWithRoles
+    return Results.Ok(new UserInfoResponse
     {
         UserId = user.UserId, Name = user.Name, Email = user.Email, Roles = [.. user.Roles],
-        Permissions = [.. user.Roles.Concat(user.Permissions ?? []).Distinct()]
+        Permissions = [.. user.Permissions ?? []]
     });
 });
 signedIn.MapGet("/Account/UnacceptedAgreements", (HttpContext context, string? agreements) =>
@@ -253,8 +253,3 @@ record DataRelease(Guid Id, PeripheralType PeripheralType, string Name, int Majo
 record CloudData(List<DataUser> Users, List<string> Agreements, List<DataTerm> Translations,
     List<DataRelease> FirmwareReleases, int FirmwareBodySize = 1024);
 
-// UserInfoResponse has no roles; the app's role check reads User.Roles, so they are sent too (and within permissions).
-sealed class UserInfoWithRoles : UserInfoResponse
-{
-    public List<string> Roles { get; set; } = new();
-}

@@ -9,4 +9,5 @@ public class UserInfoResponse
     public string Name { get; set; }
     public string Email { get; set; }
     public List<string> Permissions { get; set; } = new();
+    public List<string> Roles { get; set; } = new();
 }

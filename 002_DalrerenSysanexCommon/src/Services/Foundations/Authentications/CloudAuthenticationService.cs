@@ -170,7 +170,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Authentications
 
         /// <summary>
         /// Inserts or updates the local copy of the cloud user, keyed by the cloud user id. Email,
-        /// name and permissions are always overwritten from the response, so the cloud is the
+        /// name, permissions and roles are always overwritten from the response, so the cloud is the
         /// source for these fields.
         /// </summary>
         private async Task<User> UpsertUserAsync(UserInfoResponse userInfoResponse)
@@ -190,7 +190,8 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Authentications
                     Email = userInfoResponse.Email,
                     First = splitNameInfo[0],
                     Last = splitNameInfo.Length > 1 ? splitNameInfo[1] : string.Empty,
-                    Permissions = userInfoResponse.Permissions.ToArray()
+                    Permissions = userInfoResponse.Permissions.ToArray(),
+                    Roles = userInfoResponse.Roles.ToArray()
                 };
 
                 await this.storageBroker.InsertUserAsync(existingOrNewUser);
@@ -201,6 +202,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Authentications
                 existingOrNewUser.First = splitNameInfo[0];
                 existingOrNewUser.Last = splitNameInfo.Length > 1 ? splitNameInfo[1] : string.Empty;
                 existingOrNewUser.Permissions = userInfoResponse.Permissions.ToArray();
+                existingOrNewUser.Roles = userInfoResponse.Roles.ToArray();
 
                 await this.storageBroker.UpdateUserAsync(existingOrNewUser);
             }
