@@ -43,6 +43,8 @@ public class CommonMauiTests
         builder.UseCommonMaui(new() { App = "MiraTor", ApiBaseUrl = "http://127.0.0.1:9/", DefaultResourceManager = AppResources },
             configurator => configurator.UseDbContext(_ => new AppDbContext(options)));
         registered = builder.Services.Where(d => !before.Contains(d)).ToList();
+        using (var db = new AppDbContext(options)) // the app's seeding stores its languages (005's MauiProgram)
+            db.Add(new Language { Id = "en-US", Name = "English", NativeName = "English", TwoLetterISOLanguageName = "en" }).Context.SaveChanges();
         var app = builder.Build();
         app.Services.UseDalrerenSysanexCommon();
         return app;
@@ -60,7 +62,7 @@ public class CommonMauiTests
             catch (Exception e) { return $"{type}: {e.GetBaseException().Message}"; }
         }).OfType<string>().ToList();
         Assert.True(registered.Count > 30);
-        Assert.Empty(failures);
+        Assert.True(failures.Count == 0, string.Join("\n", failures));
     }
 
     [Fact]
@@ -113,7 +115,7 @@ public class CommonMauiTests
             network.Raise();
             Assert.Equal((false, 1), (client.IsConnectedToInternet(), changes));
             network.Access = null;
-            Assert.IsType<FailedConnectivityServiceException>(Assert.Throws<ConnectivityClientServiceException>(client.IsConnectedToInternet).InnerException);
+            Assert.IsType<FailedConnectivityServiceException>(Assert.Throws<ConnectivityClientServiceException>(() => client.IsConnectedToInternet()).InnerException);
             Assert.Throws<ConnectivityClientValidationException>(() => client.RegisterConnectivityChangedEventHandler(null!));
         }
         finally { SetConnectivity(original); }
@@ -125,8 +127,8 @@ public class CommonMauiTests
         var client = Services.GetRequiredService<IBiometricAuthenticationClient>();
         Environment.SetEnvironmentVariable("PLUGIN_FINGERPRINT_AVAILABILITY", "NoSensor");
         Assert.False(await client.VerifyBiometricAuthenticationIsAvailableAsync());
-        Assert.Equal((BiometricAuthenticationAvailability.NotAvailable, BiometricAuthenticationType.None),
-            ((await client.RetrieveBiometricAuthenticationAsync()).Response.Availability, (await client.RetrieveBiometricAuthenticationAsync()).Response.Type));
+        var device = (await client.RetrieveBiometricAuthenticationAsync()).Response;
+        Assert.Equal((BiometricAuthenticationAvailability.NotAvailable, BiometricAuthenticationType.None), (device.Availability, device.Type));
         Environment.SetEnvironmentVariable("PLUGIN_FINGERPRINT_AVAILABILITY", "Available");
         Assert.True(await client.VerifyBiometricAuthenticationIsAvailableAsync());
         foreach (var (result, authenticated) in new[] { ("Succeeded", true), ("Failed", false) })

@@ -23,6 +23,15 @@ public class OperationCollection
 
     public string Title { get; set; } = "Title here";
     public string Description { get; set; } = "Describe me";
+    /// <summary>
+    /// False when Description is already display text (a release's own description).
+    /// </summary>
+    public bool TranslateDescription { get; set; } = true;
+    /// <summary>
+    /// Shown under the title, e.g. a release date; TagTitle is a key such as "limited_release".
+    /// </summary>
+    public string MinorTitle { get; set; }
+    public string TagTitle { get; set; }
 
     public string InProgressMessage { get; set; } = "in_progress";
     public string CompletedTitle { get; set; } = "completed";

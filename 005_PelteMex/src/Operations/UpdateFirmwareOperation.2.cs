@@ -57,10 +57,10 @@ public class UpdateFirmwareOperation : Operation
         // here, before the battery is read or anything is uploaded.
         string firmwareType = this.firmware.Type switch
         {
-            Firmware.FirmwareType.HOST_APP => "HOST_MAIN_APP",
-            Firmware.FirmwareType.HOST_BOOT => "HOST_BOOTLOADER",
-            Firmware.FirmwareType.HOST_DIAGNOSTIC => "HOST_DIAGNOSTIC_APP",
-            Firmware.FirmwareType.HOST_FPGA => "HOST_FPGA",
+            Firmware.FirmwareType.MainApp => "HOST_MAIN_APP",
+            Firmware.FirmwareType.Bootloader => "HOST_BOOTLOADER",
+            Firmware.FirmwareType.DiagnosticApp => "HOST_DIAGNOSTIC_APP",
+            Firmware.FirmwareType.Fpga => "HOST_FPGA",
             _ => throw new NotSupportedException($"Unsupported firmware type: {this.firmware.Type}"),
         };
 
@@ -107,14 +107,14 @@ public class UpdateFirmwareOperation : Operation
                     // operation's weight and offset.
                     currentProgress = bulkUploadEventArgs.State switch
                     {
-                        FirmwareUploadState.OK or FirmwareUploadState.BULK_UPDATE_COMPLETE
+                        FirmwareUploadState.Completed or FirmwareUploadState.VerifiedCRC
                             => this.AdjustProgress(100),
                         _ => this.AdjustProgress(bulkUploadEventArgs.CurrentBulk, bulkUploadEventArgs.TotalBulks)
                     };
 
                     // Only the APPLYING_CHANGES state shows the applying text. Every other state
                     // shows the updating text.
-                    string message = bulkUploadEventArgs.State == FirmwareUploadState.APPLYING_CHANGES ? applyingChangesString : updatingFirmwareString;
+                    string message = bulkUploadEventArgs.State == FirmwareUploadState.VerifiedCRC ? applyingChangesString : updatingFirmwareString;
                     onProgressChanged?.Invoke(currentProgress, message);
                 },
                  (exception) =>

@@ -12,5 +12,6 @@ public enum PeripheralType
     RheoWP,
     Navii,
     PowerKnee,
-    Proprioceptive, PowerHub, RheoKnee, RheoKneeXC, RheoKneeWP, RheoKneeRKA01
+    Proprioceptive, PowerHub, RheoKnee, RheoKneeXC, RheoKneeWP, RheoKneeRKA01,
+    Wearable, RotaryKnee, Linear
 }

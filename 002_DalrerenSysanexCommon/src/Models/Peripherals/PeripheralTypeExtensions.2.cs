@@ -64,7 +64,7 @@ namespace Dalreren.Sysanex.Common.Models.Peripherals
             return PeripheralType.Unknown;
         }
 
-        public static PeripheralType FromPeripheral(Peripheral peripheral)
+        public static PeripheralType FromPeripheral(this Peripheral peripheral)
         {
             return PeripheralTypeExtensions.FromSerial(peripheral.Id);
         }

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Messaging;
 using PelteMex.Resources.Definitions;
-using PelteMex.Resources.Models.EventMessages;
 using PelteMex.Services;
 using Firmware = Dalreren.Sysanex.Common.Models.Firmware;
 

@@ -1,6 +1,5 @@
 using Dalreren.Sysanex.Common.Adapters;
 using Dalreren.Sysanex.Common.Constants;
-using Dalreren.Sysanex.Common.Internal.Exceptions;
 using Dalreren.Sysanex.Common.Models.Actions;
 using Dalreren.Sysanex.Common.Models.Peripherals;
 using Dalreren.Sysanex.Common.Models.Reports;
@@ -146,7 +145,7 @@ namespace PelteMex.Brokers.PeripheralAdapters
             return peripheralAdapter.GetVariableAsync(peripheral, variable.LongValue(), 0);
         }
 
-        public async Task<SmartReport> GetSystemVersionReportAsync(Peripheral peripheral, PeripheralAppMode appMode = PeripheralAppMode.Normal)
+        public async Task<SmartReport> GetSystemVersionReportAsync(Peripheral peripheral, PeripheralAppMode appMode = PeripheralAppMode.Main)
         {
             string version;
             PeripheralType platform = peripheral.FromPeripheral();
@@ -154,13 +153,13 @@ namespace PelteMex.Brokers.PeripheralAdapters
             // B3C_SYSTEM_VERSION.
             switch (appMode)
             {
-                case PeripheralAppMode.Normal:
+                case PeripheralAppMode.Main:
                     switch (platform)
                     {
-                        case PeripheralType.RKN:
+                        case PeripheralType.Navii:
                             version = "RKN_SYSTEM_VERSION";
                             break;
-                        case PeripheralType.PKM:
+                        case PeripheralType.PowerKnee:
                             version = "PKM_SYSTEM_VERSION";
                             break;
                         default:

@@ -1,6 +1,7 @@
 using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Converters;
 using Microsoft.Maui.Controls.Xaml;
+using Dalreren.Sysanex.Common.Brokers.Loggings;
 using Dalreren.Sysanex.Common.Maui.Extensions.Localizations;
 using PelteMex.Views.BaseControls.Banners;
 using PelteMex.Views.BaseControls.Loadings;
@@ -16,6 +17,7 @@ namespace PelteMex.Views.Pages;
 public partial class PeripheralOperationPage : ContentPage
 {
     private InputPopupControl codeInputPopup;
+    private static ILoggingBroker<PeripheralOperationPage> Logger => IPlatformApplication.Current!.Services.GetRequiredService<ILoggingBroker<PeripheralOperationPage>>();
 
     /// <summary>
     /// An async void click handler; the catch stops a popup failure from escaping as an unhandled
@@ -25,7 +27,7 @@ public partial class PeripheralOperationPage : ContentPage
     {
         try
         {
-            await codeInputPopup.Show();
+            codeInputPopup.Open();
         }
         catch (Exception ex)
         {

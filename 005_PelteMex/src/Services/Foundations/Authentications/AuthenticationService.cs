@@ -56,6 +56,9 @@ namespace PelteMex.Services.Foundations.Authentications
             activityBroker.ConfigureActivityUser(user);
         });
 
+        public void LogOut() =>
+        TryCatch(() => authenticationClient.SignOut());
+
         private async ValueTask TryCatch(
             ReturningNothingAsyncFunction returningNothingAsyncFunction,
             [CallerMemberName] string callerName = "")

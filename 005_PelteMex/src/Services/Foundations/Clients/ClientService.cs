@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Dalreren.Sysanex.Common.Clients.DeviceInfos;
-using Dalreren.Sysanex.Common.Maui.Models.Clients.CognitoIdentities.Exceptions;
-using Dalreren.Sysanex.Common.Maui.Models.Clients.CognitoIdentities.Models;
 using Dalreren.Sysanex.Common.Maui.Models.Clients.DeviceInfos.Exceptions;
 using Dalreren.Sysanex.Common.Models;
 using PelteMex.Models.Services.Foundations.Clients.Exceptions;
@@ -21,6 +19,9 @@ public class ClientService : IClientService
     {
         this.deviceInfoClient = deviceInfoClient;
     }
+
+    public ValueTask<Client> GetCurrentClientAsync() =>
+        TryCatch(async () => await this.deviceInfoClient.GetCurrentClient());
 
     private delegate ValueTask<Client> ReturningClientFunction();
 

@@ -6,6 +6,7 @@ using Dalreren.Sysanex.Common.Clients.CloudApis;
 using Dalreren.Sysanex.Common.Maui.Models.Clients.CloudApis.Exceptions;
 using Dalreren.Sysanex.Common.Models;
 using Dalreren.Sysanex.Common.Models.Peripherals;
+using Dalreren.Sysanex.Common.Models.Web;
 using PelteMex.Models.Services.Foundations.CloudApis.Exceptions;
 using Xeptions;
 
@@ -27,6 +28,22 @@ public class CloudApiService : ICloudApiService
         this.logger = logger;
         this.cloudApiClient = cloudApiClient;
     }
+
+    public Task UpdateTranslationsAsync() =>
+        TryCatch(async () => await this.cloudApiClient.UpdateTranslationsAsync());
+
+    public Task SyncDataAsync() =>
+        TryCatch(async () => await this.cloudApiClient.SyncDataAsync());
+
+    public Task<List<Firmware>> GetFirmwaresAsync(string regexPattern) =>
+        TryCatch(async () => await this.cloudApiClient.GetFirmwaresAsync(new FirmwareRequest
+        {
+            RegexPattern = regexPattern,
+            DistributionType = Firmware.FirmwareDistributionType.Production
+        }));
+
+    public Task<Firmware> GetFirmwareAsync(string firmwareId) =>
+        TryCatch(async () => await this.cloudApiClient.GetFirmwareAsync(firmwareId));
 
     public Task<FirmwareRelease> GetFirmwareReleaseAsync(string firmwareReleaseId) =>
         TryCatch(async () =>

@@ -12,6 +12,8 @@ namespace PelteMex.Services.Foundations.CloudApis
         /// </summary>
         Task<List<Firmware>> GetFirmwaresAsync(string regexPattern);
         Task<Firmware> GetFirmwareAsync(string firmwareId);
+        Task<FirmwareRelease> GetFirmwareReleaseAsync(string firmwareReleaseId);
+        Task<FirmwareRelease> GetLatestFirmwareReleaseAsync(Dalreren.Sysanex.Common.Models.Peripherals.PeripheralType peripheralType);
         Task SyncDataAsync();
         /// <summary>
         /// Returns agreement terms the user has not yet accepted.

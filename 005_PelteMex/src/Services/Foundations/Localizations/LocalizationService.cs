@@ -36,6 +36,9 @@ public class LocalizationService : ILocalizationService
                 .ConfigureAwait(false);
         });
 
+    public Language GetCurrentLanguage() =>
+        TryCatch(() => this.localizationClient.GetCurrentLanguage());
+
     public void SetCurrentLanguage(Language language) =>
         TryCatch(() =>
         {

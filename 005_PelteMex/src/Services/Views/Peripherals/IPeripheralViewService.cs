@@ -9,17 +9,18 @@ namespace PelteMex.Services.Views.Peripherals
 {
     public interface IPeripheralViewService
     {
-        ValueTask UpsertPeripheralAsync(Peripheral peripheral);
+        Task UpsertPeripheralAsync(Peripheral peripheral);
         /// <summary>
         /// Reads the battery level from the device behind the view.
         /// </summary>
-        ValueTask<int> GetBatteryLevelAsync(PeripheralView peripheralView);
-        ValueTask<FirmwareRelease> GetLatestFirmwareReleaseAsync(PeripheralView peripheralView);
-        ValueTask DisconnectPeripheralViewAsync(PeripheralView peripheralView);
+        Task<int> GetBatteryLevelAsync(PeripheralView peripheralView);
+        Task<FirmwareRelease> GetFirmwareReleaseAsync(string firmwareReleaseId);
+        Task<FirmwareRelease> GetLatestFirmwareReleaseAsync(PeripheralView peripheralView);
+        Task DisconnectPeripheralViewAsync(PeripheralView peripheralView);
         /// <summary>
         /// The progress callback receives a numeric progress value and a status message.
         /// </summary>
-        ValueTask RunOperationCollectionAsync(PeripheralView peripheralView, OperationCollection operationCollection, Action<double, string> onProgressChanged);
+        Task RunOperationCollectionAsync(PeripheralView peripheralView, OperationCollection operationCollection, Action<double, string> onProgressChanged);
         /// <summary>
         /// The up-to-date flag is passed in, so the caller decides whether the release is newer.
         /// </summary>

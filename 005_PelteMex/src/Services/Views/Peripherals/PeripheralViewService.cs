@@ -1,3 +1,4 @@
+using Dalreren.Sysanex.Common.Models;
 using Dalreren.Sysanex.Common.Models.Peripherals;
 using PelteMex.Brokers.PeripheralAdapters;
 using PelteMex.Models.Services.Views.Peripherals;

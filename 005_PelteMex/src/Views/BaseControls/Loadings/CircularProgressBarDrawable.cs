@@ -1,4 +1,5 @@
 using Microsoft.Maui.Graphics;
+using Font = Microsoft.Maui.Graphics.Font;
 
 namespace PelteMex.Views.BaseControls.Loadings;
 

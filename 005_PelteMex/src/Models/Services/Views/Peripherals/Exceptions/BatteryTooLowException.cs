@@ -10,4 +10,11 @@ public class BatteryTooLowException : Xeption
 {
     public string TranslationTerm { get; private set; }
     public int BatteryLevel { get; private set; }
+
+    public BatteryTooLowException(int batteryLevel)
+        : base(message: $"Battery level is below the minimum of {batteryLevel}%")
+    {
+        TranslationTerm = "battery_needs_to_be_at_least";
+        BatteryLevel = batteryLevel;
+    }
 }
