@@ -19,6 +19,7 @@ public sealed class Host : IPlatformApplication
     /// <summary>Creates the app as the platform does, on the UI thread, and opens its window.</summary>
     public static Host Start(Func<MauiApp> createApp, string dataFolder, Assembly app, Action<string>? print = null, Action<Host>? windowCreated = null)
     {
+        Windows.Devices.Bluetooth.Simulation.SimulatedBionicDevice.Register(); // the device the Windows BLE stand-in serves
         var host = new Host();
         host.print = line => { host.Output.Enqueue(line); print?.Invoke(line); };
         host.Ui.OnError = e => { lock (host.Errors) host.Errors.Add(e); host.print("[error] " + e.GetBaseException().Message); };

@@ -42,6 +42,14 @@ namespace Windows.Devices.Bluetooth
         public void Dispose() { }
     }
 
+    /// <summary>The host's Bluetooth radio: LE capable; its state is SimulatedPeripherals.RadioState.</summary>
+    public sealed class BluetoothAdapter
+    {
+        public bool IsLowEnergySupported => true;
+        public static IAsyncOperation<BluetoothAdapter?> GetDefaultAsync() => AsyncOperation<BluetoothAdapter?>.Run(() => new BluetoothAdapter());
+        public IAsyncOperation<Radios.Radio> GetRadioAsync() => AsyncOperation<Radios.Radio>.Run(() => new Radios.Radio(SimulatedPeripherals.RadioState));
+    }
+
     public sealed class BluetoothLEDevice : IDisposable
     {
         readonly SimulatedPeripheral sim;
@@ -113,6 +121,19 @@ namespace Windows.Devices.Bluetooth
             : new(GattCommunicationStatus.Unreachable, []);
 
         void OnLinkChanged() => sim.Events.Post(() => { if (!disposed) ConnectionStatusChanged?.Invoke(this, null); });
+    }
+}
+
+namespace Windows.Devices.Radios
+{
+    public enum RadioState { Unknown, On, Off, Disabled }
+    public enum RadioKind { Other, WiFi, MobileBroadband, Bluetooth, FM }
+
+    public sealed class Radio
+    {
+        internal Radio(RadioState state) => State = state;
+        public RadioState State { get; }
+        public RadioKind Kind => RadioKind.Bluetooth;
     }
 }
 

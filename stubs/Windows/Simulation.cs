@@ -12,6 +12,9 @@ public static class SimulatedPeripherals
     /// <summary>Raised when a registered peripheral starts (+1) or stops (-1) advertising or changes its name (0).</summary>
     internal static event Action<SimulatedPeripheral, int>? Changed;
 
+    /// <summary>State of the host's Bluetooth radio that BluetoothAdapter reports.</summary>
+    public static Radios.RadioState RadioState { get; set; } = Radios.RadioState.On;
+
     public static IReadOnlyList<SimulatedPeripheral> All { get { lock (all) return all.ToList(); } }
 
     public static SimulatedPeripheral Add(SimulatedPeripheral peripheral)

@@ -851,7 +851,7 @@ public class VariableHandler
         }
 
         //are there events registered for this variable?
-        if (variableInfo.singlesQueue.Count == 0 && variableInfo.subscriptionList.Count == 0)
+        if (variableInfo.singlesQueue.Count == 0 && variableInfo.subscriptionList.Count == 0 && variableInfo.singles.Count == 0 && variableInfo.subscriptions.Count == 0)
         {
             //no subscription, no singles, so no need to continue
             return;
@@ -874,6 +874,12 @@ public class VariableHandler
             {
                 a(variable);
             }
+
+            var args = new GetVariableEventArgs { Variable = variable };
+            var singles = variableInfo.singles.ToArray();
+            variableInfo.singles.Clear();
+            foreach (var h in singles) h(this, args);
+            foreach (var h in variableInfo.subscriptions.ToArray()) h(this, args);
         }
     }
 }

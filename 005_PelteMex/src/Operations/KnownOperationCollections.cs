@@ -20,7 +20,7 @@ public static class KnownOperationCollections
         CompletedMessage = "reboot_complete",
         Operations =
         [
-            new RebootOperation(PeripheralAppMode.MainApp, progressWeight: 100)
+            new RebootOperation(PeripheralAppMode.Main, progressWeight: 100)
         ]
     };
 
@@ -83,11 +83,11 @@ public static class KnownOperationCollections
         // at 90 and 95.
         operations.AddRange([
             new RebootOperation(
-                    PeripheralAppMode.MainApp,
+                    PeripheralAppMode.Main,
                     progressWeight: finalRebootProgressWeight,
                     progressOffset: progressOffset),
                 new RebootOperation(
-                    PeripheralAppMode.MainApp,
+                    PeripheralAppMode.Main,
                     progressWeight: finalRebootProgressWeight,
                     progressOffset: progressOffset += finalRebootProgressWeight)
         ]);

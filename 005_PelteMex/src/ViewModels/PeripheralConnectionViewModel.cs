@@ -85,8 +85,8 @@ namespace PelteMex.ViewModels
         public Task FindPeripheralAsync()
         {
             using (activityBroker.StartActivity(
-                activitySourceKey: nameof(PeripheralConnectionViewModel),
-                activityName: nameof(FindPeripheralAsync)))
+                serviceName: nameof(PeripheralConnectionViewModel),
+                methodName: nameof(FindPeripheralAsync)))
             {
             //Remove HF to test for entering just serial number
             SerialNumber = SerialNumber.Replace("HF", "");
@@ -151,8 +151,8 @@ namespace PelteMex.ViewModels
             return MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 using var activity = activityBroker.StartActivity(
-                    activitySourceKey: nameof(PeripheralConnectionViewModel),
-                    activityName: nameof(CompleteScanAsync));
+                    serviceName: nameof(PeripheralConnectionViewModel),
+                    methodName: nameof(CompleteScanAsync));
 
                 // No device was reported during the scan. The test is failed, scanning is stopped
                 // and the UI is released before returning, because the shared cleanup at the end

@@ -128,7 +128,7 @@ public partial class PeripheralOperationViewModel : ObservableObject
         var firmware = Dalreren.Sysanex.Common.Models.Firmware.FromName(firmwareRevision);
         // Only app firmware carries the user-facing version. Other modes update just the revision
         // and AppInfo.
-        if (firmware.Type == Dalreren.Sysanex.Common.Models.Firmware.FirmwareType.App)
+        if (firmware.Type == Dalreren.Sysanex.Common.Models.Firmware.FirmwareType.MainApp)
         {
             DiscoveredPeripheralView!.FirmwareVersion = firmware.VersionString;
         }
@@ -175,7 +175,7 @@ public partial class PeripheralOperationViewModel : ObservableObject
         // Update operations are offered only in OSS or Unknown mode. Limited releases come first
         // and the latest release is last, flagged true. Any mode other than OSS also gets a reboot
         // into OSS.
-        if (currentPeripheralMode is PeripheralAppMode.OSS or PeripheralAppMode.Unknown)
+        if (currentPeripheralMode is PeripheralAppMode.Main or PeripheralAppMode.Unknown)
         {
             foreach (var otherAvailableFirmwareRelease in otherAvailableFirmwareReleases)
             {
@@ -184,9 +184,9 @@ public partial class PeripheralOperationViewModel : ObservableObject
             PeripheralOperations.Add(peripheralViewService.GetUpdateFirmwareOperationView(DiscoveredPeripheralView, latestFirmwareRelease!, true));
         }
 
-        if (currentPeripheralMode != PeripheralAppMode.OSS)
+        if (currentPeripheralMode != PeripheralAppMode.Main)
         {
-            PeripheralOperations.Add(peripheralViewService.GetRebootOperationView(PeripheralAppMode.OSS));
+            PeripheralOperations.Add(peripheralViewService.GetRebootOperationView(PeripheralAppMode.Main));
         }
 
         SkipOperationAndValidation = false;
@@ -203,7 +203,7 @@ public partial class PeripheralOperationViewModel : ObservableObject
 
         // Low battery only blocks in OSS mode, so the reboot stays usable elsewhere. Only
         // validatable operations are disabled, and they stay listed.
-        if ((BatteryTooLow && currentPeripheralMode == PeripheralAppMode.OSS) ||
+        if ((BatteryTooLow && currentPeripheralMode == PeripheralAppMode.Main) ||
             FirmwareVersionNotSupported)
         {
             foreach (var operation in PeripheralOperations.Where(op => op.Validatable))

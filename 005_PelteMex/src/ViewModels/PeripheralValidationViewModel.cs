@@ -78,8 +78,8 @@ public partial class PeripheralValidationViewModel : ObservableObject
     public async Task ValidateOperationAsync()
     {
         using var activity = this.activityBroker.StartActivity(
-            activitySource: nameof(PeripheralConnectionViewModel),
-            name: nameof(this.ValidateOperationAsync)
+            serviceName: nameof(PeripheralConnectionViewModel),
+            methodName: nameof(this.ValidateOperationAsync)
         );
 
         FieldUpdateTestGroup.Instance.StartTest(FieldUpdateTestGroup.Instance.VerifyPeripheralTest, discoveredPeripheralView.Id);
@@ -104,7 +104,7 @@ public partial class PeripheralValidationViewModel : ObservableObject
             await Task.Delay(2000);
 
             // ðŸš© Check that the peripheral's firmware is up-to-date
-            var report = await this.peripheralAdapterBroker.GetSystemVersionReportAsync(peripheral, PeripheralAppMode.Operation);
+            var report = await this.peripheralAdapterBroker.GetSystemVersionReportAsync(peripheral, PeripheralAppMode.Main);
 
             var latestMainApp = Firmware.FromName(report.ReportData.GetValueOrDefault("MainAppVersion")?.ToString());
             var latestBootloader = Firmware.FromName(report.ReportData.GetValueOrDefault("BootloaderVersion")?.ToString());
@@ -136,7 +136,7 @@ public partial class PeripheralValidationViewModel : ObservableObject
 
             // The readOnly flag chooses which variable names are compared against the snapshot
             // taken when connecting.
-            var variablesToCheck = peripheralType.VariablesToCheck(readOnly: true);
+            var variablesToCheck = peripheralType.VariablesToCheck(validationStep: true);
             ValidationProgress = 50;
             var variableTypes = this.storageBroker.SelectAllVariableTypes()
                 .Where(vt => variablesToCheck.Contains(vt.Name))

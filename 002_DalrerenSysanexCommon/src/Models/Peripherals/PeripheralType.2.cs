@@ -13,5 +13,5 @@ public enum PeripheralType
     Navii,
     PowerKnee,
     Proprioceptive, PowerHub, RheoKnee, RheoKneeXC, RheoKneeWP, RheoKneeRKA01,
-    Wearable, RotaryKnee, Linear
+    Wearable, RotaryKnee, Linear, PowerAnkle, WalkActive
 }

@@ -9,6 +9,7 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Devices.Bluetooth;
 using Windows.Devices.Bluetooth.GenericAttributeProfile;
 using Windows.Devices.Enumeration;
+using Windows.Devices.Radios;
 using Windows.Security.Cryptography;
 using Windows.Storage.Streams;
 using IAdapter = Dalreren.Sysanex.Common.Adapters.IPeripheralAdapter;
@@ -160,6 +161,17 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
         private async Task InternalConnectAsync(Peripheral peripheral, CancellationToken cancellationToken = default)
         {
             var deviceInfo = TryGetWinDeviceInfo(peripheral.Id) ?? throw new Exception("Peripheral not found in dictionary");
+            deviceInfo.BluetoothLeDevice ??= await BluetoothLEDevice.FromIdAsync(deviceInfo.DeviceInformation.Id);
+            if (deviceInfo.BluetoothLeDevice is not null && !deviceInfo.DeviceInformation.Pairing.IsPaired)
+            {
+                PassKey = peripheral.PinCode ?? string.Empty;
+                var customPairing = deviceInfo.DeviceInformation.Pairing.Custom;
+                customPairing.PairingRequested += Custom_PairingRequested;
+                var pairingResult = await customPairing.PairAsync(DevicePairingKinds.ProvidePin);
+                customPairing.PairingRequested -= Custom_PairingRequested;
+                if (pairingResult.Status is not (DevicePairingResultStatus.Paired or DevicePairingResultStatus.AlreadyPaired))
+                    throw new Exception($"Unable to pair {pairingResult.Status}");
+            }
             if (deviceInfo.BatteryService == null || deviceInfo.SysaNexervice == null)
             {
                 if (deviceInfo.BluetoothLeDevice is null)
@@ -260,14 +272,19 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
             logger.LogDebug($"InvokeVariableProcessed {peripheral.Id} {variable.VariableType.Name} {variable.NumValue}");
         }
 
-        public ValueTask<AdapterAccessState> RequestAccessAsync()
+        private AdapterAccessState accessState = AdapterAccessState.Unknown;
+
+        public async ValueTask<AdapterAccessState> RequestAccessAsync()
         {
-            throw new NotImplementedException();
+            var adapter = await BluetoothAdapter.GetDefaultAsync();
+            var radio = adapter is { IsLowEnergySupported: true } ? await adapter.GetRadioAsync() : null;
+            return accessState = radio is null ? AdapterAccessState.UnAvailable
+                : radio.State == RadioState.On ? AdapterAccessState.Available : AdapterAccessState.Disabled;
         }
 
         public AdapterAccessState GetAdapterAccessState()
         {
-            throw new NotImplementedException();
+            return accessState;
         }
 
         public async Task<int> ReadBatteryForPeripheralByIdAsync(string peripheralId, CancellationToken cancellationToken = default)

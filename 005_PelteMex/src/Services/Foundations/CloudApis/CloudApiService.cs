@@ -39,7 +39,7 @@ public class CloudApiService : ICloudApiService
         TryCatch(async () => await this.cloudApiClient.GetFirmwaresAsync(new FirmwareRequest
         {
             RegexPattern = regexPattern,
-            DistributionType = Firmware.FirmwareDistributionType.Production
+            DistributionType = Firmware.FirmwareDistributionType.Release
         }));
 
     public Task<Firmware> GetFirmwareAsync(string firmwareId) =>

@@ -28,7 +28,7 @@ public class LocalizationService : ILocalizationService
     /// awaited.
     /// </summary>
     public Task<List<Language>> GetSupportedLanguagesAsync() =>
-        TryCatch(async () =>
+        TryCatch<List<Language>>(async () =>
         {
             return await this.storageBroker.SelectAllLanguages()
                 .OrderBy(l => l.NativeName)

@@ -56,10 +56,10 @@ public class PeripheralViewService : IPeripheralViewService
 
         return peripheralType switch
         {
-            PeripheralType.UNKNOWN
-            or PeripheralType.PROPRIO_FOOT
-            or PeripheralType.POWER_ANKLE
-            or PeripheralType.WALK_ACTIVE
+            PeripheralType.Unknown
+            or PeripheralType.Proprio
+            or PeripheralType.PowerAnkle
+            or PeripheralType.WalkActive
                 => null,
             _ => await this.cloudApiService.GetLatestFirmwareReleaseAsync(peripheralType)
         };
@@ -140,7 +140,7 @@ public class PeripheralViewService : IPeripheralViewService
     {
         var operationCollection = (peripheralAppMode) switch
         {
-            PeripheralAppMode.MAIN_APP => KnownOperationCollections.RebootToMainCollection(),
+            PeripheralAppMode.Main => KnownOperationCollections.RebootToMainCollection(),
             _ => throw new ArgumentException($"Invalid reboot mode: {peripheralAppMode}"),
         };
 
