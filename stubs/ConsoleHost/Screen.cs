@@ -35,6 +35,7 @@ public sealed class Screen(Window window)
     {
         taps.Clear(); fields.Clear(); checks.Clear(); text = new StringBuilder();
         var page = CurrentPage;
+        if (window.TitleBar is TitleBar { Title: { Length: > 0 } title }) Line($"[window: {title}]");
         Line($"== {page?.GetType().Name}{(string.IsNullOrEmpty(page?.Title) ? "" : ": " + page.Title)} ==");
         if (page != null) Walk(page, 0);
         foreach (var overlay in Overlays) Walk(overlay, 1);
