@@ -98,7 +98,9 @@ public sealed class Host : IPlatformApplication
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
             if (line.Trim().Length == 0) continue;
-            if (!Do(line)) Console.WriteLine("? nothing to " + line);
+            // "wait TEXT": the screen is shown once it has settled; work that pauses longer goes on unseen until TEXT shows.
+            if (line.Trim().StartsWith("wait ")) { if (!WaitFor(line.Trim()[5..], 120000).Contains(line.Trim()[5..], StringComparison.OrdinalIgnoreCase)) Console.WriteLine("? not shown: " + line); }
+            else if (!Do(line)) Console.WriteLine("? nothing to " + line);
             Console.WriteLine(Settle());
         }
         if (closing != null) Ui.Run(closing);

@@ -17,6 +17,7 @@ public sealed class Screen(Window window)
     StringBuilder text = new();
     string? pendingCheckName;
     Action? pendingCheck;
+    Element? skip;
 
     public Page? CurrentPage
     {
@@ -37,7 +38,9 @@ public sealed class Screen(Window window)
         var page = CurrentPage;
         if (window.TitleBar is TitleBar { Title: { Length: > 0 } title }) Line($"[window: {title}]");
         Line($"== {page?.GetType().Name}{(string.IsNullOrEmpty(page?.Title) ? "" : ": " + page.Title)} ==");
+        if (page != null && Shell.GetTitleView(page) is View titleView) { Walk(titleView, 1); skip = titleView; } // the title bar, above the page
         if (page != null) Walk(page, 0);
+        skip = null;
         foreach (var overlay in Overlays) Walk(overlay, 1);
         return text.ToString();
     }
@@ -49,7 +52,7 @@ public sealed class Screen(Window window)
 
     void Walk(Element element, int depth)
     {
-        if (element is VisualElement { IsVisible: false }) return;
+        if (element is VisualElement { IsVisible: false } || element == skip) return;
         var tap = element is View view ? TapOf(view) : null;
         switch (element)
         {
@@ -83,14 +86,18 @@ public sealed class Screen(Window window)
                 pendingCheck = () => toggle.IsToggled = !toggle.IsToggled;
                 pendingCheckName = null;
                 return;
+            case GraphicsView graphics when graphics.GetType().GetProperty("Progress")?.GetValue(graphics) is double progress:
+                Line($"({progress:0}%)", depth);
+                return;
             case Picker picker:
                 Line($"<{picker.Title}: {picker.SelectedItem}>", depth);
                 return;
             case ItemsView items:
-                WalkItems(items, items.ItemsSource, items.ItemTemplate, depth, item => (items as SelectableItemsView)?.SetValue(SelectableItemsView.SelectedItemProperty, item));
+                WalkItems(items, items.ItemsSource, items.ItemTemplate, depth, item => (items as SelectableItemsView)?.SetValue(SelectableItemsView.SelectedItemProperty, item),
+                    item => items is SelectableItemsView s && (Equals(s.SelectedItem, item) || s.SelectedItems?.Contains(item) == true));
                 return;
             case ListView list:
-                WalkItems(list, list.ItemsSource, list.ItemTemplate, depth, item => { list.SelectedItem = item; ((IListViewController)list).NotifyRowTapped(0, 0, null); });
+                WalkItems(list, list.ItemsSource, list.ItemTemplate, depth, item => { list.SelectedItem = item; ((IListViewController)list).NotifyRowTapped(0, 0, null); }, item => Equals(list.SelectedItem, item));
                 return;
         }
         int start = taps.Count, startText = text.Length;
@@ -112,7 +119,7 @@ public sealed class Screen(Window window)
         pendingCheck = null;
     }
 
-    void WalkItems(View owner, IEnumerable? source, DataTemplate? template, int depth, Action<object> select)
+    void WalkItems(View owner, IEnumerable? source, DataTemplate? template, int depth, Action<object> select, Func<object, bool> selected)
     {
         if (source == null) return;
         foreach (var item in source)
@@ -123,7 +130,7 @@ public sealed class Screen(Window window)
             Walk(view, depth + 1);
             var itemText = text.ToString(startText, text.Length - startText).Replace("\n", " ").Trim(' ', '-', '\r');
             text.Length = startText;
-            Line("- " + string.Join(" | ", itemText.Split("  ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)), depth);
+            Line("- " + string.Join(" | ", itemText.Split("  ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) + (selected(item) ? " (selected)" : ""), depth);
             foreach (var part in itemText.Split("  ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                 taps.Add((part, () => select(item)));
         }

@@ -67,9 +67,9 @@ public sealed class App : Session
     public string DataFolder { get; }
 
     public App(Cloud cloud, string? dataFolder = null, IDictionary<string, string>? environment = null)
-        : this(cloud, dataFolder ?? Directory.CreateTempSubdirectory("bionic").FullName, environment) { }
+        : this(dataFolder ?? Directory.CreateTempSubdirectory("bionic").FullName, cloud, environment) { }
 
-    App(Cloud cloud, string dataFolder, IDictionary<string, string>? environment)
+    App(string dataFolder, Cloud cloud, IDictionary<string, string>? environment)
         : base("PelteMex.Host", [dataFolder], new Dictionary<string, string>(environment ?? new Dictionary<string, string>()) { ["PREFERENCE_CloudUrl"] = cloud.Url, ["XDG_DATA_HOME"] = dataFolder })
         => DataFolder = dataFolder;
 

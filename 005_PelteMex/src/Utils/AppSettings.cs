@@ -19,7 +19,7 @@ public class AppSettings
 {
     public static string AppName { get; } = "Bionic Connect";
     public static string AppFullName { get; } = $"{AppName} {Version}";
-    public static string BaseFolder => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Dalreren\" + AppName;
+    public static string BaseFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Dalreren", AppName);
     public static string DataBaseFolder { get; } = Path.Combine(BaseFolder, "Db");
     public static string LogFolder { get; } = Path.Combine(BaseFolder, "Logs");
     /// <summary>
