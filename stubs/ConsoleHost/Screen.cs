@@ -17,6 +17,7 @@ public sealed class Screen(Window window)
     StringBuilder text = new();
     string? pendingCheckName;
     Action? pendingCheck;
+    InputView? focused;
     Element? skip;
 
     public Page? CurrentPage
@@ -66,20 +67,25 @@ public sealed class Screen(Window window)
                 break;
             case Button button:
                 Line(button.IsEnabled ? $"[{button.Text}]" : $"[{button.Text}] (disabled)", depth);
-                if (button.IsEnabled) taps.Add((button.Text ?? "", ((IButtonController)button).SendClicked));
+                if (button.IsEnabled) taps.Add((button.Text ?? "", () => { Focus(null); ((IButtonController)button).SendClicked(); })); // a click takes the focus
                 return;
             case InputView input:
                 var name = input is Entry { Placeholder: { Length: > 0 } p } ? p : input is Editor { Placeholder: { Length: > 0 } q } ? q : input.AutomationId ?? input.StyleId ?? "";
                 var shown = input is Entry { IsPassword: true } && !string.IsNullOrEmpty(input.Text) ? new string('*', input.Text.Length) : input.Text;
                 Line($"<{name}: {shown}>", depth);
-                fields.Add((name, value => input.Text = value));
-                foreach (var alias in new[] { input.AutomationId, input.StyleId }) if (!string.IsNullOrEmpty(alias)) fields.Add((alias, value => input.Text = value));
+                fields.Add((name, value => { Focus(input); input.Text = value; }));
+                foreach (var alias in new[] { input.AutomationId, input.StyleId }) if (!string.IsNullOrEmpty(alias)) fields.Add((alias, value => { Focus(input); input.Text = value; }));
                 return;
             case CheckBox box:
                 Line(box.IsChecked ? "[x]" : "[ ]", depth);
                 pendingCheck = () => box.IsChecked = !box.IsChecked;
                 pendingCheckName = box.AutomationId ?? box.StyleId;
                 if (pendingCheckName != null) checks.Add((pendingCheckName, pendingCheck));
+                return;
+            case GraphicsView drawn when drawn.GetType().GetProperty("IsChecked") is { PropertyType: var type } isChecked && type == typeof(bool):
+                Line((bool)isChecked.GetValue(drawn)! ? "[x]" : "[ ]", depth); // a drawn checkbox
+                pendingCheck = () => isChecked.SetValue(drawn, !(bool)isChecked.GetValue(drawn)!);
+                pendingCheckName = null;
                 return;
             case Switch toggle:
                 Line(toggle.IsToggled ? "(on)" : "(off)", depth);
@@ -164,6 +170,14 @@ public sealed class Screen(Window window)
     static T? Find<T>(List<(string Name, T Value)> list, string name) where T : class =>
         list.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase)).Value
         ?? list.FirstOrDefault(x => x.Name.Contains(name, StringComparison.OrdinalIgnoreCase)).Value;
+
+    /// <summary>Moves the focus as typing into a field or clicking a button does: the field that had it raises Unfocused.</summary>
+    void Focus(InputView? input)
+    {
+        if (focused == input) return;
+        if (focused != null) ((IView)focused).IsFocused = false;
+        if ((focused = input) != null) ((IView)input!).IsFocused = true;
+    }
 
     public bool Tap(string name) { var act = Find(taps, name); act?.Invoke(); return act != null; }
     public bool Check(string name) { var act = Find(checks, name); act?.Invoke(); return act != null; }
