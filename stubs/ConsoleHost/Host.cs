@@ -90,19 +90,28 @@ public sealed class Host : IPlatformApplication
 
     static bool Do(Action action) { action(); return true; }
 
-    /// <summary>Reads commands from standard input until "quit" or its end, showing the page after each.</summary>
+    /// <summary>Reads commands from standard input until "quit" or its end, showing the page after each, and again
+    /// whenever it changes and settles between commands (work that pauses, then goes on).</summary>
     public void RunConsole(Action? closing = null)
     {
-        Console.WriteLine(Settle());
+        var gate = new object();
+        var running = true;
+        var shown = Settle();
+        Console.WriteLine(shown);
+        new Thread(() => { while (running) { Thread.Sleep(300); lock (gate) if (running && Show() != shown) Console.WriteLine(shown = Settle()); } }) { IsBackground = true }.Start();
         string? line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
             if (line.Trim().Length == 0) continue;
-            // "wait TEXT": the screen is shown once it has settled; work that pauses longer goes on unseen until TEXT shows.
-            if (line.Trim().StartsWith("wait ")) { if (!WaitFor(line.Trim()[5..], 120000).Contains(line.Trim()[5..], StringComparison.OrdinalIgnoreCase)) Console.WriteLine("? not shown: " + line); }
-            else if (!Do(line)) Console.WriteLine("? nothing to " + line);
-            Console.WriteLine(Settle());
+            lock (gate)
+            {
+                // "wait TEXT": waits until the screen shows TEXT.
+                if (line.Trim().StartsWith("wait ")) { if (!WaitFor(line.Trim()[5..], 120000).Contains(line.Trim()[5..], StringComparison.OrdinalIgnoreCase)) Console.WriteLine("? not shown: " + line); }
+                else if (!Do(line)) Console.WriteLine("? nothing to " + line);
+                Console.WriteLine(shown = Settle());
+            }
         }
+        lock (gate) running = false;
         if (closing != null) Ui.Run(closing);
         Settle();
     }
