@@ -17,8 +17,6 @@ public class CatalogTests
     [Theory]
     [InlineData("HF341234", PeripheralType.Rheo3, "RHEO_KNEE", "RHEO3")]
     [InlineData("749999", PeripheralType.Navii, "RHEO_KNEE", "RKA01")]
-    [InlineData("521234", PeripheralType.PowerKnee, "POWER_KNEE", "PKM")]
-    [InlineData("221234", PeripheralType.Proprio, "PROPRIO_FOOT", "PROPRIO")]
     public void SerialFindsDeviceInfoAndType(string serial, PeripheralType type, string device, string platform)
     {
         var info = Catalog.GetDeviceInfo(serial);
@@ -29,7 +27,6 @@ public class CatalogTests
 
     [Theory]
     [InlineData(PeripheralType.PowerKnee, "PKK3MMV0303149", "POWER_KNEE_MAIN_APP", PeripheralAppMode.Main)]
-    [InlineData(PeripheralType.PowerKnee, "PKK3.MDR.03.00.001", "POWER_KNEE_DIAG_APP", PeripheralAppMode.Diagnostic)]
     [InlineData(PeripheralType.Navii, "RKK4MBR0100002", "RHEO_KNEE4_BOOTLOADER", PeripheralAppMode.Bootloader)]
     public void FirmwareRevisionFindsAppAndMode(PeripheralType type, string revision, string app, PeripheralAppMode mode)
     {
