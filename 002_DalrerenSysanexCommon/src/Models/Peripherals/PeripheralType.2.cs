@@ -12,6 +12,6 @@ public enum PeripheralType
     RheoWP,
     Navii,
     PowerKnee,
-    Proprioceptive, PowerHub, RheoKnee, RheoKneeXC, RheoKneeWP, RheoKneeRKA01,
+    Proprioceptive, PowerHub,
     Wearable, RotaryKnee, Linear, PowerAnkle, WalkActive
 }

@@ -39,17 +39,17 @@ public static class PeripheralExtensions
     /// <returns>The corresponding PeripheralType.</returns>
     internal static PeripheralType MapToRheoPeripheralType(this Common.Models.Peripherals.Peripheral peripheral)
     {
-        // The model match ignores case; for example "xc" gives RheoKneeXC. A null or unlisted
-        // model still gives the generic RheoKnee, never Unknown.
+        // The model match ignores case; for example "xc" gives RheoXC. A null or unlisted
+        // model still gives the generic Rheo3, never Unknown.
         return peripheral.Model switch
         {
             // Rheo Knee
-            not null when peripheral.Model.Equals("XC", StringComparison.OrdinalIgnoreCase) => PeripheralType.RheoKneeXC,
-            not null when peripheral.Model.Equals("WP", StringComparison.OrdinalIgnoreCase) => PeripheralType.RheoKneeWP,
-            not null when peripheral.Model.Equals("RKA01", StringComparison.OrdinalIgnoreCase) => PeripheralType.RheoKneeRKA01,
+            not null when peripheral.Model.Equals("XC", StringComparison.OrdinalIgnoreCase) => PeripheralType.RheoXC,
+            not null when peripheral.Model.Equals("WP", StringComparison.OrdinalIgnoreCase) => PeripheralType.RheoWP,
+            not null when peripheral.Model.Equals("RKA01", StringComparison.OrdinalIgnoreCase) => PeripheralType.Navii,
 
             // Other knee models
-            _ => PeripheralType.RheoKnee
+            _ => PeripheralType.Rheo3
         };
     }
 }
