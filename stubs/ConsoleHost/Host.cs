@@ -106,7 +106,7 @@ public sealed class Host : IPlatformApplication
             lock (gate)
             {
                 // "wait TEXT": waits until the screen shows TEXT.
-                if (line.Trim().StartsWith("wait ")) { if (!WaitFor(line.Trim()[5..], 120000).Contains(line.Trim()[5..], StringComparison.OrdinalIgnoreCase)) Console.WriteLine("? not shown: " + line); }
+                if (line.Trim() is var command && command.StartsWith("wait ")) { if (!WaitFor(command[5..], 120000).Contains(command[5..], StringComparison.OrdinalIgnoreCase)) Console.WriteLine("? not shown: " + line); }
                 else if (!Do(line)) Console.WriteLine("? nothing to " + line);
                 Console.WriteLine(shown = Settle());
             }

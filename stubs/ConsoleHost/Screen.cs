@@ -15,7 +15,6 @@ public sealed class Screen(Window window)
     readonly List<(string Name, Action Toggle)> checks = new();
     readonly ConditionalWeakTable<object, View> itemViews = new();
     StringBuilder text = new();
-    string? pendingCheckName;
     Action? pendingCheck;
     InputView? focused;
     Element? skip;
@@ -42,12 +41,8 @@ public sealed class Screen(Window window)
         if (page != null && Shell.GetTitleView(page) is View titleView) { Walk(titleView, 1); skip = titleView; } // the title bar, above the page
         if (page != null) Walk(page, 0);
         skip = null;
-        foreach (var overlay in Overlays) Walk(overlay, 1);
         return text.ToString();
     }
-
-    /// <summary>Views shown over the page (popups), registered by the stand-ins that open them.</summary>
-    public static readonly List<Element> Overlays = new();
 
     void Line(string line, int depth = 0) => text.Append(new string(' ', depth * 2)).AppendLine(line);
 
@@ -79,18 +74,15 @@ public sealed class Screen(Window window)
             case CheckBox box:
                 Line(box.IsChecked ? "[x]" : "[ ]", depth);
                 pendingCheck = () => box.IsChecked = !box.IsChecked;
-                pendingCheckName = box.AutomationId ?? box.StyleId;
-                if (pendingCheckName != null) checks.Add((pendingCheckName, pendingCheck));
+                if ((box.AutomationId ?? box.StyleId) is { } checkName) checks.Add((checkName, pendingCheck));
                 return;
             case GraphicsView drawn when drawn.GetType().GetProperty("IsChecked") is { PropertyType: var type } isChecked && type == typeof(bool):
                 Line((bool)isChecked.GetValue(drawn)! ? "[x]" : "[ ]", depth); // a drawn checkbox
                 pendingCheck = () => isChecked.SetValue(drawn, !(bool)isChecked.GetValue(drawn)!);
-                pendingCheckName = null;
                 return;
             case Switch toggle:
                 Line(toggle.IsToggled ? "(on)" : "(off)", depth);
                 pendingCheck = () => toggle.IsToggled = !toggle.IsToggled;
-                pendingCheckName = null;
                 return;
             case GraphicsView graphics when graphics.GetType().GetProperty("Progress")?.GetValue(graphics) is double progress:
                 Line($"({progress:0}%)", depth);
@@ -106,7 +98,7 @@ public sealed class Screen(Window window)
                 WalkItems(list, list.ItemsSource, list.ItemTemplate, depth, item => { list.SelectedItem = item; ((IListViewController)list).NotifyRowTapped(0, 0, null); }, item => Equals(list.SelectedItem, item));
                 return;
         }
-        int start = taps.Count, startText = text.Length;
+        int startText = text.Length;
         if (element is IVisualTreeElement tree)
             foreach (var child in tree.GetVisualChildren().OfType<Element>()) Walk(child, element is Layout or ContentView ? depth : depth + 1);
         if (tap != null)
@@ -131,13 +123,14 @@ public sealed class Screen(Window window)
         foreach (var item in source)
         {
             var view = itemViews.GetValue(item, _ => Create(owner, template, item));
-            int start = taps.Count, startText = text.Length;
+            int startText = text.Length;
             Line("- ", depth);
             Walk(view, depth + 1);
-            var itemText = text.ToString(startText, text.Length - startText).Replace("\n", " ").Trim(' ', '-', '\r');
+            var parts = text.ToString(startText, text.Length - startText).Replace("\n", " ").Trim(' ', '-', '\r')
+                .Split("  ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             text.Length = startText;
-            Line("- " + string.Join(" | ", itemText.Split("  ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) + (selected(item) ? " (selected)" : ""), depth);
-            foreach (var part in itemText.Split("  ", StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+            Line("- " + string.Join(" | ", parts) + (selected(item) ? " (selected)" : ""), depth);
+            foreach (var part in parts)
                 taps.Add((part, () => select(item)));
         }
     }
