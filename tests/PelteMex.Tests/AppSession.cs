@@ -75,4 +75,30 @@ public sealed class App : Session
 
     /// <summary>Types a command and waits for the screen that follows it to show the pattern.</summary>
     public string Do(string command, string expect, int seconds = 60) { Send(command); return WaitFor(expect, seconds); }
+
+    /// <summary>A first start, signed in as admin (no pending agreements): the device type selection.</summary>
+    public static App SignedIn(Cloud cloud, Dictionary<string, string>? device = null)
+    {
+        var app = new App(cloud, environment: device);
+        app.WaitFor("== InitialSelectLanguagePage ==");
+        app.Do("tap Skip", "== ApplicationStartupPage ==");
+        app.Do("tap Log in", "== AuthenticationPage ==");
+        app.Send("type EmailInputEntry admin@example.com");
+        app.Send("type PasswordInputEntry Admin-1");
+        app.Do("tap Log in", "== PeripheralTypeSelectionPage ==");
+        return app;
+    }
+
+    /// <summary>From the type selection to the operation page with the device found.</summary>
+    public void FindDevice(string type, string serial, string firmware)
+    {
+        Do($"tap {type}", @"\(selected\)");
+        Do("tap Next", "== InitialAssistantPage ==");
+        Do("tap Start", "== PeripheralConnectionPage ==");
+        Send($"type serialNumberInput {serial}");
+        Send("type pinCodeInput 123456");
+        Send("tap Find your device");
+        Do($"wait {firmware}", $@"Firmware\s+{firmware}\s+\[Back\]\s+\[Next\]\n");
+        Do("tap Next", "== PeripheralOperationPage ==");
+    }
 }

@@ -21,9 +21,9 @@ public class CloudJobsTests
     /// <summary>The button is shown enabled.</summary>
     static string Enabled(string button) => $@"\[{button}\](?! \(disabled)";
 
-    static App LoginPage(Cloud cloud, string? dataFolder = null, IDictionary<string, string>? environment = null)
+    static App LoginPage(Cloud cloud, string? dataFolder = null)
     {
-        var app = new App(cloud, dataFolder, environment);
+        var app = new App(cloud, dataFolder);
         if (dataFolder is null)
         {
             app.WaitFor("== InitialSelectLanguagePage ==");
@@ -148,19 +148,8 @@ public class CloudJobsTests
     {
         using var cloud = new Cloud();
         // The device already runs the latest release (Rheo Knee 1.2), so the operation step goes straight to completion.
-        using var app = LoginPage(cloud, environment: new Dictionary<string, string> { ["BIONIC_DEVICE_MAIN_APP"] = "RKK4MMR0102000" });
-        app.Send("type Email admin@example.com");
-        app.Send("type Password Admin-1");
-        app.Send("tap Log in");
-        Await(app, "== PeripheralTypeSelectionPage ==");
-        app.Do("tap Rheo Knee", Enabled("Next"));
-        app.Do("tap Next", "== InitialAssistantPage ==");
-        app.Do("tap Start", "== PeripheralConnectionPage ==");
-        app.Send("type serialNumberInput 351234");
-        app.Send("type pinCodeInput 123456");
-        app.Send("tap Find your device");
-        Await(app, On("PeripheralConnectionPage", @"351234[^=]*" + Enabled("Next")));
-        app.Send("tap Next");
+        using var app = App.SignedIn(cloud, new() { ["BIONIC_DEVICE_MAIN_APP"] = "RKK4MMR0102000" });
+        app.FindDevice("Rheo Knee®", "351234", "01.02.000");
         Await(app, On("PeripheralOperationPage", @"Firmware is already up to date[^=]*" + Enabled("Next")));
         Assert.Null(Packets(cloud, "admin@example.com").Single()["packet"]!["testSuiteResults"]?.AsArray().FirstOrDefault());
         app.Send("tap Next");

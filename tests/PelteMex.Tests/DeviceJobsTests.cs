@@ -8,31 +8,6 @@ namespace PelteMex.Tests;
 /// <summary>Issue 10: device type, finding, updating and validating the simulated device, driven as a user does.</summary>
 public class DeviceJobsTests
 {
-    static App SignedIn(Cloud cloud, Dictionary<string, string>? device = null)
-    {
-        var app = new App(cloud, environment: device);
-        app.WaitFor("== InitialSelectLanguagePage ==");
-        app.Do("tap Skip", "== ApplicationStartupPage ==");
-        app.Do("tap Log in", "== AuthenticationPage ==");
-        app.Send("type EmailInputEntry admin@example.com");
-        app.Send("type PasswordInputEntry Admin-1");
-        app.Do("tap Log in", "== PeripheralTypeSelectionPage ==");
-        return app;
-    }
-
-    /// <summary>From the type selection to the operation page with the device found.</summary>
-    static void FindDevice(App app, string type, string serial, string firmware)
-    {
-        app.Do($"tap {type}", @"\(selected\)");
-        app.Do("tap Next", "== InitialAssistantPage ==");
-        app.Do("tap Start", "== PeripheralConnectionPage ==");
-        app.Send($"type serialNumberInput {serial}");
-        app.Send("type pinCodeInput 123456");
-        app.Send("tap Find your device");
-        app.Do($"wait {firmware}", $@"Firmware\s+{firmware}\s+\[Back\]\s+\[Next\]\n");
-        app.Do("tap Next", "== PeripheralOperationPage ==");
-    }
-
     /// <summary>Rows of a query on the app's database (XDG_DATA_HOME/Dalreren/Bionic Connect/Db), once one matches.</summary>
     static string Rows(App app, string sql, string pattern)
     {
@@ -59,7 +34,7 @@ public class DeviceJobsTests
     public void TypeSelectionAssistantAndFindingTheDevice_ClosingSavesTheResults()
     {
         using var cloud = new Cloud();
-        using var app = SignedIn(cloud);
+        using var app = App.SignedIn(cloud);
         // The types of Config.json, in the enum's order.
         app.Do("show", @"Select your device\s+- Proprio Foot®\s+- Rheo Knee®\s+- Navii®\s+- Power Knee™\s+\[Back\] \(disabled\)\s+\[Next\] \(disabled\)");
         app.Do("tap Rheo Knee®", @"- Rheo Knee® \(selected\)(.|\n)*\[Next\]\n");
@@ -97,8 +72,8 @@ public class DeviceJobsTests
     public void UpdateWithProgressValidateAndComplete_ThenUpdateAnotherDevice()
     {
         using var cloud = new Cloud();
-        using var app = SignedIn(cloud, new() { ["BIONIC_DEVICE_TYPE"] = "PowerKnee", ["BIONIC_DEVICE_MAIN_APP"] = "PKK3MMR0300003" });
-        FindDevice(app, "Power Knee™", "521234", "03.00.003");
+        using var app = App.SignedIn(cloud, new() { ["BIONIC_DEVICE_TYPE"] = "PowerKnee", ["BIONIC_DEVICE_MAIN_APP"] = "PKK3MMR0300003" });
+        app.FindDevice("Power Knee™", "521234", "03.00.003");
         app.Do("show", @"- Update firmware \| New version 03.04.000 \| Power Knee firmware 3.4.\s+\[Start\] \(disabled\)");
         app.Do("tap New version 03.04.000", @"\(selected\)\s+\[Start\]\n");
         app.Send("tap Start");
@@ -125,8 +100,8 @@ public class DeviceJobsTests
     public void LimitedReleaseByAccessCode_LowBatteryFailsTheUpdate_RetryCancelAndRebootToMain()
     {
         using var cloud = new Cloud();
-        using var app = SignedIn(cloud, new() { ["BIONIC_DEVICE_BATTERY"] = "20", ["BIONIC_DEVICE_MAIN_APP"] = "RKK4MMR0102000" });
-        FindDevice(app, "Rheo Knee®", "351234", "01.02.000");
+        using var app = App.SignedIn(cloud, new() { ["BIONIC_DEVICE_BATTERY"] = "20", ["BIONIC_DEVICE_MAIN_APP"] = "RKK4MMR0102000" });
+        app.FindDevice("Rheo Knee®", "351234", "01.02.000");
         app.Do("show", @"- Update firmware \| Firmware is already up to date \| Rheo Knee firmware 1.2");
         app.Do("tap I have an access code", @"Enter access code(.|\n)*<input: >");
         app.Send("type input NOPE");
