@@ -124,6 +124,7 @@ public class CloudJobsTests
             Assert.DoesNotContain("Terms of use (version", terms);
             // The sync after sign-in sent this client to the cloud.
             Assert.Equal(1, (int)Packets(cloud, "technician@example.com").Single()["counts"]!["clients"]!);
+            cloud.WaitFor("GET /api/v2/I18N/Translations");
 
             app.Do("tap I have read and accept the privacy notice",
                 On("TermsAndConditionsPage", @"Terms of use \(version 2025-06\)[^=]*I have read and accept the terms of use[^=]*\[I agree\] \(disabled\)"));
@@ -140,6 +141,8 @@ public class CloudJobsTests
             next.Send("type Password Technician-1");
             next.Send("tap Log in");
             Await(next, "== PeripheralTypeSelectionPage ==");
+            // The stored cut-off holds translations back for a day.
+            Assert.Throws<TimeoutException>(() => cloud.WaitFor("I18N/Translations", 2));
         }
     }
 

@@ -22,8 +22,8 @@ internal class MauiLocalStorageBroker : ILocalStorageBroker
 
     public DateTime RetrieveTranslationCutOffDate()
     {
-        // A missing key or unparseable text leaves DateTime.MinValue.
-        DateTime.TryParse(RetrieveValueByKey<string>(TranslationCutOffKey), out DateTime cutOffDate);
+        // Read back as the DateTime it is stored as; a missing key leaves DateTime.MinValue.
+        DateTime cutOffDate = RetrieveValueByKey<DateTime>(TranslationCutOffKey);
 
         return cutOffDate;
     }
