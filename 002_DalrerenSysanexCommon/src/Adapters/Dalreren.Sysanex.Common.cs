@@ -878,8 +878,15 @@ public class VariableHandler
             var args = new GetVariableEventArgs { Variable = variable };
             var singles = variableInfo.singles.ToArray();
             variableInfo.singles.Clear();
-            foreach (var h in singles) h(this, args);
-            foreach (var h in variableInfo.subscriptions.ToArray()) h(this, args);
+            foreach (var h in singles)
+            {
+                h(this, args);
+            }
+
+            foreach (var h in variableInfo.subscriptions.ToArray())
+            {
+                h(this, args);
+            }
         }
     }
 }

@@ -102,7 +102,7 @@ public class UpdateFirmwareOperation : Operation
             peripheralAdapterBroker?.UploadBulk(peripheral, bui).Subscribe(
                 bulkUploadEventArgs =>
                 {
-                    // The OK and completion states report full progress. Other states report
+                    // The Completed and VerifiedCRC states report full progress. Other states report
                     // CurrentBulk out of TotalBulks, scaled by AdjustProgress within this
                     // operation's weight and offset.
                     currentProgress = bulkUploadEventArgs.State switch
@@ -112,7 +112,7 @@ public class UpdateFirmwareOperation : Operation
                         _ => this.AdjustProgress(bulkUploadEventArgs.CurrentBulk, bulkUploadEventArgs.TotalBulks)
                     };
 
-                    // Only the APPLYING_CHANGES state shows the applying text. Every other state
+                    // Only the VerifiedCRC state shows the applying text. Every other state
                     // shows the updating text.
                     string message = bulkUploadEventArgs.State == FirmwareUploadState.VerifiedCRC ? applyingChangesString : updatingFirmwareString;
                     onProgressChanged?.Invoke(currentProgress, message);

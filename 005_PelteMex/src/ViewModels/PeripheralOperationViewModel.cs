@@ -172,9 +172,9 @@ public partial class PeripheralOperationViewModel : ObservableObject
         
         var currentPeripheralMode = PeripheralAppModeExtensions.FromConstantString(DiscoveredPeripheralView!.AppInfo!.DeviceAppModeName);
         
-        // Update operations are offered only in OSS or Unknown mode. Limited releases come first
-        // and the latest release is last, flagged true. Any mode other than OSS also gets a reboot
-        // into OSS.
+        // Update operations are offered only in Main or Unknown mode. Limited releases come first
+        // and the latest release is last, flagged true. Any mode other than Main also gets a reboot
+        // into Main.
         if (currentPeripheralMode is PeripheralAppMode.Main or PeripheralAppMode.Unknown)
         {
             foreach (var otherAvailableFirmwareRelease in otherAvailableFirmwareReleases)
@@ -201,7 +201,7 @@ public partial class PeripheralOperationViewModel : ObservableObject
             return;
         }
 
-        // Low battery only blocks in OSS mode, so the reboot stays usable elsewhere. Only
+        // Low battery only blocks in Main mode, so the reboot stays usable elsewhere. Only
         // validatable operations are disabled, and they stay listed.
         if ((BatteryTooLow && currentPeripheralMode == PeripheralAppMode.Main) ||
             FirmwareVersionNotSupported)

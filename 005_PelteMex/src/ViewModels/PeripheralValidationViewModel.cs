@@ -134,7 +134,7 @@ public partial class PeripheralValidationViewModel : ObservableObject
             // Complain when variable values are different
             var peripheralType = PeripheralTypeExtensions.FromPeripheral(peripheral);
 
-            // The readOnly flag chooses which variable names are compared against the snapshot
+            // The validationStep flag chooses which variable names are compared against the snapshot
             // taken when connecting.
             var variablesToCheck = peripheralType.VariablesToCheck(validationStep: true);
             ValidationProgress = 50;

@@ -9,5 +9,5 @@ public enum PeripheralSide
     /// </summary>
     [Display(Name = "left")]  Left  = 0,
     [Display(Name = "right")] Right = 1,
-    Unknown = 2
+    [Display(Name = "unknown")] Unknown = 2
 }

@@ -149,7 +149,7 @@ namespace PelteMex.Brokers.PeripheralAdapters
         {
             string version;
             PeripheralType platform = peripheral.FromPeripheral();
-            // Only Normal mode picks a report per platform. Any other app mode always reads
+            // Only Main mode picks a report per platform. Any other app mode always reads
             // B3C_SYSTEM_VERSION.
             switch (appMode)
             {

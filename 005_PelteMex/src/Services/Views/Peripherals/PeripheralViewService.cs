@@ -134,7 +134,7 @@ public class PeripheralViewService : IPeripheralViewService
     }
 
     /// <summary>
-    /// Only MAIN_APP is supported; any other mode throws ArgumentException.
+    /// Only Main is supported; any other mode throws ArgumentException.
     /// </summary>
     public PeripheralOperationView GetRebootOperationView(PeripheralAppMode peripheralAppMode)
     {
