@@ -38,13 +38,13 @@ builder.Services.ConfigureHttpJsonOptions(o =>
     o.SerializerOptions.ReferenceHandler = ReferenceHandler.IgnoreCycles;
 });
 
-var dataPath = builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "clouddata.json");
+var dataPath = Path.Combine(AppContext.BaseDirectory, "clouddata.json");
 var data = JsonSerializer.Deserialize<CloudData>(File.ReadAllText(dataPath),
     new JsonSerializerOptions(JsonSerializerDefaults.Web) { Converters = { new JsonStringEnumConverter() } })!;
 var terms = data.Translations.ToDictionary(t => t.Id);
 foreach (var agreement in data.Agreements.Where(a => !terms.ContainsKey(a)))
     throw new InvalidDataException($"Agreement {agreement} has no translation term in {dataPath}");
-var tokenLifetime = builder.Configuration.GetValue("tokenLifetime", 3600);
+const int tokenLifetime = 3600;
 
 // Firmware files: the names parse with 002's Firmware.FromFile; the content is generated (see MakeFirmware).
 var firmwares = data.FirmwareReleases
@@ -161,10 +161,6 @@ signedIn.MapGet("/FirmwareReleases/{id}", (string id) =>
         : Results.NotFound("Unknown firmware release or access code"));
 signedIn.MapGet("/Firmwares/{id:guid}", (Guid id) =>
     firmwares.TryGetValue(id, out var firmware) ? Results.Ok(firmware) : Results.NotFound("Unknown firmware"));
-signedIn.MapGet("/Firmwares/{id:guid}/Content", (Guid id) =>
-    firmwares.TryGetValue(id, out var firmware)
-        ? Results.File(firmware.Content, firmware.MimeType, firmware.FileName)
-        : Results.NotFound("Unknown firmware"));
 signedIn.MapGet("/Firmwares", (string? regexPattern, int? type, int? boardType, int? distributionType) =>
     Results.Ok(firmwares.Values.Where(f =>
         (string.IsNullOrEmpty(regexPattern) || Regex.IsMatch(f.Name, regexPattern, RegexOptions.None, TimeSpan.FromSeconds(1)))

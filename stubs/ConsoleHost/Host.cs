@@ -12,8 +12,6 @@ public sealed class Host : IPlatformApplication
     public IApplication Application { get; private set; } = null!;
     public Window Window { get; private set; } = null!;
     public Screen Screen { get; private set; } = null!;
-    public ConcurrentQueue<string> Output { get; } = new();
-    public List<Exception> Errors { get; } = new();
     Action<string> print = _ => { };
 
     /// <summary>Creates the app as the platform does, on the UI thread, and opens its window.</summary>
@@ -21,8 +19,8 @@ public sealed class Host : IPlatformApplication
     {
         Windows.Devices.Bluetooth.Simulation.SimulatedBionicDevice.Register(); // the device the Windows BLE stand-in serves
         var host = new Host();
-        host.print = line => { host.Output.Enqueue(line); print?.Invoke(line); };
-        host.Ui.OnError = e => { lock (host.Errors) host.Errors.Add(e); host.print("[error] " + e.GetBaseException().Message); };
+        host.print = line => print?.Invoke(line);
+        host.Ui.OnError = e => host.print("[error] " + e.GetBaseException().Message);
         host.Ui.Run(() =>
         {
             Essentials.Install(dataFolder, app, host.Ui, host.print);

@@ -1,4 +1,4 @@
-// Stand-in for the Windows API: Windows.Devices.Bluetooth, .GenericAttributeProfile and .Advertisement, served by
+// Stand-in for the Windows API: Windows.Devices.Bluetooth and .GenericAttributeProfile, served by
 // the simulated peripherals registered in Windows.Devices.Bluetooth.Simulation.SimulatedPeripherals.
 using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Devices.Bluetooth.GenericAttributeProfile;
@@ -66,9 +66,6 @@ namespace Windows.Devices.Bluetooth
         public static IAsyncOperation<BluetoothLEDevice?> FromIdAsync(string deviceId) => AsyncOperation<BluetoothLEDevice?>.Run(() =>
             SimulatedPeripherals.Find(p => string.Equals(p.Id, deviceId, StringComparison.OrdinalIgnoreCase)) is { } p ? new BluetoothLEDevice(p) : null);
 
-        public static IAsyncOperation<BluetoothLEDevice?> FromBluetoothAddressAsync(ulong bluetoothAddress) => AsyncOperation<BluetoothLEDevice?>.Run(() =>
-            SimulatedPeripherals.Find(p => p.Address == bluetoothAddress) is { } p ? new BluetoothLEDevice(p) : null);
-
         public string DeviceId => sim.Id;
         public string Name => sim.Name;
         public ulong BluetoothAddress => sim.Address;
@@ -80,10 +77,7 @@ namespace Windows.Devices.Bluetooth
         public event TypedEventHandler<BluetoothLEDevice, object?>? ConnectionParametersChanged;
 
         public IAsyncOperation<GattDeviceServicesResult> GetGattServicesAsync(BluetoothCacheMode cacheMode = BluetoothCacheMode.Cached) =>
-            AsyncOperation<GattDeviceServicesResult>.Run(() => Services(null));
-
-        public IAsyncOperation<GattDeviceServicesResult> GetGattServicesForUuidAsync(Guid serviceUuid, BluetoothCacheMode cacheMode = BluetoothCacheMode.Cached) =>
-            AsyncOperation<GattDeviceServicesResult>.Run(() => Services(serviceUuid));
+            AsyncOperation<GattDeviceServicesResult>.Run(Services);
 
         public IAsyncOperation<DeviceAccessStatus> RequestAccessAsync() => AsyncOperation<DeviceAccessStatus>.Run(() => DeviceAccessStatus.Allowed);
 
@@ -116,8 +110,8 @@ namespace Windows.Devices.Bluetooth
             return sim.Connect();
         }
 
-        GattDeviceServicesResult Services(Guid? uuid) => Link()
-            ? new(GattCommunicationStatus.Success, sim.Services.Where(s => uuid is null || s.Uuid == uuid).Select(s => new GattDeviceService(this, s)).ToList())
+        GattDeviceServicesResult Services() => Link()
+            ? new(GattCommunicationStatus.Success, sim.Services.Select(s => new GattDeviceService(this, s)).ToList())
             : new(GattCommunicationStatus.Unreachable, []);
 
         void OnLinkChanged() => sim.Events.Post(() => { if (!disposed) ConnectionStatusChanged?.Invoke(this, null); });
@@ -127,13 +121,11 @@ namespace Windows.Devices.Bluetooth
 namespace Windows.Devices.Radios
 {
     public enum RadioState { Unknown, On, Off, Disabled }
-    public enum RadioKind { Other, WiFi, MobileBroadband, Bluetooth, FM }
 
     public sealed class Radio
     {
         internal Radio(RadioState state) => State = state;
         public RadioState State { get; }
-        public RadioKind Kind => RadioKind.Bluetooth;
     }
 }
 
@@ -176,9 +168,8 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
     public sealed class GattValueChangedEventArgs
     {
-        internal GattValueChangedEventArgs(IBuffer value) { CharacteristicValue = value; Timestamp = DateTimeOffset.Now; }
+        internal GattValueChangedEventArgs(IBuffer value) => CharacteristicValue = value;
         public IBuffer CharacteristicValue { get; }
-        public DateTimeOffset Timestamp { get; }
     }
 
     public sealed class GattDeviceService : IDisposable
@@ -196,13 +187,10 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
         public Guid Uuid { get; }
 
         public IAsyncOperation<GattCharacteristicsResult> GetCharacteristicsAsync(BluetoothCacheMode cacheMode = BluetoothCacheMode.Cached) =>
-            AsyncOperation<GattCharacteristicsResult>.Run(() => Characteristics(null));
+            AsyncOperation<GattCharacteristicsResult>.Run(Characteristics);
 
-        public IAsyncOperation<GattCharacteristicsResult> GetCharacteristicsForUuidAsync(Guid characteristicUuid, BluetoothCacheMode cacheMode = BluetoothCacheMode.Cached) =>
-            AsyncOperation<GattCharacteristicsResult>.Run(() => Characteristics(characteristicUuid));
-
-        GattCharacteristicsResult Characteristics(Guid? uuid) => Device.Link()
-            ? new(GattCommunicationStatus.Success, characteristics.Where(c => uuid is null || c.Uuid == uuid).ToList())
+        GattCharacteristicsResult Characteristics() => Device.Link()
+            ? new(GattCommunicationStatus.Success, characteristics.ToList())
             : new(GattCommunicationStatus.Unreachable, []);
 
         /// <summary>Closing the service ends the notifications its characteristics subscribed to.</summary>
@@ -258,64 +246,5 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
         internal void Unsubscribe() { lock (sim.Subscribers) sim.Subscribers.Remove(this); }
         internal void RaiseValueChanged(byte[] value) => ValueChanged?.Invoke(this, new GattValueChangedEventArgs(value.AsBuffer()));
-    }
-}
-
-namespace Windows.Devices.Bluetooth.Advertisement
-{
-    public enum BluetoothLEScanningMode { Passive, Active }
-    public enum BluetoothLEAdvertisementWatcherStatus { Created, Started, Stopping, Stopped, Aborted }
-
-    public sealed class BluetoothLEAdvertisement
-    {
-        internal BluetoothLEAdvertisement(SimulatedPeripheral p) { LocalName = p.Name; ServiceUuids = p.Services.Select(s => s.Uuid).ToList(); }
-        public string LocalName { get; }
-        public IList<Guid> ServiceUuids { get; }
-    }
-
-    public sealed class BluetoothLEAdvertisementReceivedEventArgs
-    {
-        internal BluetoothLEAdvertisementReceivedEventArgs(SimulatedPeripheral p) { BluetoothAddress = p.Address; Advertisement = new(p); }
-        public ulong BluetoothAddress { get; }
-        public BluetoothLEAdvertisement Advertisement { get; }
-        public short RawSignalStrengthInDBm { get; } = -50;
-        public DateTimeOffset Timestamp { get; } = DateTimeOffset.Now;
-    }
-
-    public sealed class BluetoothLEAdvertisementWatcherStoppedEventArgs { }
-
-    /// <summary>Reports each advertising simulated peripheral when started, and again whenever one starts advertising or renames.</summary>
-    public sealed class BluetoothLEAdvertisementWatcher
-    {
-        readonly EventQueue events = new();
-
-        public BluetoothLEScanningMode ScanningMode { get; set; }
-        public BluetoothLEAdvertisementWatcherStatus Status { get; private set; }
-
-        public event TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementReceivedEventArgs>? Received;
-        public event TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementWatcherStoppedEventArgs>? Stopped;
-
-        public void Start()
-        {
-            if (Status == BluetoothLEAdvertisementWatcherStatus.Started) return;
-            Status = BluetoothLEAdvertisementWatcherStatus.Started;
-            SimulatedPeripherals.Changed += OnChanged;
-            foreach (var p in SimulatedPeripherals.Advertising) OnChanged(p, 1);
-        }
-
-        public void Stop()
-        {
-            if (Status != BluetoothLEAdvertisementWatcherStatus.Started) return;
-            SimulatedPeripherals.Changed -= OnChanged;
-            Status = BluetoothLEAdvertisementWatcherStatus.Stopping;
-            events.Post(() => { Status = BluetoothLEAdvertisementWatcherStatus.Stopped; Stopped?.Invoke(this, new()); });
-        }
-
-        void OnChanged(SimulatedPeripheral p, int change)
-        {
-            if (change < 0) return;
-            var args = new BluetoothLEAdvertisementReceivedEventArgs(p);
-            events.Post(() => { if (Status == BluetoothLEAdvertisementWatcherStatus.Started) Received?.Invoke(this, args); });
-        }
     }
 }

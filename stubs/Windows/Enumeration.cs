@@ -1,6 +1,5 @@
 // Stand-in for the Windows API: Windows.Devices.Enumeration (device information, watchers, pairing with a PIN),
 // served by the simulated peripherals in Windows.Devices.Bluetooth.Simulation.SimulatedPeripherals.
-using System.Collections.ObjectModel;
 using Windows.Devices.Bluetooth.Simulation;
 using Windows.Foundation;
 
@@ -12,7 +11,6 @@ public enum DeviceAccessStatus { Unspecified, Allowed, DeniedByUser, DeniedBySys
 [Flags] public enum DevicePairingKinds { None = 0, ConfirmOnly = 1, DisplayPin = 2, ProvidePin = 4, ConfirmPinMatch = 8 }
 public enum DevicePairingProtectionLevel { Default, None, Encryption, EncryptionAndAuthentication }
 public enum DevicePairingResultStatus { Paired, NotReadyToPair, NotPaired, AlreadyPaired, AuthenticationFailure, AuthenticationNotAllowed, RequiredHandlerNotRegistered, RejectedByHandler, Failed }
-public enum DeviceUnpairingResultStatus { Unpaired, AlreadyUnpaired, Failed }
 
 public class DeviceInformation
 {
@@ -31,7 +29,6 @@ public class DeviceInformation
     internal SimulatedPeripheral Sim { get; }
     public string Id { get; }
     public string Name { get; private set; }
-    public DeviceInformationKind Kind => DeviceInformationKind.AssociationEndpoint;
     public IReadOnlyDictionary<string, object?> Properties => properties;
     public DeviceInformationPairing Pairing { get; }
 
@@ -43,13 +40,7 @@ public class DeviceInformation
 
     /// <summary>The filter is not parsed: every simulated peripheral is a BLE association endpoint.</summary>
     public static DeviceWatcher CreateWatcher(string aqsFilter, IEnumerable<string> additionalProperties, DeviceInformationKind kind) => new();
-
-    /// <summary>The devices the system knows now: those advertising and those paired.</summary>
-    public static IAsyncOperation<DeviceInformationCollection> FindAllAsync(string aqsFilter) => AsyncOperation<DeviceInformationCollection>.Run(() =>
-        new(SimulatedPeripherals.All.Where(p => p.IsAdvertising || p.IsPaired).Select(p => new DeviceInformation(p)).ToList()));
 }
-
-public sealed class DeviceInformationCollection(IList<DeviceInformation> list) : ReadOnlyCollection<DeviceInformation>(list);
 
 public sealed class DeviceInformationUpdate
 {
@@ -117,22 +108,7 @@ public sealed class DeviceInformationPairing
     internal DeviceInformationPairing(DeviceInformation device) { this.device = device; Custom = new(device); }
 
     public bool IsPaired => device.Sim.IsPaired;
-    public bool CanPair => !device.Sim.IsPaired;
     public DeviceInformationCustomPairing Custom { get; }
-
-    /// <summary>Pairing without a handler: only a peripheral that asks for no PIN pairs this way.</summary>
-    public IAsyncOperation<DevicePairingResult> PairAsync() => AsyncOperation<DevicePairingResult>.Run(() =>
-        device.Sim.IsPaired ? new(DevicePairingResultStatus.AlreadyPaired)
-        : device.Sim.Pin is not null ? new(DevicePairingResultStatus.RequiredHandlerNotRegistered)
-        : DeviceInformationCustomPairing.Bond(device.Sim));
-
-    public IAsyncOperation<DeviceUnpairingResult> UnpairAsync() => AsyncOperation<DeviceUnpairingResult>.Run(() =>
-    {
-        if (!device.Sim.IsPaired) return new(DeviceUnpairingResultStatus.AlreadyUnpaired);
-        device.Sim.IsPaired = false;
-        device.Sim.Disconnect();
-        return new(DeviceUnpairingResultStatus.Unpaired);
-    });
 }
 
 public sealed class DeviceInformationCustomPairing
@@ -159,31 +135,22 @@ public sealed class DeviceInformationCustomPairing
             var kind = sim.Pin is null ? DevicePairingKinds.ConfirmOnly : DevicePairingKinds.ProvidePin;
             if (!pairingKindsSupported.HasFlag(kind)) return new(DevicePairingResultStatus.AuthenticationNotAllowed);
             if (PairingRequested is not { } handler) return new(DevicePairingResultStatus.RequiredHandlerNotRegistered);
-            var args = new DevicePairingRequestedEventArgs(device, kind);
+            var args = new DevicePairingRequestedEventArgs();
             handler(this, args);
             if (!args.Accepted) return new(DevicePairingResultStatus.RejectedByHandler);
             if (sim.Pin is not null && args.AcceptedPin != sim.Pin) return new(DevicePairingResultStatus.AuthenticationFailure);
-            return Bond(sim);
+            sim.IsPaired = true;
+            return new(DevicePairingResultStatus.Paired);
         }));
-
-    internal static DevicePairingResult Bond(SimulatedPeripheral sim)
-    {
-        sim.IsPaired = true;
-        return new(DevicePairingResultStatus.Paired) { ProtectionLevelUsed = DevicePairingProtectionLevel.EncryptionAndAuthentication };
-    }
 }
 
 public sealed class DevicePairingRequestedEventArgs
 {
-    internal DevicePairingRequestedEventArgs(DeviceInformation device, DevicePairingKinds kind) { DeviceInformation = device; PairingKind = kind; }
+    internal DevicePairingRequestedEventArgs() { }
 
-    public DeviceInformation DeviceInformation { get; }
-    public DevicePairingKinds PairingKind { get; }
-    public string Pin => string.Empty;
     internal bool Accepted { get; private set; }
     internal string? AcceptedPin { get; private set; }
 
-    public void Accept() => Accepted = true;
     public void Accept(string pin) { Accepted = true; AcceptedPin = pin; }
 }
 
@@ -191,11 +158,4 @@ public sealed class DevicePairingResult
 {
     internal DevicePairingResult(DevicePairingResultStatus status) => Status = status;
     public DevicePairingResultStatus Status { get; }
-    public DevicePairingProtectionLevel ProtectionLevelUsed { get; internal set; } = DevicePairingProtectionLevel.None;
-}
-
-public sealed class DeviceUnpairingResult
-{
-    internal DeviceUnpairingResult(DeviceUnpairingResultStatus status) => Status = status;
-    public DeviceUnpairingResultStatus Status { get; }
 }

@@ -88,7 +88,6 @@ namespace Windows.Storage.Streams
         DataReader(byte[] data) => this.data = data;
 
         public static DataReader FromBuffer(IBuffer buffer) => new(ArrayBuffer.Bytes(buffer));
-        public uint UnconsumedBufferLength => (uint)(data.Length - position);
 
         public void ReadBytes(byte[] value)
         {

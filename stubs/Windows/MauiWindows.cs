@@ -1,6 +1,5 @@
 // Stand-in for the Windows API: the Windows-only parts of .NET MAUI (lifecycle events AddWindows/OnWindowCreated,
-// Color.ToWindowsColor, MauiWinUIApplication), which the MAUI package carries only in its Windows build.
-using Microsoft.Maui.Hosting;
+// Color.ToWindowsColor), which the MAUI package carries only in its Windows build.
 
 namespace Microsoft.Maui.LifecycleEvents
 {
@@ -42,19 +41,5 @@ namespace Microsoft.Maui.Platform
             color.ToRgba(out var r, out var g, out var b, out var a);
             return new Windows.UI.Color { A = a, R = r, G = g, B = b };
         }
-    }
-}
-
-namespace Microsoft.Maui
-{
-    /// <summary>The WinUI application a Windows build starts; Launch creates the MAUI app as its OnLaunched does.</summary>
-    public abstract class MauiWinUIApplication
-    {
-        protected abstract MauiApp CreateMauiApp();
-
-        /// <summary>What the WinUI XAML compiler generates for an App.xaml without resources: nothing to load.</summary>
-        protected void InitializeComponent() { }
-
-        public MauiApp Launch() => CreateMauiApp();
     }
 }

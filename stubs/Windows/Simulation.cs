@@ -1,5 +1,5 @@
 // Stand-in for the Windows API: the radio side of the Windows Bluetooth LE stack. The host registers simulated
-// peripherals here; BluetoothLEDevice, DeviceInformation/DeviceWatcher and BluetoothLEAdvertisementWatcher find them.
+// peripherals here; BluetoothLEDevice and DeviceInformation/DeviceWatcher find them.
 using Windows.Devices.Bluetooth.GenericAttributeProfile;
 using Windows.Foundation;
 
@@ -85,9 +85,6 @@ public class SimulatedPeripheral
     public byte BatteryLevel { get; set; } = 100;
     public bool IsConnected { get; private set; }
     public IReadOnlyList<SimulatedService> Services => services;
-
-    /// <summary>Raised (true/false) when the link to the central comes up or goes down.</summary>
-    public event Action<bool>? ConnectionChanged;
     internal event Action? LinkChanged;
 
     public SimulatedService AddService(Guid uuid)
@@ -114,7 +111,6 @@ public class SimulatedPeripheral
             if (IsConnected == value) return;
             IsConnected = value;
         }
-        ConnectionChanged?.Invoke(value);
         LinkChanged?.Invoke();
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Windows API: Windows.Graphics/Windows.UI value types, WinUI's Microsoft.UI (window ids, XAML window
-// and dependency objects, dispatcher queue), Microsoft.UI.Windowing.AppWindow and WinRT.Interop.WindowNative.
+// and dependency objects), Microsoft.UI.Windowing.AppWindow and WinRT.Interop.WindowNative.
 using System.Collections.Concurrent;
 using Microsoft.UI;
 using Microsoft.UI.Windowing;
@@ -29,21 +29,6 @@ namespace Microsoft.UI
     public static class Win32Interop
     {
         public static WindowId GetWindowIdFromWindow(nint hwnd) => new((ulong)hwnd);
-    }
-}
-
-namespace Microsoft.UI.Dispatching
-{
-    public delegate void DispatcherQueueHandler();
-
-    /// <summary>Queue of the thread that created it (its synchronization context).</summary>
-    public sealed class DispatcherQueue
-    {
-        readonly SynchronizationContext context;
-        DispatcherQueue(SynchronizationContext context) => this.context = context;
-
-        public static DispatcherQueue? GetForCurrentThread() => SynchronizationContext.Current is { } c ? new(c) : null;
-        public bool TryEnqueue(DispatcherQueueHandler callback) { context.Post(_ => callback(), null); return true; }
     }
 }
 
