@@ -1,6 +1,5 @@
 // The console host: does the platform's part of starting a MAUI app (MAUI has no Linux platform) and
 // lets a user or a test drive it through typed commands.
-using System.Collections.Concurrent;
 using System.Reflection;
 
 namespace ConsoleHost;
