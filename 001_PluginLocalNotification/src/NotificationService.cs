@@ -122,14 +122,14 @@ class NotificationService : INotificationService
             }
         }
 
-        // SetDefaults gets the priority value here; a matching alert type below overwrites it, the
+        // SetDefaults starts with no defaults here; a matching alert type below overwrites it, the
         // last call winning.
         var builder = new NotificationCompat.Builder(context, request.Android.ChannelId)
             .SetContentIntent(BuildPendingIntent(request))
             .SetExtras(request.ReturningData.ToBundle())
             .SetChannelId(request.Android.ChannelId)
             .SetAutoCancel(request.Android.AutoCancel)
-            .SetDefaults((int)request.Android.Priority)
+            .SetDefaults(0)
             .SetLargeIcon(iconBitmap)
             .SetNumber(request.BadgeNumber)
             .SetOngoing(request.Android.Ongoing)
@@ -145,7 +145,7 @@ class NotificationService : INotificationService
 
         foreach (var button in request.Android.Button)
         {
-            // Every button shares request code 0 and action 0; the button id in the extras is what
+            // Every button shares action 0; the button id in the extras is what
             // tells taps apart.
             builder.AddAction(0, button.Label, BuildPendingIntent(request, button, 0));
         }
@@ -165,9 +165,9 @@ class NotificationService : INotificationService
             builder.SetVibrate(null);
         }
 
-        // Only positive values colorize, so 0 and any negative int (high alpha bit set) are
+        // Any non-zero value colorizes, including negative ints (high alpha bit set); 0 is
         // ignored.
-        if (request.Android.ColorValue > 0)
+        if (request.Android.ColorValue != 0)
         {
             builder.SetColor(request.Android.ColorValue);
             builder.SetColorized(true);
@@ -242,7 +242,7 @@ class NotificationService : INotificationService
             // Immutable is needed for newer Android targets; OneShot lets the intent fire only
             // once.
             const PendingIntentFlags flags = PendingIntentFlags.Immutable | PendingIntentFlags.OneShot;
-            const int reqCode = 0;
+            var reqCode = Guid.NewGuid().GetHashCode();
             var pending = PendingIntent.GetBroadcast(context, reqCode, intent, flags);
             return pending!;
         }
