@@ -347,12 +347,12 @@ public class SerialPortBuffer
     /// </summary>
     public bool Done()
     {
-        if (cmd.Count > SerialPortBuffer.KEADER_LEN_AA && cmd[0] == 0xAA)
+        if (cmd.Count >= SerialPortBuffer.KEADER_LEN_AA && cmd[0] == 0xAA)
         {
             return ExpectedDataLength() == cmd.Count - SerialPortBuffer.KEADER_LEN_AA;
         }
 
-        if (cmd.Count > SerialPortBuffer.KEADER_LEN_AB && cmd[0] == 0xAB)
+        if (cmd.Count >= SerialPortBuffer.KEADER_LEN_AB && cmd[0] == 0xAB)
         {
             return ExpectedDataLength() == cmd.Count - SerialPortBuffer.KEADER_LEN_AB;
         }
@@ -374,7 +374,7 @@ public class SerialPortBuffer
             _ => KEADER_LEN_AB
         };
 
-        if (cmd.Count <= headerLen)
+        if (cmd.Count < headerLen)
         {
             return -1;
         }
@@ -396,7 +396,7 @@ public class SerialPortBuffer
             _ => KEADER_LEN_AB
         };
 
-        if (cmd.Count <= headerLen)
+        if (cmd.Count < headerLen)
         {
             return -1;
         }
@@ -692,7 +692,7 @@ public class VariableHandler
 
         foreach(var variableInfo in variableInfos.Values)
         {
-            if(variableInfo.LastValue != null && variableInfo.Peripheral.Id == peripheralId)
+            if(variableInfo.LastValue != null && variableInfo.Peripheral?.Id == peripheralId)
             {
                 if (variableInfo.LastValue.VariableType == null)
                 {
@@ -827,7 +827,7 @@ public class VariableHandler
         }
 
         //are there events registered for this variable?
-        if (variableInfo.singlesQueue.Count == 0 || variableInfo.subscriptionList.Count == 0)
+        if (variableInfo.singlesQueue.Count == 0 && variableInfo.subscriptionList.Count == 0)
         {
             return;
         }
