@@ -37,11 +37,12 @@ public class DummyAdapter : BaseAdapter<DummyAdapter>, IPeripheralAdapter
             .Interval(TimeSpan.FromMilliseconds(200))
             .SelectMany(_ =>
             {
-                // Returns from inside the loop, so each 200 ms tick emits readings for only the
-                // first peripheral the dictionary enumerates; with no notifiers it emits nothing.
+                // Each 200 ms tick emits readings for every peripheral with notifications enabled;
+                // with no notifiers it emits nothing.
+                var readings = new List<(Peripheral, Variable)>();
                 foreach (var notifier in notifiers)
                 {
-                    return notifier.Value
+                    readings.AddRange(notifier.Value
                         .ToImmutableArray()
                         .Select(variableId =>
                         {
@@ -50,10 +51,10 @@ public class DummyAdapter : BaseAdapter<DummyAdapter>, IPeripheralAdapter
                             // variable type's MaxValue; both bounds are cast to int first.
                             variable.NumValue = Random.Shared.Next((int)variable.VariableType.MinValue, (int)variable.VariableType.MaxValue);
                             return (new Peripheral{ Id = notifier.Key }, variable);
-                        });
+                        }));
                 }
 
-                return [];
+                return readings;
             })
             .Subscribe(NotifyPeripheralVariableSubject!);
     }
