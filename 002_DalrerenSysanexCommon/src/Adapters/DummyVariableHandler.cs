@@ -58,9 +58,11 @@ public class DummyVariableHandler
     private bool running;
 
     /// <summary>
-    /// The dictionary is read by the loop thread and written by callers without any lock.
+    /// The dictionary is read by the loop thread and written by callers; access goes through syncRoot.
     /// </summary>
     private readonly Dictionary<(string, long), DummyVariableInfo> variableInfos;
+
+    private readonly object syncRoot = new();
 
     private readonly TimeSpan updateInterval;
     private readonly IPeripheralAdapter adapter;
@@ -75,14 +77,20 @@ public class DummyVariableHandler
 
     public void Clear()
     {
-        variableInfos.Clear();
+        lock (syncRoot)
+        {
+            variableInfos.Clear();
+        }
     }
 
     public Variable GetLastValue(Peripheral peripheral, long vid)
     {
-        if (variableInfos.TryGetValue(DummyVariableInfo.MakeKey(peripheral, vid), out var info))
+        lock (syncRoot)
         {
-            return info.Variable;
+            if (variableInfos.TryGetValue(DummyVariableInfo.MakeKey(peripheral, vid), out var info))
+            {
+                return info.Variable;
+            }
         }
 
         return null;
@@ -113,7 +121,10 @@ public class DummyVariableHandler
             Handler = handler ?? DefaultVariableHandler
         };
         // Adding again under the same key replaces the earlier entry.
-        variableInfos[i.Key] = i;
+        lock (syncRoot)
+        {
+            variableInfos[i.Key] = i;
+        }
         return this;
     }
 
@@ -147,9 +158,8 @@ public class DummyVariableHandler
         }
         else if (variable.VariableType.IsBuffer)
         {
-            // For buffers, the type name is read as hex. A name that is not valid hex throws
-            // FormatException.
-            var buffer = Convert.FromHexString(variableType.Name);
+            // For buffers, the bytes of the type name are used.
+            var buffer = System.Text.Encoding.UTF8.GetBytes(variableType.Name);
 
             variable.Set(buffer, 0, maxSize: 20);
         }
@@ -177,25 +187,38 @@ public class DummyVariableHandler
             running = true;
             while (running)
             {
-                // Taking a snapshot of the keys lets the loop go on while entries are added, but a
-                // key removed by Clear makes the indexer throw.
-                var keys = variableInfos.Keys.ToArray();
+                // Taking a snapshot of the keys lets the loop go on while entries are added; a
+                // key removed in the meantime is skipped.
+                (string, long)[] keys;
+                lock (syncRoot)
+                {
+                    keys = variableInfos.Keys.ToArray();
+                }
+
                 foreach (var p in keys)
                 {
-                    var info = variableInfos[p];
+                    DummyVariableInfo info;
+                    lock (syncRoot)
+                    {
+                        if (!variableInfos.TryGetValue(p, out info))
+                        {
+                            continue;
+                        }
+                    }
+
                     if (info.Handler != null)
                     {
-                        var v = info.Handler(variableInfos[p].Variable);
+                        var v = info.Handler(info.Variable);
                         v.Created = DateTime.UtcNow;
                         v.Id = Guid.NewGuid().ToString();
-                        // The result is written back by the info's own key, so a handler may
+                        // The result is written back to the info, so a handler may
                         // return a new Variable instead of changing the one it was given.
-                        variableInfos[info.Key].Variable = v;
+                        info.Variable = v;
                     }
 
                     if (info.Notify)
                     {
-                        adapter.VariableHandler.SetLastValue(variableInfos[p].Peripheral, variableInfos[p].Variable);
+                        adapter.VariableHandler.SetLastValue(info.Peripheral, info.Variable);
                     }
 
                     if (adapter is DummyAdapter dummyAdapter)
@@ -220,14 +243,18 @@ public class DummyVariableHandler
         var notify = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION) > 0;
         var disable = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.DISABLE_NOTIFICATION) > 0;
         var key = DummyVariableInfo.MakeKey(peripheral, variableId);
-        if (!variableInfos.TryGetValue(key, out var i))
+        DummyVariableInfo i;
+        lock (syncRoot)
         {
-            i = new DummyVariableInfo(peripheral, new Variable(variableId))
+            if (!variableInfos.TryGetValue(key, out i))
             {
-                Notify = notify,
-                Handler = DefaultVariableHandler
-            };
-            variableInfos[key] = i;
+                i = new DummyVariableInfo(peripheral, new Variable(variableId))
+                {
+                    Notify = notify,
+                    Handler = DefaultVariableHandler
+                };
+                variableInfos[key] = i;
+            }
         }
 
         i.Variable.Created = DateTime.UtcNow;
@@ -248,16 +275,19 @@ public class DummyVariableHandler
     {
         var notify = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION) > 0;
         var key = DummyVariableInfo.MakeKey(peripheral, variable.VariableTypeId);
-        if (variableInfos.TryGetValue(key, out var i))
+        lock (syncRoot)
         {
-            // The enable flag toggles notification: it turns on only if it was off, and turns off
-            // if it was already on or the flag is clear.
-            i.Notify = notify && (i.Notify == false);
-            i.Variable = variable;
-        }
-        else
-        {
-            variableInfos[key] = new DummyVariableInfo(peripheral, variable, notify);
+            if (variableInfos.TryGetValue(key, out var i))
+            {
+                // The enable flag toggles notification: it turns on only if it was off, and turns off
+                // if it was already on or the flag is clear.
+                i.Notify = notify && (i.Notify == false);
+                i.Variable = variable;
+            }
+            else
+            {
+                variableInfos[key] = new DummyVariableInfo(peripheral, variable, notify);
+            }
         }
     }
 }
