@@ -18,6 +18,7 @@ public class VirtualAdapterHandler
 
 	private readonly System.Random random;
 	private readonly Dictionary<(string PeripheralId, long VariableTypeId), VirtualVariableInfo> variableInfos;
+	private readonly object sync = new object();
 	private readonly TimeSpan updateInterval;
 	private readonly IPeripheralAdapter adapter;
 
@@ -67,7 +68,11 @@ public class VirtualAdapterHandler
 
 	}
 
-	public void Clear() => variableInfos.Clear();
+	public void Clear()
+	{
+		lock (sync)
+			variableInfos.Clear();
+	}
 
 
 	/// <summary>
@@ -75,8 +80,11 @@ public class VirtualAdapterHandler
 	/// </summary>
 	public Variable GetLastValue(Peripheral peripheral, long vid)
 	{
-		if (variableInfos.TryGetValue(VirtualVariableInfo.MakeKey(peripheral, vid), out var info))
-			return info.Variable;
+		lock (sync)
+		{
+			if (variableInfos.TryGetValue(VirtualVariableInfo.MakeKey(peripheral, vid), out var info))
+				return info.Variable;
+		}
 
 		return null;
 	}
@@ -107,7 +115,8 @@ public class VirtualAdapterHandler
 			Handler = handler ?? DefaultVariableHandler
 		};
 
-		variableInfos[info.Key] = info;
+		lock (sync)
+			variableInfos[info.Key] = info;
 	}
 
 	public void Stop()
@@ -145,7 +154,7 @@ public class VirtualAdapterHandler
 		}
 		else if (variable.VariableType.IsBuffer)
 		{
-			var hex = Convert.FromHexString(vt.Name);
+			var hex = System.Text.Encoding.UTF8.GetBytes(vt.Name);
 			variable.Set(hex, 0, 20);
 		}
 		else
@@ -171,30 +180,33 @@ public class VirtualAdapterHandler
 		var enableNotification = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION) > 0;
 		var disableNotification = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.DISABLE_NOTIFICATION) > 0;
 		var keyValue = VirtualVariableInfo.MakeKey(peripheral, variableId);
-		if (!variableInfos.TryGetValue(keyValue, out var info))
+		lock (sync)
 		{
-			info = new VirtualVariableInfo(peripheral, new Variable(variableId))
+			if (!variableInfos.TryGetValue(keyValue, out var info))
 			{
-				Notify = enableNotification,
-				Handler = DefaultVariableHandler
-			};
-			info.Variable = info.Handler(info.Variable);
-			variableInfos[keyValue] = info;
-		}
+				info = new VirtualVariableInfo(peripheral, new Variable(variableId))
+				{
+					Notify = enableNotification,
+					Handler = DefaultVariableHandler
+				};
+				info.Variable = info.Handler(info.Variable);
+				variableInfos[keyValue] = info;
+			}
 
-		// regenerate created and id for workers because now we're talking to new thread/request
-		info.Variable.Created = DateTime.UtcNow;
-		info.Variable.Id = Guid.NewGuid().ToString();
-		if (enableNotification)
-		{
-			info.Notify = true;
-		}
-		else if (disableNotification)
-		{
-			info.Notify = false;
-		}
+			// regenerate created and id for workers because now we're talking to new thread/request
+			info.Variable.Created = DateTime.UtcNow;
+			info.Variable.Id = Guid.NewGuid().ToString();
+			if (enableNotification)
+			{
+				info.Notify = true;
+			}
+			else if (disableNotification)
+			{
+				info.Notify = false;
+			}
 
-		return info.Variable;
+			return info.Variable;
+		}
 	}
 
 	/// <summary>
@@ -205,14 +217,17 @@ public class VirtualAdapterHandler
 	{
 		var enableNotification = (flags & BionicConstants.Instance.Common.FLAGS_GET_VARIABLE.ENABLE_NOTIFICATION) > 0;
 		var keyValue = VirtualVariableInfo.MakeKey(peripheral, variable.VariableTypeId);
-		if (variableInfos.TryGetValue(keyValue, out var info))
+		lock (sync)
 		{
-			info.Notify = enableNotification && !info.Notify;
-			info.Variable = variable;
-		}
-		else
-		{
-			variableInfos[keyValue] = new VirtualVariableInfo(peripheral, variable, enableNotification);
+			if (variableInfos.TryGetValue(keyValue, out var info))
+			{
+				info.Notify = enableNotification && !info.Notify;
+				info.Variable = variable;
+			}
+			else
+			{
+				variableInfos[keyValue] = new VirtualVariableInfo(peripheral, variable, enableNotification);
+			}
 		}
 	}
 
@@ -227,40 +242,43 @@ public class VirtualAdapterHandler
 		{
 			var peripheral = VirtualAdapter.GetConnectedPeripherals().FirstOrDefault(p => p.Id == peripheralId);
 			if (peripheral == null)
-				return;
+				continue;
 
 			// Select is lazy. Handlers run only while the foreach below enumerates, so each
 			// variable is regenerated and then reported before the next one.
 			var infos = variableIds.Select(variableId =>
 			{
-				var key = (peripheralId, variableId);
-				if (variableInfos.TryGetValue(key, out var info))
+				lock (sync)
 				{
-					if (info.Handler != null)
+					var key = (peripheralId, variableId);
+					if (variableInfos.TryGetValue(key, out var info))
 					{
-						var updated = info.Handler(variableInfos[key].Variable);
-						updated.Created = DateTime.UtcNow;
-						updated.Id = Guid.NewGuid().ToString();
-						variableInfos[info.Key].Variable = updated;
-					}
+						if (info.Handler != null)
+						{
+							var updated = info.Handler(variableInfos[key].Variable);
+							updated.Created = DateTime.UtcNow;
+							updated.Id = Guid.NewGuid().ToString();
+							variableInfos[info.Key].Variable = updated;
+						}
 
-					// Only notifying entries update the adapter's last value. Every tracked entry
-					// is still reported through InvokeVariableProcessed.
-					if (info.Notify)
+						// Only notifying entries update the adapter's last value. Every tracked entry
+						// is still reported through InvokeVariableProcessed.
+						if (info.Notify)
+						{
+							adapter.VariableHandler.SetLastValue(variableInfos[key].Peripheral, 
+																 variableInfos[key].Variable);
+						}
+
+						return (info.Peripheral, info.Variable);
+					}
+					else
 					{
-						adapter.VariableHandler.SetLastValue(variableInfos[key].Peripheral, 
-															 variableInfos[key].Variable);
+						// Unknown ids get a throwaway random value that is not stored, so each tick
+						// reports a different one.
+						var v = new Variable(variableId);
+						v.NumValue = System.Random.Shared.Next((int)v.VariableType.MinValue, (int)Math.Min(v.VariableType.MaxValue, int.MaxValue));
+						return (peripheral, v);
 					}
-
-					return (info.Peripheral, info.Variable);
-				}
-				else
-				{
-					// Unknown ids get a throwaway random value that is not stored, so each tick
-					// reports a different one.
-					var v = new Variable(variableId);
-					v.NumValue = System.Random.Shared.Next((int)v.VariableType.MinValue, (int)v.VariableType.MaxValue);
-					return (peripheral, v);
 				}
 			});
 			foreach (var (p, v) in infos)
