@@ -121,12 +121,12 @@ public class BionicDbContext : DbContext
 
             // Snapshot comparer so change tracking sees edits made inside a Roles or Permissions
             // array; without it an in-place change compares equal by reference and is never saved.
-            // The snapshot returns the same array, so only replacing the array is detected
-            // reliably.
+            // The snapshot copies the array, so both in-place edits and replacing the array are
+            // detected.
             var stringListComparer = new ValueComparer<string[]>(
                 (c1, c2) => c1!.SequenceEqual(c2!),
                 c => c.Aggregate(0, (a, v) => HashCode.Combine(a, v.GetHashCode())),
-                c => c);
+                c => c.ToArray());
 
             // Stored as one comma-joined string; a role containing a comma would split into two on
             // read. Empty entries are dropped, so an empty array round-trips as empty. Example:
