@@ -17,7 +17,7 @@ namespace Dalreren.Sysanex.Common.Brokers.CloudApis;
 /// these payloads go over the wire as their names rather than numbers, so renaming an enum member
 /// changes the JSON the service receives and breaks reading values it returns.
 /// </summary>
-internal class CloudApiBroker(IHttpClientFactory httpClientFactory) : ICloudApiBroker
+internal partial class CloudApiBroker(IHttpClientFactory httpClientFactory) : ICloudApiBroker
 {
 	[JsonSourceGenerationOptions(UseStringEnumConverter = true)]
 	[JsonSerializable(typeof(UserInfoResponse))]
