@@ -41,8 +41,8 @@ namespace Dalreren.Sysanex.Common.Brokers.CloudApis
                     .ReadFromJsonAsync<HttpValidationProblem>(this.JsonSerializerOptions, cancellationToken)
                 .ConfigureAwait(false)!;
 
-            // With an empty Errors map the method returns normally, even though the reply was a
-            // problem document.
+            // With an empty Errors map only the status code decides whether the method throws,
+            // even though the reply was a problem document.
             if (problem.Errors.Count > 0)
             {
                 // Only the first field's first message decides the exception; any other reported
@@ -70,6 +70,8 @@ namespace Dalreren.Sysanex.Common.Brokers.CloudApis
 
                 throw exceptionToThrow;
             }
+
+            response.EnsureSuccessStatusCode();
         }
     }
 }
