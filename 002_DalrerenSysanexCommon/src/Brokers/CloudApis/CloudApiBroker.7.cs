@@ -16,7 +16,7 @@ using Models = Dalreren.Sysanex.Common.Models;
 /// Implements the <see cref="ICloudApiBroker"/>.
 /// </summary>
 /// <param name="httpClient">The HTTP client.</param>
-internal class CloudApiBroker(HttpClient httpClient) :
+internal partial class CloudApiBroker(HttpClient httpClient) :
     ICloudApiBroker
 {
     /// <summary>
