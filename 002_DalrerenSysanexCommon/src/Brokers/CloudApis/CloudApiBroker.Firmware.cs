@@ -9,8 +9,8 @@ internal partial class CloudApiBroker
 
     /// <summary>
     /// Enums are sent as their integer values, so a type value of 2 becomes "type=2". The other
-    /// values are inserted into the URL as given.
+    /// values are escaped before being inserted into the URL.
     /// </summary>
     public async Task<List<Firmware>> GetFirmwaresAsync(string regexPattern, Firmware.FirmwareType type, Firmware.FirmwareBoardType boardType, Firmware.FirmwareDistributionType distributionType)
-        => await this.GetAsync<List<Firmware>>($"api/v2/Firmwares?regexPattern={regexPattern}&type={(int)type}&boardType={(int)boardType}&distributionType={(int)distributionType}");
+        => await this.GetAsync<List<Firmware>>($"api/v2/Firmwares?regexPattern={System.Uri.EscapeDataString(regexPattern)}&type={(int)type}&boardType={(int)boardType}&distributionType={(int)distributionType}");
 }
