@@ -26,5 +26,5 @@ internal partial class CloudApiBroker
     /// <exception cref="Xeption">Throws if the user is not authenticated.</exception>
     /// <exception cref="Xeption">Throws if request is not successful.</exception>
     public async Task<Preset[]> GetPresetChangesSinceAsync(DateTime since)
-        => await this.GetAsync<Preset[]>($"api/v2/Presets/Sync?since={since:o}").ConfigureAwait(false);
+        => await this.GetAsync<Preset[]>($"api/v2/Presets/Sync?since={Uri.EscapeDataString(since.ToString("o"))}").ConfigureAwait(false);
 }
