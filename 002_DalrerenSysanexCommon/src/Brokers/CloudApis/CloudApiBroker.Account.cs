@@ -7,8 +7,8 @@ internal partial class CloudApiBroker
     /// </summary>
     public async Task DeleteAccountAsync()
     {
-        UpdateHeaders();
-        var response = await httpClient.DeleteAsync("api/v2/Account").ConfigureAwait(false);
+        using var request = CreateRequest(HttpMethod.Delete, "api/v2/Account");
+        var response = await httpClient.SendAsync(request).ConfigureAwait(false);
         await ValidateResponseAsync(response, CancellationToken.None).ConfigureAwait(false);
     }
 
@@ -18,8 +18,9 @@ internal partial class CloudApiBroker
     /// </summary>
     public async Task SubmitReportAsync(MultipartFormDataContent multipartFormDataContent)
     {
-        UpdateHeaders();
-        var response = await httpClient.PostAsync("api/v2/Support/SubmitReport", multipartFormDataContent).ConfigureAwait(false);
+        using var request = CreateRequest(HttpMethod.Post, "api/v2/Support/SubmitReport");
+        request.Content = multipartFormDataContent;
+        var response = await httpClient.SendAsync(request).ConfigureAwait(false);
         await ValidateResponseAsync(response, CancellationToken.None).ConfigureAwait(false);
     }
 }

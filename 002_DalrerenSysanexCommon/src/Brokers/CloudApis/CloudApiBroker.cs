@@ -184,8 +184,8 @@ internal partial class CloudApiBroker : ICloudApiBroker
     {
         // Runs before every request so a token changed in the configuration applies to the next
         // call.
-        UpdateHeaders();
-        var response = await httpClient.GetAsync(requestUri: relativeUrl, cancellationToken).ConfigureAwait(false);
+        using var request = CreateRequest(HttpMethod.Get, relativeUrl);
+        var response = await httpClient.SendAsync(request, cancellationToken).ConfigureAwait(false);
         // Checks the status before reading the body, so error bodies never reach the JSON
         // deserializer.
         await ValidateResponseAsync(response, cancellationToken).ConfigureAwait(false);
@@ -196,8 +196,8 @@ internal partial class CloudApiBroker : ICloudApiBroker
 
     private async ValueTask<string> GetStringAsync(string relativeUrl, CancellationToken cancellationToken = default)
     {
-        UpdateHeaders();
-        var response = await httpClient.GetAsync(relativeUrl, cancellationToken).ConfigureAwait(false);
+        using var request = CreateRequest(HttpMethod.Get, relativeUrl);
+        var response = await httpClient.SendAsync(request, cancellationToken).ConfigureAwait(false);
         await ValidateResponseAsync(response, cancellationToken).ConfigureAwait(false);
         return await response.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
     }
@@ -208,7 +208,6 @@ internal partial class CloudApiBroker : ICloudApiBroker
     /// </summary>
     private async ValueTask<TResult?> PostAsync<TRequest, TResult>(string relativeUrl, TRequest content, string? mimeType = null, JsonSerializerOptions? serializerOptions = null)
     {
-        UpdateHeaders();
         var response = await PostContentAsync(httpClient, relativeUrl, content, mimeType);
         // POST calls take no cancellation token, so validation and reading cannot be cancelled.
         await ValidateResponseAsync(response, CancellationToken.None).ConfigureAwait(false);
@@ -220,7 +219,6 @@ internal partial class CloudApiBroker : ICloudApiBroker
     /// </summary>
     private async ValueTask PostWithoutResponseAsync<TRequest>(string relativeUrl, TRequest content, string? mimeType = null)
     {
-        UpdateHeaders();
         HttpResponseMessage response = await PostContentAsync(httpClient, relativeUrl, content, mimeType).ConfigureAwait(false);
         await ValidateResponseAsync(response, CancellationToken.None);
     }
@@ -236,10 +234,14 @@ internal partial class CloudApiBroker : ICloudApiBroker
             // Marks the body as already gzip-encoded. The bytes are sent exactly as given and are
             // not compressed here.
             streamContent.Headers.ContentEncoding.Add("gzip");
-            return await httpClient.PostAsync(relativeUrl, streamContent).ConfigureAwait(false);
+            using var request = CreateRequest(HttpMethod.Post, relativeUrl);
+            request.Content = streamContent;
+            return await httpClient.SendAsync(request).ConfigureAwait(false);
         }
 
-        return await httpClient.PostAsJsonAsync(relativeUrl, content, JsonSerializerOptions).ConfigureAwait(false);
+        using var jsonRequest = CreateRequest(HttpMethod.Post, relativeUrl);
+        jsonRequest.Content = JsonContent.Create(content, options: JsonSerializerOptions);
+        return await httpClient.SendAsync(jsonRequest).ConfigureAwait(false);
     }
 
     private async Task<T?> FromResponseAsync<T>(HttpResponseMessage httpResponseMessage, JsonSerializerOptions? serializerOptions = null, CancellationToken cancellationToken = default)
@@ -276,21 +278,21 @@ internal partial class CloudApiBroker : ICloudApiBroker
     }
 
     /// <summary>
-    /// Changes the client's default headers, which every later request on this client uses. ApiV1
-    /// sends the token in an "api_key" header, removed first so only one value is present;
-    /// otherwise it is sent as a Bearer Authorization header.
+    /// Creates a request that carries the token: ApiV1 sends it in an "api_key" header, otherwise
+    /// it is sent as a Bearer Authorization header.
     /// </summary>
-    private void UpdateHeaders()
+    private HttpRequestMessage CreateRequest(HttpMethod method, string relativeUrl)
     {
+        var request = new HttpRequestMessage(method, relativeUrl);
         if (cloudApiConfiguration.ApiV1)
         {
-            httpClient.DefaultRequestHeaders.Remove("api_key");
-            httpClient.DefaultRequestHeaders.Add("api_key", this.cloudApiConfiguration.AccessToken);
+            request.Headers.Add("api_key", this.cloudApiConfiguration.AccessToken);
         }
         else
         {
-            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(
+            request.Headers.Authorization = new AuthenticationHeaderValue(
                 "Bearer", this.cloudApiConfiguration.AccessToken);
         }
+        return request;
     }
 }
