@@ -13,12 +13,13 @@ internal static class SafeCertificateHybridCache
     /// certificate. This is a plain Dictionary with no locking of its own.
     /// </summary>
     private static readonly Dictionary<string, SafeCertificate> pinningCache = [];
+    private static readonly object pinningCacheLock = new();
     private static readonly Lazy<ISecureStorageBroker> secureStorageBroker = new(Manager.Instance.GetService<ISecureStorageBroker>);
 
     internal static void Remove(Uri uri)
     {
         // Remove certificate from memory cache
-        pinningCache.Remove(uri.Host.ToLower());
+        lock (pinningCacheLock) { pinningCache.Remove(uri.Host.ToLower()); }
 
         // Remove certificate from disk cache
         secureStorageBroker.Value.EnsureSafeCertificateRemoved(uri.Host.ToLower());
@@ -31,9 +32,13 @@ internal static class SafeCertificateHybridCache
     internal static async Task<SafeCertificate?> GetAsync(Uri uri)
     {
         // Try to read from memory cache
-        if (pinningCache.TryGetValue(uri.Host.ToLower(), out SafeCertificate? cachedSafeCertificate))
+        SafeCertificate? cachedSafeCertificate;
+        lock (pinningCacheLock)
         {
-            return cachedSafeCertificate;
+            if (pinningCache.TryGetValue(uri.Host.ToLower(), out cachedSafeCertificate))
+            {
+                return cachedSafeCertificate;
+            }
         }
 
         // If not found in memory cache read from disk
@@ -47,7 +52,7 @@ internal static class SafeCertificateHybridCache
     {
         // Memory is written before disk, so if the disk upsert fails, memory still holds the new
         // certificate.
-        pinningCache[uri.Host.ToLower()] = safeCertificate;
+        lock (pinningCacheLock) { pinningCache[uri.Host.ToLower()] = safeCertificate; }
         await secureStorageBroker.Value
             .UpsertSafeCertificateAsync(uri.Host.ToLower(), safeCertificate);
     }
