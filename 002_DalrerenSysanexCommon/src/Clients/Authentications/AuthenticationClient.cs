@@ -118,13 +118,13 @@ namespace Dalreren.Sysanex.Common.Clients.Authentications
             }
             catch (Xeptions.Xeption exception)
             {
-                // An Xeption is unwrapped to its inner Xeption; other exceptions are cast with
-                // "as" and become null, so the client exception then has no inner exception.
+                // An Xeption is unwrapped to its inner Xeption; other exceptions are wrapped in
+                // an Xeption so the original error is kept as its inner exception.
                 throw new AuthenticationClientException(exception.InnerException as Xeptions.Xeption);
             }
             catch (Exception exception)
             {
-                throw new AuthenticationClientException(exception as Xeptions.Xeption);
+                throw new AuthenticationClientException(new Xeptions.Xeption(exception.Message, exception));
             }
         }
 
@@ -140,7 +140,7 @@ namespace Dalreren.Sysanex.Common.Clients.Authentications
             }
             catch (Exception exception)
             {
-                throw new AuthenticationClientException(exception as Xeptions.Xeption);
+                throw new AuthenticationClientException(new Xeptions.Xeption(exception.Message, exception));
             }
         }
 
@@ -156,7 +156,7 @@ namespace Dalreren.Sysanex.Common.Clients.Authentications
             }
             catch (Exception exception)
             {
-                throw new AuthenticationClientException(exception as Xeptions.Xeption);
+                throw new AuthenticationClientException(new Xeptions.Xeption(exception.Message, exception));
             }
         }
     }
