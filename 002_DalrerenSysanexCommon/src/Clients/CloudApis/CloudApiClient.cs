@@ -153,9 +153,9 @@ namespace Dalreren.Sysanex.Common.Clients.CloudApis
             }
             catch (Exception exception)
             {
-                // Non-Xeption exceptions become null after the "as" cast, so the resulting client
-                // exception carries no inner exception.
-                throw new CloudApiClientException(exception as Xeptions.Xeption);
+                // Non-Xeption exceptions are wrapped in a Xeption so the resulting client
+                // exception keeps the original error as its cause.
+                throw new CloudApiClientException(new Xeptions.Xeption(exception.Message, exception));
             }
         }
 
@@ -185,7 +185,7 @@ namespace Dalreren.Sysanex.Common.Clients.CloudApis
             }
             catch (Exception exception)
             {
-                throw new CloudApiClientException(exception as Xeptions.Xeption);
+                throw new CloudApiClientException(new Xeptions.Xeption(exception.Message, exception));
             }
         }
 
