@@ -119,6 +119,7 @@ namespace Dalreren.Sysanex.Common.Constants
         private readonly Dictionary<string, Constant>.AlternateLookup<ReadOnlySpan<char>> constantCacheLookup;
         private readonly Dictionary<string, Category>.AlternateLookup<ReadOnlySpan<char>> categoryCacheLookup;
         private readonly Dictionary<string, List<Constant>>.AlternateLookup<ReadOnlySpan<char>> supportedConstantsByDeviceAppCacheLookup;
+        private readonly Lock cacheLock = new();
         #endregion
 
         public BionicConstants()
@@ -339,7 +340,7 @@ namespace Dalreren.Sysanex.Common.Constants
             if (String.IsNullOrEmpty(deviceJsonName))
             {
                 // Search thru em all
-                foreach (var constant in this.categoryCacheLookup["DEVICE"].Constants)
+                foreach (var constant in this.GetCategory("DEVICE").Constants)
                 {
                     var info = DeviceInfoFromConstant(constant, serialNumber);
                     if (info != null)
@@ -476,17 +477,20 @@ namespace Dalreren.Sysanex.Common.Constants
                 throw new ArgumentException("Category name must NOT be null or empty");
             }
 
-            if (this.categoryCacheLookup.TryGetValue(name, out Category cached))
+            using (this.cacheLock.EnterScope())
             {
-                return cached;
-            }
-
-            foreach (Category category in this.Categories)
-            {
-                if (name.Equals(category.Name, StringComparison.OrdinalIgnoreCase))
+                if (this.categoryCacheLookup.TryGetValue(name, out Category cached))
                 {
-                    categoryCacheLookup[name] = category;
-                    return category;
+                    return cached;
+                }
+
+                foreach (Category category in this.Categories)
+                {
+                    if (name.Equals(category.Name, StringComparison.OrdinalIgnoreCase))
+                    {
+                        categoryCacheLookup[name] = category;
+                        return category;
+                    }
                 }
             }
 
@@ -499,17 +503,20 @@ namespace Dalreren.Sysanex.Common.Constants
                 throw new ArgumentException("Category name must NOT be null or empty");
             }
 
-            if (this.categoryCacheLookup.TryGetValue(name, out var cached))
+            using (this.cacheLock.EnterScope())
             {
-                return cached;
-            }
-
-            foreach (Category category in this.Categories)
-            {
-                if (name.Equals(category.Name, StringComparison.OrdinalIgnoreCase))
+                if (this.categoryCacheLookup.TryGetValue(name, out var cached))
                 {
-                    categoryCacheLookup[name] = category;
-                    return category;
+                    return cached;
+                }
+
+                foreach (Category category in this.Categories)
+                {
+                    if (name.Equals(category.Name, StringComparison.OrdinalIgnoreCase))
+                    {
+                        categoryCacheLookup[name] = category;
+                        return category;
+                    }
                 }
             }
 
@@ -547,9 +554,12 @@ namespace Dalreren.Sysanex.Common.Constants
                 throw new ArgumentException("Constant name must NOT be null or empty");
             }
 
-            if (this.constantCacheLookup.TryGetValue(nameSpan, out Constant cached))
+            using (this.cacheLock.EnterScope())
             {
-                return cached;
+                if (this.constantCacheLookup.TryGetValue(nameSpan, out Constant cached))
+                {
+                    return cached;
+                }
             }
 
             // The cache is checked before the dot rule, so a name already cached under a dotless
@@ -572,7 +582,10 @@ namespace Dalreren.Sysanex.Common.Constants
                     // Did we find it!???!?!?!
                     if (rs.Equals(constant.Name, StringComparison.OrdinalIgnoreCase))
                     {
-                        constantCacheLookup[rs] = constant;
+                        using (this.cacheLock.EnterScope())
+                        {
+                            constantCacheLookup[rs] = constant;
+                        }
                         return constant;
                     }
                 }
@@ -587,9 +600,12 @@ namespace Dalreren.Sysanex.Common.Constants
             // Callers get the same cached list on every call.
             var combo = $"{deviceApp}.{category}";
 
-            if (this.supportedConstantsByDeviceAppCache.TryGetValue(combo, out var cnstsList))
+            using (this.cacheLock.EnterScope())
             {
-                return cnstsList;
+                if (this.supportedConstantsByDeviceAppCache.TryGetValue(combo, out var cnstsList))
+                {
+                    return cnstsList;
+                }
             }
 
             var retList = new List<Constant>();
@@ -611,7 +627,10 @@ namespace Dalreren.Sysanex.Common.Constants
                 }
             }
 
-            this.supportedConstantsByDeviceAppCache[combo] = retList;
+            using (this.cacheLock.EnterScope())
+            {
+                this.supportedConstantsByDeviceAppCache[combo] = retList;
+            }
 
             return retList;
         }
@@ -688,12 +707,14 @@ namespace Dalreren.Sysanex.Common.Constants
                     headerRow.Add(new XElement("th", "Support"));
                 }
 
-                if (CatHasSupportRoleFlags(cat))
+                var hasSupportRoleFlags = CatHasSupportRoleFlags(cat);
+                if (hasSupportRoleFlags)
                 {
                     headerRow.Add(new XElement("th", "Permission support"));
                 }
 
-                if (CatHasSupportAppFlags(cat))
+                var hasSupportAppFlags = CatHasSupportAppFlags(cat);
+                if (hasSupportAppFlags)
                 {
                     headerRow.Add(new XElement("th", "App support"));
                 }
@@ -752,6 +773,16 @@ namespace Dalreren.Sysanex.Common.Constants
                         currentRow.Add(new XElement("td", c.SupportFlags?.ToString().Replace("|", " | ") ?? "NONE"));
                     }
 
+                    if (hasSupportRoleFlags)
+                    {
+                        currentRow.Add(new XElement("td", c.SupportRoleFlags?.ToString().Replace("|", " | ") ?? "NONE"));
+                    }
+
+                    if (hasSupportAppFlags)
+                    {
+                        currentRow.Add(new XElement("td", c.SupportAppFlags?.ToString().Replace("|", " | ") ?? "NONE"));
+                    }
+
                     if (hasReportDef)
                     {
                         var reportTxt = "NONE";
@@ -770,16 +801,16 @@ namespace Dalreren.Sysanex.Common.Constants
 
                     if (cat.Name.Equals("VAR"))
                     {
-                        // The R and W flags are read before any null check on varType.
+                        // The R and W flags and the later cells stay empty when no variable type matches.
                         VariableType varType = VariableTypes.ById(c.LongValue());
-                        String rw = varType.IsReadable ? "R": "";
-                        rw += varType.IsWriteable ? "W" : ""; 
+                        String rw = varType?.IsReadable == true ? "R": "";
+                        rw += varType?.IsWriteable == true ? "W" : ""; 
                         currentRow.Add([new XElement("td", varType?.Unit ?? "N/A"),
                                   new XElement("td", rw),
-                                  new XElement("td", varType.DataTypeAsText()),
-                                  new XElement("td", varType.MinValue),
-                                  new XElement("td", varType.DefaultValue),
-                                  new XElement("td", varType.MaxValue)]);
+                                  new XElement("td", varType?.DataTypeAsText()),
+                                  new XElement("td", varType?.MinValue),
+                                  new XElement("td", varType?.DefaultValue),
+                                  new XElement("td", varType?.MaxValue)]);
                     } else if (cat.Name.Equals("DEVICE"))
                     {
                         AddDeviceInfo(catTable, c, currentRow);
