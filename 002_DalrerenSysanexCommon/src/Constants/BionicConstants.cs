@@ -111,6 +111,7 @@ public class BionicConstants
     private readonly Dictionary<string, Category> categoryCache = new(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, Constant> constantCache = new(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, List<Constant>> supportedConstantsByDeviceAppCache = new();
+    private readonly Lock cacheLock = new();
 
     private readonly ILogger<BionicConstants> logger;
     /// <summary>
@@ -336,7 +337,7 @@ public class BionicConstants
     {
         if (string.IsNullOrEmpty(deviceJsonName))
         {
-            foreach (var cnst in categoryCacheLookup["DEVICE"].Constants)
+            foreach (var cnst in GetCategory("DEVICE").Constants)
             {
                 var devInfo = DeviceInfoFromConstant(cnst, serialNumber);
                 if (devInfo != null)
@@ -477,16 +478,22 @@ public class BionicConstants
         var nameSpan = name.AsSpan();
         // Lookups ignore case. Hits are cached and misses are not, so an unknown name scans every
         // category on each call.
-        if (categoryCacheLookup.TryGetValue(nameSpan, out var category))
+        lock (cacheLock)
         {
-            return category;
+            if (categoryCacheLookup.TryGetValue(nameSpan, out var category))
+            {
+                return category;
+            }
         }
         
         foreach (var cat in Categories)
         {
             if (name.Equals(cat.Name, StringComparison.OrdinalIgnoreCase))
             {
-                categoryCacheLookup[name] = cat;
+                lock (cacheLock)
+                {
+                    categoryCacheLookup[name] = cat;
+                }
                 return cat;
             }
         }
@@ -503,9 +510,12 @@ public class BionicConstants
             throw new ArgumentException("Category name must NOT be null or empty");
         }
         
-        if (categoryCacheLookup.TryGetValue(name, out var category))
+        lock (cacheLock)
         {
-            return category;
+            if (categoryCacheLookup.TryGetValue(name, out var category))
+            {
+                return category;
+            }
         }
         
         foreach (var cat in Categories)
@@ -513,7 +523,10 @@ public class BionicConstants
             if (name.Equals(cat.Name, StringComparison.OrdinalIgnoreCase))
             {
                 // Storing through the span lookup creates a string key.
-                categoryCacheLookup[name] = cat;
+                lock (cacheLock)
+                {
+                    categoryCacheLookup[name] = cat;
+                }
                 return cat;
             }
         }
@@ -568,9 +581,12 @@ public class BionicConstants
 
         // The cache is keyed by the full CATEGORY.CONSTANT text, ignoring case, so it is checked
         // before the name is validated.
-        if (constantCacheLookup.TryGetValue(nameSpan, out var nameConstant))
+        lock (cacheLock)
         {
-            return nameConstant;
+            if (constantCacheLookup.TryGetValue(nameSpan, out var nameConstant))
+            {
+                return nameConstant;
+            }
         }
 
         if (!nameSpan.Contains('.'))
@@ -593,7 +609,10 @@ public class BionicConstants
         {
             if (justName.Equals(nameConstant2.Name,StringComparison.OrdinalIgnoreCase))
             {
-                constantCacheLookup[nameSpan] = nameConstant2;
+                lock (cacheLock)
+                {
+                    constantCacheLookup[nameSpan] = nameConstant2;
+                }
                 return nameConstant2;
             }
         }
@@ -612,9 +631,12 @@ public class BionicConstants
         var cacheKey = string.Join('.', [deviceApp, category]);
 
         // The cached list itself is returned; changing it changes every later result for this key.
-        if (supportedConstantsByDeviceAppCacheLookup.TryGetValue(cacheKey, out var cached))
+        lock (cacheLock)
         {
-            return cached;
+            if (supportedConstantsByDeviceAppCacheLookup.TryGetValue(cacheKey, out var cached))
+            {
+                return cached;
+            }
         }
         
         var consts = new List<Constant>();
@@ -636,7 +658,10 @@ public class BionicConstants
                 consts.Add(constant);
             }
         }
-        supportedConstantsByDeviceAppCache[cacheKey] = consts;
+        lock (cacheLock)
+        {
+            supportedConstantsByDeviceAppCache[cacheKey] = consts;
+        }
         return consts;
     }
 
