@@ -23,8 +23,8 @@ namespace Dalreren.Sysanex.Common.Models.Reports
 
 
 
-            // Sentinel bounds for From and To; the loop below never changes them, so these stay as
-            // the report's range.
+            // Sentinel bounds for From and To; the loop below narrows them to the records' range,
+            // and with no records they stay as set here.
             From = new DateTime(3000,1,1);
             To = new DateTime(1, 1, 1);
 
@@ -92,6 +92,8 @@ namespace Dalreren.Sysanex.Common.Models.Reports
                 to = Math.Max(date, to);
 
                 DateTime at = DateUtils.DateTimeFromEpocSec(date);
+                if (at < From) From = at;
+                if (at > To) To = at;
                 gaitTable.Rows.Add(new() { 
                     new(at,at.ToString("u")),
                     new(state),
