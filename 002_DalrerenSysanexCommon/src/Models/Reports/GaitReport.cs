@@ -139,6 +139,11 @@ public class GaitReport : TableReport
         // With no complete records, these are uint.MaxValue and 0 converted as epoch seconds.
         table.Metadata.Add("from", DateUtils.DateTimeFromEpocSec(minTime));
         table.Metadata.Add("to", DateUtils.DateTimeFromEpocSec(maxTime));
+        if (minTime <= maxTime)
+        {
+            From = DateUtils.DateTimeFromEpocSec(minTime);
+            To = DateUtils.DateTimeFromEpocSec(maxTime);
+        }
 
         Tables.Add(table);
     }
