@@ -75,7 +75,7 @@ namespace Dalreren.Sysanex.Common.Models.Reports
                         logger.LogTrace("buffer[{idx}]={bidx}, expected 0xAA", idx, bulk[idx]);
                         int DEBUG_RANGE = 30;
                         int from = Math.Max(idx-DEBUG_RANGE, 0);
-                        int to = Math.Min(idx + DEBUG_RANGE, bulk.Length);
+                        int to = Math.Min(idx + DEBUG_RANGE, bulk.Length - 1);
                         int len = to - from + 1;
                         var tmp = new byte[len];
                         Buffer.BlockCopy(bulk, from, tmp, 0, len) ;
@@ -495,14 +495,21 @@ namespace Dalreren.Sysanex.Common.Models.Reports
         {
             Task.Run(()=>
             {
-                var context = Manager.Instance.GetContext();
-                if (context != null)
+                try
                 {
-                    logger.LogInformation("Saving log report data to db");
-                    context.Events.AddRange(events);
-                    context.SaveChanges();
-                    logger.LogInformation("Saving log report data to db...done");
+                    var context = Manager.Instance.GetContext();
+                    if (context != null)
+                    {
+                        logger.LogInformation("Saving log report data to db");
+                        context.Events.AddRange(events);
+                        context.SaveChanges();
+                        logger.LogInformation("Saving log report data to db...done");
 
+                    }
+                }
+                catch (Exception e)
+                {
+                    logger.LogError(e, "Saving log report data to db failed");
                 }
             });
         }
