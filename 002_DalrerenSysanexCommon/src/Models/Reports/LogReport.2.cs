@@ -68,10 +68,9 @@ namespace Dalreren.Sysanex.Common.Models.Reports
 
 						int padding = 30;
 						int from = Math.Max(idx - padding, 0);
-						int to = Math.Min(idx + padding, bulk.Length);
-						// Dumps up to 30 bytes on each side of the bad byte for tracing. When the
-						// window reaches the end of the buffer, outSize is one past the last byte
-						// and BlockCopy throws, which the outer catch logs.
+						int to = Math.Min(idx + padding, bulk.Length - 1);
+						// Dumps up to 30 bytes on each side of the bad byte for tracing; the window
+						// is clamped so it ends at the last byte of the buffer.
 						int outSize = to - from + 1;
 						byte[] output = new byte[outSize];
 						System.Buffer.BlockCopy(bulk, from, output, 0, outSize);
@@ -480,17 +479,24 @@ namespace Dalreren.Sysanex.Common.Models.Reports
         private void SaveData()
         {
             // Runs in the background and is not awaited, so the report returns before the save
-            // finishes and a failure is never seen here. Events are only added when a context is
-            // returned.
+            // finishes and a failure is logged in the background. Events are only added when a
+            // context is returned.
             Task.Run(() =>
             {
-                var db = Manager.Instance.GetContext();
-                if (db != null)
+                try
                 {
-                    logger.LogInformation("Saving log report data to db");
-                    db.Events.AddRange(events);
-                    db.SaveChanges();
-                    logger.LogInformation("Saving log report data to db...done");
+                    var db = Manager.Instance.GetContext();
+                    if (db != null)
+                    {
+                        logger.LogInformation("Saving log report data to db");
+                        db.Events.AddRange(events);
+                        db.SaveChanges();
+                        logger.LogInformation("Saving log report data to db...done");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    logger.LogError(ex, "Saving log report data to db failed");
                 }
             });
         }
