@@ -330,9 +330,9 @@ namespace Dalreren.Sysanex.Common.Models.Reports
 				RenderToHtmlBodyContent().Save(writer);
 
 				// write raw bulk as intext hex viewer
-				if (includeRawBulk) {
+				if (includeRawBulk && bulk != null) {
 					writer.Write("<h3>Raw data</h3>\n");
-					// Throws on a null bulk, since BufferToHtml reads buffer.Length.
+					// Skipped on a null bulk, since BufferToHtml reads buffer.Length.
 					BufferToHtml(bulk, 10).Save(writer);
 				}
 
