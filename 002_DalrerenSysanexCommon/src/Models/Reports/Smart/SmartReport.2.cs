@@ -92,6 +92,7 @@ public class SmartReport : TableReport
                 while (index < buffer.Length)
                 {
                     List<Table.Cell> values = [];
+                    var rowStart = index;
                     foreach (var cdef in sedLocal.ColumnDefs)
                     {
                         try
@@ -110,6 +111,9 @@ public class SmartReport : TableReport
                         if (index >= buffer.Length)
                             break;
                     }
+
+                    if (index == rowStart)
+                        break;
 
                     row++;
                     table.Rows.Add(values);
