@@ -94,6 +94,7 @@ namespace Dalreren.Sysanex.Common.Models.Reports.Smart
                     // last row can have fewer cells.
                     while (bufferIndex < buffer.Length)
                     {
+                        var rowStart = bufferIndex;
                         var row = new List<Table.Cell>();
                         foreach (var colDef in def.ColumnDefs)
                         {
@@ -111,6 +112,9 @@ namespace Dalreren.Sysanex.Common.Models.Reports.Smart
                             if (bufferIndex >= buffer.Length)
                                 break;
                         }
+
+                        if (bufferIndex == rowStart)
+                            break;
 
                         rowNumber++;
                         table.Rows.Add(row);
