@@ -348,7 +348,7 @@ public abstract class TableReport : Report
 
     /// <summary>
     /// The config is looked up by this report's Name. Every column of every table becomes one chart
-    /// dataset, so each cell value must convert to double; otherwise the conversion throws.
+    /// dataset of the cell values that convert to double.
     /// </summary>
     internal XElement CreateCharts()
     {
@@ -373,7 +373,12 @@ public abstract class TableReport : Report
                         List<double> values = [];
                         foreach (var row in table.Rows)
                         {
-                            values.Add(Convert.ToDouble(row[i].Value));
+                            // Cells that are missing or have no numeric value are skipped.
+                            var d = i < row.Count ? row[i].GetDouble() : null;
+                            if (d.HasValue)
+                            {
+                                values.Add(d.Value);
+                            }
                         }
                         helper.Datasets.Add(columnName, values);
                     }
