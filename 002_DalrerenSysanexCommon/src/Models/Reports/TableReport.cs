@@ -247,9 +247,10 @@ public abstract class TableReport : Report
 
                         foreach (var row in table.Rows)
                         {
-                            // Every cell value must convert to double. A non-numeric string throws
-                            // here and is not caught.
-                            values.Add(Convert.ToDouble(row[colNr].Value));
+                            // Cells that are missing or have no numeric value are skipped.
+                            var number = colNr < row.Count ? row[colNr].GetDouble() : null;
+                            if (number.HasValue)
+                                values.Add(number.Value);
                         }
  
                         chartjsHelper.Datasets.Add(colName, values);
