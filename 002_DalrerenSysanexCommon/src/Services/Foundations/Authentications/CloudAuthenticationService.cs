@@ -146,6 +146,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Authentications
         public void SignOut()
         {
             this.secureStorageBroker.EnsureBionicCredentialRemoved(this.deviceInfoBroker.GetCurrentClientId());
+            this.cloudApiConfiguration.AccessToken = null;
         }
 
         public ValueTask<User> GetCurrentUserAsync() =>

@@ -96,8 +96,11 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Authentications
 				return bionicCredential is not null;
 			});
 
-		public void SignOut() =>
+		public void SignOut()
+		{
 			this.secureStorageBroker.EnsureBionicCredentialRemoved(this.deviceInfoBroker.GetCurrentClientId());
+			this.cloudApiConfiguration.AccessToken = null;
+		}
 
 		public ValueTask<User> GetCurrentUserAsync() =>
 			TryCatch(async () =>
