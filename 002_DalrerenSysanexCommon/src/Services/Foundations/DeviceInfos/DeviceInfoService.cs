@@ -44,10 +44,15 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.DeviceInfos
         {
             Client currentClient = this.deviceInfoBroker.GetCurrentClient();
 
-            // Assumes a credential already exists for this client. If none exists, line 276
-            // throws, the client is not inserted, and the next call tries creation again.
+            // If no credential exists yet for this client, the client is returned without being
+            // inserted, and the next call tries creation again.
             var bionicCredential = await this.secureStorageBroker.SelectBionicCredentialAsync(currentClient.Id).ConfigureAwait(false);
             currentClient.Created = this.dateTimeBroker.GetCurrentDateTimeOffset().DateTime;
+            if (bionicCredential == null)
+            {
+                return currentClient;
+            }
+
             currentClient.UserId = bionicCredential.CurrentUserId;
 
             // The caller receives the same instance that was inserted, including its Created and
