@@ -30,7 +30,7 @@ internal class LocalizationService: ILocalizationService
         if (result == null)
             result = languages.First(l => l.Id == defaultLanguageId);
         if (result.Id != currentCultureInfo.Name)
-            this.localizationBroker.SetCurrentCulture(new System.Globalization.CultureInfo(defaultLanguageId));
+            this.localizationBroker.SetCurrentCulture(new System.Globalization.CultureInfo(result.Id));
         return result;
 
     });
