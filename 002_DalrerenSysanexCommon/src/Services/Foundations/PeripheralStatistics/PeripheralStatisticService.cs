@@ -85,11 +85,15 @@ internal class PeripheralStatisticService : IPeripheralStatisticService
     private async Task<PeripheralStatistic?> TryRetrieveStoredPeripheralStatisticAsync(
         CancellationToken cancellationToken)
     {
-        // The stream returned by ReadFile is not disposed here.
-        return fileBroker.FileExists(storagePath)
-            ? await JsonSerializer.DeserializeAsync<PeripheralStatistic>(fileBroker.ReadFile(storagePath),
-                cancellationToken: cancellationToken)
-            : null;
+        // The stream returned by ReadFile is disposed once deserialization completes.
+        if (!fileBroker.FileExists(storagePath))
+        {
+            return null;
+        }
+
+        await using var stream = fileBroker.ReadFile(storagePath);
+        return await JsonSerializer.DeserializeAsync<PeripheralStatistic>(stream,
+            cancellationToken: cancellationToken);
     }
     
     private static PeripheralStatisticConfigurations RetrieveConfiguration(IConfiguration configuration)
