@@ -37,8 +37,8 @@ namespace Dalreren.Sysanex.Common.Services.Translations
             var supportedLanguageIds = await this.sv.SelectAllLanguages().Select(l => l.Id).ToListAsync().ConfigureAwait(false);
 
             // Each language id used by an incoming translation but not yet stored is created once.
-            var newLanguages = translationTerms.SelectMany(tt => tt.Translations.Select(tr => tr.LanguageId)).Distinct()
-                .Except(supportedLanguageIds)
+            var newLanguages = translationTerms.SelectMany(tt => tt.Translations.Select(tr => tr.LanguageId)).Distinct(StringComparer.OrdinalIgnoreCase)
+                .Except(supportedLanguageIds, StringComparer.OrdinalIgnoreCase)
                 .Select(CreateLanguageFromId)
                 .ToList();
 
@@ -65,10 +65,13 @@ namespace Dalreren.Sysanex.Common.Services.Translations
                 foreach (var incomingTranslation in incomingTranslationTerm.Translations)
                 {
                     var existingTranslation = await this.sv.SelectTranslationByIdAsync(incomingTranslation.Id).ConfigureAwait(false);
-                    // New translations are inserted only when their language id is in the list.
-                    // Existing ones get Text and Modified overwritten whatever their language.
-                    if (existingTranslation is null && supportedLanguageIds.Contains(incomingTranslation.LanguageId))
+                    // New translations are inserted only when their language id is in the list,
+                    // under the id as stored. Existing ones get Text and Modified overwritten
+                    // whatever their language.
+                    var storedLanguageId = supportedLanguageIds.FirstOrDefault(id => string.Equals(id, incomingTranslation.LanguageId, StringComparison.OrdinalIgnoreCase));
+                    if (existingTranslation is null && storedLanguageId is not null)
                     {
+                        incomingTranslation.LanguageId = storedLanguageId;
                         translationsToInsert.Add(incomingTranslation);
                     }
                     else if (existingTranslation is not null)
