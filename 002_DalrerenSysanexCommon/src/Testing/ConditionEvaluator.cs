@@ -102,9 +102,8 @@ namespace Dalreren.Sysanex.Common.Testing
 
                 if (txt.Contains("$("))
                 {
-                    // The pattern is greedy, so "$(a) and $(b)" captures "a) and $(b" as one
-                    // expression.
-                    string mch = @"\$\((.+)\)";
+                    // The pattern balances brackets, so "$(a) and $(b)" captures "a" alone.
+                    string mch = @"\$\(((?:(?>[^()]+)|\((?<d>)|\)(?<-d>))+(?(d)(?!)))\)";
                     var match = Regex.Match(txt, mch);
                     if (match.Success)
                     {
@@ -135,14 +134,14 @@ namespace Dalreren.Sysanex.Common.Testing
 
         public static async Task<string> EvaluateStringLine(string txt, TestBase tb)
         {
-            return await EvaluateCodeBlocks("$(", @"\$\((.+)\)", txt, tb, false);
+            return await EvaluateCodeBlocks("$(", @"\$\(((?:(?>[^()]+)|\((?<d>)|\)(?<-d>))+(?(d)(?!)))\)", txt, tb, false);
         }
 
         public static async Task<string> EvaluateStringBlocks(string txt, TestBase tb)
         {
             // The block pattern also matches CR and LF, so a script between "<$" and "$>" may span
-            // lines. Being greedy, it runs from the first "<$" to the last "$>".
-            return await EvaluateCodeBlocks("<$", @"<\$((.|\r|\n|\r\n)*)\$>", txt, tb, true);
+            // lines. Being lazy, it runs from a "<$" to the nearest following "$>".
+            return await EvaluateCodeBlocks("<$", @"<\$((.|\r|\n|\r\n)*?)\$>", txt, tb, true);
         }
 
         private static async Task<string> EvaluateCodeBlocks(string prefix, string mch, string txt, TestBase tb, bool multiLine)
