@@ -18,7 +18,7 @@ namespace Dalreren.Sysanex.Common.Testing.JUnit
             return new XElement(this.GetType().Name.ToLower(),
                 new XAttribute("id", this.Id),
                 new XAttribute("name", this.Name),
-                new XAttribute("time", this.Time.ToString() ?? ""));
+                new XAttribute("time", this.Time.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? ""));
         }
     }
 }
