@@ -507,20 +507,20 @@ public class TestResult : BaseModel
     public string _logReportIds
     {
         get => JsonSerializer.Serialize(LogReportIds);
-        set => LogReportIds = JsonSerializer.Deserialize<List<string>>(value ?? "")!;
+        set => LogReportIds = string.IsNullOrEmpty(value) ? new() : JsonSerializer.Deserialize<List<string>>(value)!;
     }
 
     public string _logs
     {
         get => JsonSerializer.Serialize(Logs);
-        set => Logs = JsonSerializer.Deserialize<List<string>>(value ?? "")!;
+        set => Logs = string.IsNullOrEmpty(value) ? new() : JsonSerializer.Deserialize<List<string>>(value)!;
     }
 
     public string _results
     {
         get => JsonSerializer.Serialize(Results);
         // Values come back as JsonElement, not as the types they had before serialising.
-        set => Results = JsonSerializer.Deserialize<Dictionary<string, object?>>(value ?? "")!;
+        set => Results = string.IsNullOrEmpty(value) ? new() : JsonSerializer.Deserialize<Dictionary<string, object?>>(value)!;
     }
 
 
@@ -633,12 +633,12 @@ public class TestResult : BaseModel
 
     public void AddPoint(string series, TestResultPoint p)
     {
+        // The lock serialises creating a series and appending to it across threads.
+        using var _ = pointLock.EnterScope();
+
         // Series names are matched with ordinal, case-sensitive equality.
         TestResultPointList? list = TestResultPointLists
             ?.FirstOrDefault(t => t.Name.Equals(series));
-
-        // The lock serialises creating a series and appending to it across threads.
-        using var _ = pointLock.EnterScope();
         if (list == null)
         {
             list = new TestResultPointList(series)
