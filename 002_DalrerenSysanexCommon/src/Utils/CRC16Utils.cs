@@ -54,7 +54,7 @@ namespace Dalreren.Sysanex.Common.Utils
                 if (e.ValueKind == JsonValueKind.String)
                     res = SafeCRC16(e.GetString());
                 else if (e.ValueKind == JsonValueKind.Number)
-                    res = SafeCRC16(e.GetInt64());
+                    res = e.TryGetInt64(out long l) ? SafeCRC16(l) : SafeCRC16(e.GetDouble());
             }
             else
                 throw new ArgumentException("Don't know how to handle " + obj.GetType().FullName);
@@ -69,6 +69,7 @@ namespace Dalreren.Sysanex.Common.Utils
             // longer than count.
             Span<byte> bytes = count <= 1024 ? stackalloc byte[1024] : (rented = ArrayPool<byte>.Shared.Rent(count));
             Encoding.ASCII.GetBytes(s, bytes);
+            bytes.Slice(count).Clear();
             
             var length = bytes.Length; //Length, not count, important here!
             var crc = CRC16(bytes, length);
