@@ -96,7 +96,7 @@ namespace Dalreren.Sysanex.Common.Utils {
                 // Serialized after the series are merged in, so the page gets the filled-in data.
                 var jsonChartConfig = JsonSerializer.Serialize(chart);
                 var sb = new StringBuilder();
-                sb.AppendLine("\nvar " + chartNameNoIdentifiers + "_config = JSON.parse('" + jsonChartConfig + "');");
+                sb.AppendLine("\nvar " + chartNameNoIdentifiers + "_config = JSON.parse(" + JsonSerializer.Serialize(jsonChartConfig) + ");");
                 sb.AppendLine("new Chart(document.getElementById('" + chartNameNoIdentifiers + "').getContext('2d'), " + chartNameNoIdentifiers + "_config);");
                 xmlDivWithCanvas.Add(new XElement("script", sb.ToString()));
                 // Adds the indented config under the chart for inspection.
