@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 
 namespace Dalreren.Sysanex.Common.Utils {
@@ -42,12 +43,19 @@ namespace Dalreren.Sysanex.Common.Utils {
         }
 
         public class Joke {
+            [JsonPropertyName("categories")]
             public string[] Categories { get; set; }
+            [JsonPropertyName("created_at")]
             public string Created_at { get; set; }
+            [JsonPropertyName("icon_url")]
             public string Icon_url { get; set; }
+            [JsonPropertyName("id")]
             public string Id { get; set; }
+            [JsonPropertyName("updated_at")]
             public string Updated_at { get; set; }
+            [JsonPropertyName("url")]
             public string Url { get; set; }
+            [JsonPropertyName("value")]
             public string Value { get; set; }
         }
 
