@@ -114,7 +114,10 @@ namespace Dalreren.Sysanex.Common.Utils
 		public static bool IsSafeForType(byte dt, long l)
 		{
 			var bytes = BitConverter.GetBytes(l);
-			var x = Convert.ToInt64(GetObjectFromBytes(dt, bytes, 0, 0));
+			var o = GetObjectFromBytes(dt, bytes, 0, 0);
+			if (o is ulong u && u > long.MaxValue)
+				return false;
+			var x = Convert.ToInt64(o);
 
 			return x == l;
 		}
