@@ -128,7 +128,7 @@ public class ExpressionEvaluator
     }
 
     /// <summary>
-    /// Operators are tried in this order and split at the first occurrence, so earlier entries bind
+    /// Operators are tried in this order and split at the last binary occurrence, so earlier entries bind
     /// loosest; "|" comes before "&amp;", so "1 | 2 &amp; 3" evaluates as 1 | (2 &amp; 3).
     /// </summary>
     readonly static string[] AllOperators = [OP_BitwizeOR,
@@ -137,21 +137,26 @@ public class ExpressionEvaluator
         OP_Plus, OP_Minus, OP_Remainder,
         OP_Mult, OP_Div];
 
+    private static int FindBinaryOperator(ReadOnlySpan<char> s, string op)
+    {
+        int pos = s.LastIndexOf(op.AsSpan());
+        while (pos >= 0)
+        {
+            var left = s[..pos].TrimEnd();
+            if (left.Length > 0 && !"|^&<>+-%*/".Contains(left[^1]))
+            {
+                return pos;
+            }
+            pos = s[..pos].LastIndexOf(op.AsSpan());
+        }
+        return -1;
+    }
+
     #endregion
 
     private long LongValueFromString(ReadOnlySpan<char> input,Func<ReadOnlySpan<char>,long> fnGetDotConstant = null)
     {
         var stringValue = input.Trim();
-        // A leading minus negates the whole rest of the expression, so "-2 + 3" evaluates to -(2 +
-        // 3) = -5, not 1.
-        if (stringValue.StartsWith("-"))//Handle neg token
-        {
-            return -LongValueFromString(stringValue[1..],fnGetDotConstant);
-        }
-        if (stringValue.StartsWith("+"))//Handle plus token
-        {
-            return LongValueFromString(stringValue[1..],fnGetDotConstant);
-        }
         // Plain integers are accepted before any operator split, so "12" never reaches the
         // operator loop.
         if (long.TryParse(stringValue,out var i))
@@ -161,11 +166,11 @@ public class ExpressionEvaluator
 
         foreach (var op in AllOperators)//Handle operators
         {
-            if (stringValue.Contains(op,StringComparison.Ordinal))
+            int operatorPos = FindBinaryOperator(stringValue, op);
+            if (operatorPos >= 0)
             {
-                // Splitting at the first occurrence makes same-level operators group to the right:
-                // "10 - 2 - 3" becomes 10 - (2 - 3) = 11.
-                int operatorPos = stringValue.IndexOf(op);
+                // Splitting at the last binary occurrence makes same-level operators group to the left:
+                // "10 - 2 - 3" becomes (10 - 2) - 3 = 5.
                 ReadOnlySpan<char> ls = stringValue[..operatorPos];
                 ReadOnlySpan<char> rs = stringValue[(operatorPos + op.Length)..];
                 long l = LongValueFromString(ls,fnGetDotConstant);
@@ -174,6 +179,15 @@ public class ExpressionEvaluator
             }
         }
 
+        // A leading sign left after the operator split applies only to its single operand.
+        if (stringValue.StartsWith("-"))//Handle neg token
+        {
+            return -LongValueFromString(stringValue[1..],fnGetDotConstant);
+        }
+        if (stringValue.StartsWith("+"))//Handle plus token
+        {
+            return LongValueFromString(stringValue[1..],fnGetDotConstant);
+        }
         // The dot check comes after the operator split, so "A.B | C.D" is first split at "|" and
         // each side goes to the resolver separately.
         if (stringValue.Contains(".", StringComparison.OrdinalIgnoreCase))
