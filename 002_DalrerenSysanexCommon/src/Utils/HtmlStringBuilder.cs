@@ -219,9 +219,8 @@ public class HtmlStringBuilder
 
     public HtmlStringBuilder BeginPre()
     {
-        // The arguments fill id and clazz of BeginP, so the output is a p element with id "p" and
-        // class set to the font text; no style attribute is written.
-        return BeginP("p", null, "font-family:'Lucida Console', monospace");
+        // Opens a p element whose style attribute sets a monospace font.
+        return BeginP(null, null, "font-family:'Lucida Console', monospace");
     }
     public HtmlStringBuilder EndPre()
     {
