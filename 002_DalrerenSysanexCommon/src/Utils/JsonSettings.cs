@@ -72,11 +72,12 @@ public class JsonSettings : SettingsBase
             data.Settings[key].Created = DateTime.UtcNow;
         }
 
-        // Serializing happens under fileLock but not valueLock, so another thread's Save may
+        // Serializing happens under both fileLock and valueLock, so no other thread's Save can
         // change the dictionary while it is being written out.
         lock (fileLock)
         {
-            var json = JsonSerializer.Serialize(data, JsonSerializerOptions);
+            string json;
+            lock (valueLock) json = JsonSerializer.Serialize(data, JsonSerializerOptions);
             WriteAllTextToFile(jsonFile, json);
         }
     }
@@ -123,11 +124,15 @@ public class JsonSettings : SettingsBase
             {
                 // Numbers are read as double before conversion, so asking for int from 2.7 rounds
                 // to 3, and a value beyond the target range throws.
-                return (T)Convert.ChangeType(json.GetDouble(), typeof(T));
+                var target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+                if (target.IsEnum) return (T)Enum.ToObject(target, json.GetInt64());
+                return (T)Convert.ChangeType(json.GetDouble(), target);
             }
+
+            return json.Deserialize<T>(JsonSerializerOptions);
         }
 
-        return (T)Convert.ChangeType(value, typeof(T));
+        return value is T typed ? typed : (T)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
     }
 
     [JsonIgnore]
