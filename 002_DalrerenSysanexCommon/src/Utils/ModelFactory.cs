@@ -155,8 +155,8 @@ public class ModelFactory
                 };
                 return user;
             })
-            .RuleFor(u => u.Email, (f, u) => NextId())
-            .RuleFor(u => u.Id, (f, u) => "tst_" + f.Internet.Email(u.First, u.Last))
+            .RuleFor(u => u.Id, (f, u) => NextId())
+            .RuleFor(u => u.Email, (f, u) => "tst_" + f.Internet.Email(u.First, u.Last))
             .RuleFor(u => u.CountryId, (f, u) => f.Address.CountryCode())
             .RuleFor(u => u.CustomerId, f => f.Random.String2(GetRandomNumber(), "abcdefghijklmnopqrstuvwxyz"))
             .RuleFor(u => u.Created, f => f.Date.Between(DateTime.MinValue, DateTime.MaxValue));
