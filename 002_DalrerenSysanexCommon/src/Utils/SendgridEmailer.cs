@@ -19,10 +19,12 @@ namespace Dalreren.Sysanex.Common.Utils
             try {
                 var url = new Uri("https://api.sendgrid.com/v3/mail/send");
                 // The headers below are set on the client the manager returns, so they stay on it
-                // after this call. Accept is appended again on every send.
+                // after this call. Accept is added only when not already present.
                 var client = Manager.Instance.GetService<HttpClient>() ?? throw new ArgumentNullException("HttpClient not found in service manager");
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
-                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                var accept = new MediaTypeWithQualityHeaderValue("application/json");
+                if (!client.DefaultRequestHeaders.Accept.Contains(accept))
+                    client.DefaultRequestHeaders.Accept.Add(accept);
                 var content = new StringContent(Json, Encoding.UTF8, "application/json");                
                 // The response is returned unchecked, so callers must read the status code.
                 // Transport exceptions propagate to the caller.
@@ -51,6 +53,8 @@ namespace Dalreren.Sysanex.Common.Utils
         public SendgridEmailerBuilder()
         {
         }
+
+        private static string Esc(string s) => JsonSerializer.Serialize(s ?? "")[1..^1];
 
         public SendgridEmailerBuilder AddTo(string email, string name=null)
         {
@@ -101,7 +105,7 @@ namespace Dalreren.Sysanex.Common.Utils
         }
         public SendgridEmailer Build(){
             // The JSON is written with single quotes and swapped to double quotes near the end.
-            // Addresses, names and subject go in without escaping.
+            // Addresses, names and subject are JSON-escaped, so they contain no raw quotes.
             var json = "{ 'personalizations': [";
             json += "{ 'to' : [";
             if(tos.Count == 0)
@@ -111,7 +115,7 @@ namespace Dalreren.Sysanex.Common.Utils
                 // A comma is added only when the previous entry closed with '}', so the first
                 // entry of each array gets none.
                 json += json.EndsWith("}") ? "," : "";
-                json = json + $"{{ 'email':'{email.Item1}', 'name':'{email.Item2}'}}";
+                json = json + $"{{ 'email':'{Esc(email.Item1)}', 'name':'{Esc(email.Item2)}'}}";
             }    
             json += "]";
 
@@ -121,7 +125,7 @@ namespace Dalreren.Sysanex.Common.Utils
                 foreach(var email in ccs)
                 {
                     json += json.EndsWith("}") ? "," : "";
-                    json = json + $"{{ 'email':'{email.Item1}', 'name':'{email.Item2}'}}";
+                    json = json + $"{{ 'email':'{Esc(email.Item1)}', 'name':'{Esc(email.Item2)}'}}";
                 }    
                 json += "]";
             }
@@ -131,7 +135,7 @@ namespace Dalreren.Sysanex.Common.Utils
                 foreach(var email in bccs)
                 {
                     json += json.EndsWith("}") ? "," : "";
-                    json = json + $"{{ 'email':'{email.Item1}', 'name':'{email.Item2}'}}";
+                    json = json + $"{{ 'email':'{Esc(email.Item1)}', 'name':'{Esc(email.Item2)}'}}";
                 }    
                 json += "]";
             }
@@ -139,14 +143,14 @@ namespace Dalreren.Sysanex.Common.Utils
             if(subject == null)
                 throw new ArgumentNullException(nameof(subject));
             // Closes the personalization object and the personalizations array.
-            json = json + $", 'subject':'{subject}'}}],";  // close defptype and ptypelist
+            json = json + $", 'subject':'{Esc(subject)}'}}],";  // close defptype and ptypelist
             // from
             if(from == null)
                 throw new ArgumentNullException(nameof(from));
-            json = json + $"'from': {{ 'email':'{from.Item1}', 'name':'{from.Item2}'}},";
+            json = json + $"'from': {{ 'email':'{Esc(from.Item1)}', 'name':'{Esc(from.Item2)}'}},";
 
             if(replyTo != null)
-                json = json + $"'reply_to': {{ 'email':'{replyTo.Item1}', 'name':'{replyTo.Item2}'}},";
+                json = json + $"'reply_to': {{ 'email':'{Esc(replyTo.Item1)}', 'name':'{Esc(replyTo.Item2)}'}},";
             // content
             json += "'content':[";
             // With no content set, an empty text/plain body is sent. Only the last SetHtmlContent
@@ -162,7 +166,7 @@ namespace Dalreren.Sysanex.Common.Utils
             json = json.Replace("'", "\"");
             // Double quotes in the body become single quotes and line breaks are removed, so the
             // body stays one JSON string. For example, <a href="x"> becomes <a href='x'>.
-            var cnt = content.Item2.Replace("\"", "'").Replace("\n", "").Replace("\r", "");
+            var cnt = Esc(content.Item2.Replace("\"", "'").Replace("\n", "").Replace("\r", ""));
             json = json.Replace("__cnt__", cnt);
             if(apikey == null)
                 throw new ArgumentNullException(nameof(apikey));
