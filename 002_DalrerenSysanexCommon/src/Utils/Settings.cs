@@ -33,7 +33,7 @@ namespace Dalreren.Sysanex.Common.Utils {
 			setting.Modified = System.DateTime.UtcNow;
 			// Values are written with ToString and read back with Convert.ChangeType, so T must
 			// round-trip through its string form.
-			setting.Value = value.ToString();
+			setting.Value = value?.ToString();
 			ctx.SaveChanges();
 			cache[id] = setting;
 		}
