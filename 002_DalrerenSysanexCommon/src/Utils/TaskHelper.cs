@@ -26,15 +26,20 @@ namespace Dalreren.Sysanex.Common.Utils {
 		/// <returns>If done was set or not</returns>
 		public static bool RunAndWait(Int32 timeout, Action<ManualResetEventSlim> action) {
 			var done = new ManualResetEventSlim();
+			var failed = false;
 			Task.Run(() => {
 				//Run the action under a new task so that it does not
 				//interfere this task
-				action(done);
+				try {
+					action(done);
+				} catch (Exception) {
+					failed = true;
+					done.Set();
+				}
 			});
-			// If the action throws before setting done, the exception goes unobserved and this
-			// waits out the full timeout, then returns false.
+			// If the action throws, the wait ends at once and this returns false.
 			done.Wait(timeout);
-			return done.IsSet;
+			return done.IsSet && !failed;
 		}
 		/// <summary>
 		/// Run a custom action after timeout
@@ -46,15 +51,21 @@ namespace Dalreren.Sysanex.Common.Utils {
 		public static void RunAndWait(int timeout, Action<ManualResetEventSlim> action, Action success, Action failure)
         {
 			var done = new ManualResetEventSlim();
+			var failed = false;
 			// The outer task does the waiting so the caller is never blocked.
 			Task.Run(() => {
 				//Run the action under a new task so that it does not
 				//interfere this task
 				Task.Run(() => {
-					action(done);
+					try {
+						action(done);
+					} catch (Exception) {
+						failed = true;
+						done.Set();
+					}
 				});
 				done.Wait(timeout);
-				if (done.IsSet)
+				if (done.IsSet && !failed)
 					success();
 				else
 					failure();
