@@ -86,9 +86,13 @@ public partial class BleWinAdapter : BaseAdapter<BleWinAdapter>, IPeripheralAdap
                 deviceWatcher.EnumerationCompleted += DeviceWatcher_EnumerationCompleted;
                 deviceWatcher.Stopped += DeviceWatcher_Stopped;
 
-                // Results from any earlier scan are discarded before the new watcher starts.
-                peripheralInfos.Clear();
-                DiscoveredPeripherals.Clear();
+                // Results from any earlier scan are discarded before the new watcher starts, apart
+                // from devices that are still connected.
+                foreach (var stale in peripheralInfos.Where(kv => kv.Value.BluetoothLeDevice?.ConnectionStatus != BluetoothConnectionStatus.Connected).ToList())
+                {
+                    DiscoveredPeripherals.Remove(stale.Value.Peripheral);
+                    peripheralInfos.Remove(stale.Key);
+                }
 
                 deviceWatcher.Start();
                 // Cancelling the token stops the watcher and completes the observable.
@@ -99,10 +103,12 @@ public partial class BleWinAdapter : BaseAdapter<BleWinAdapter>, IPeripheralAdap
                     ob.OnCompleted();
                 });
 
-                // Disposing the subscription does nothing. The watcher keeps running until
-                // StopScan, cancellation or a name match.
+                // Disposing the subscription, which also happens when the observable ends, stops
+                // the watcher this subscription started.
+                var watcher = deviceWatcher;
                 return () =>
                 {
+                    if (deviceWatcher == watcher) StopScan();
                 };
             }
         );
@@ -160,7 +166,11 @@ public partial class BleWinAdapter : BaseAdapter<BleWinAdapter>, IPeripheralAdap
             var tcs = new TaskCompletionSource<Peripheral>(TaskCreationOptions.RunContinuationsAsynchronously);
             Scan(peripheralId, cancellationToken)
                 .Timeout(TimeSpan.FromSeconds(10))
-                .Subscribe(tcs.SetResult, tcs.SetException);
+                .Subscribe(p => tcs.TrySetResult(p), ex => tcs.TrySetException(ex), () =>
+                {
+                    if (cancellationToken.IsCancellationRequested) tcs.TrySetCanceled(cancellationToken);
+                    else tcs.TrySetException(new InvalidOperationException("Peripheral not found"));
+                });
 
             peripheral = await tcs.Task;
         }
@@ -424,32 +434,34 @@ public partial class BleWinAdapter : BaseAdapter<BleWinAdapter>, IPeripheralAdap
             {
                 try
                 {
-                    if (!peripheralInfos.ContainsKey(deviceInfo.Id))
+                    if (!peripheralInfos.TryGetValue(deviceInfo.Id, out var known))
                     {
                         var peripheral = new Peripheral(deviceInfo.Name)
                         {
                             Adapter = this
                         };
 
-                        peripheralInfos.Add(deviceInfo.Id, new WinDeviceInformation(deviceInfo, peripheral));
+                        known = new WinDeviceInformation(deviceInfo, peripheral);
+                        peripheralInfos.Add(deviceInfo.Id, known);
                         DiscoveredPeripherals.Add(peripheral);
                         logger.LogDebug("Added " + deviceInfo.Id + ":" + deviceInfo.Name);
+                    }
 
-                        // With no name filter, every new device is emitted. With a filter, only an
-                        // exact Id match is emitted, and it ends the scan.
-                        if (scanningName == null)
-                        {
-                            scanningObserver?.OnNext(peripheral);
-                        }
-                        else if (scanningName == peripheral.Id)
-                        {
-                            logger.LogDebug("Found what I'm looking for " + deviceInfo.Id + ":" + deviceInfo.Name);
-                            // The scan is stopped before emitting, so no further Added events
-                            // reach the observer after the match.
-                            StopScan();
-                            scanningObserver?.OnNext(peripheral);
-                            scanningObserver?.OnCompleted();
-                        }
+                    // With no name filter, every device is emitted, a connected one kept from an
+                    // earlier scan too. With a filter, only an exact Id match is emitted, and it
+                    // ends the scan.
+                    if (scanningName == null)
+                    {
+                        scanningObserver?.OnNext(known.Peripheral);
+                    }
+                    else if (scanningName == known.Peripheral.Id)
+                    {
+                        logger.LogDebug("Found what I'm looking for " + deviceInfo.Id + ":" + deviceInfo.Name);
+                        // The scan is stopped before emitting, so no further Added events
+                        // reach the observer after the match.
+                        StopScan();
+                        scanningObserver?.OnNext(known.Peripheral);
+                        scanningObserver?.OnCompleted();
                     }
                 }
                 catch (Exception ex)
@@ -493,8 +505,10 @@ public partial class BleWinAdapter : BaseAdapter<BleWinAdapter>, IPeripheralAdap
         {
             // This relies on BluetoothLEDevice.DeviceId matching the watcher id used as the
             // dictionary key.
-            var peripheral = peripheralInfos[sender.DeviceId].Peripheral;
-            await DisconnectAsync(peripheral);
+            if (peripheralInfos.TryGetValue(sender.DeviceId, out var info))
+            {
+                await DisconnectAsync(info.Peripheral);
+            }
         }
     }
 
@@ -535,15 +549,13 @@ public partial class BleWinAdapter : BaseAdapter<BleWinAdapter>, IPeripheralAdap
 
     private async void Characteristic_ValueChanged(string prefix, GattCharacteristic sender, GattValueChangedEventArgs args)
     {
-        string deviceId = sender.Service.Device.DeviceId;
-        // The lookup sits outside the try, so an unknown device id escapes this async void
-        // handler. Processing errors are only logged.
-        var peripheral = peripheralInfos[deviceId].Peripheral;
-
         var buffer = args.CharacteristicValue.ToArray();
         logger.LogDebug(prefix + "<-" + BitConverter.ToString(buffer));
+        // An unknown device id and processing errors are only logged.
         try
         {
+            string deviceId = sender.Service.Device.DeviceId;
+            var peripheral = peripheralInfos[deviceId].Peripheral;
             await ProcessIncomingBufferAsync(peripheral, buffer);
         }
         catch (Exception ex)
