@@ -70,10 +70,13 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
                     deviceWatcher.EnumerationCompleted += DeviceWatcher_EnumerationCompleted;
                     deviceWatcher.Stopped += DeviceWatcher_Stopped;
 
-                    // Both collections are cleared before Start so that results always belong to
-                    // this scan and the two stay in step.
-                    peripheralInfos.Clear();
-                    DiscoveredPeripherals.Clear();
+                    // Entries that are connected or still have handlers attached are kept; all others
+                    // are removed from both collections before Start, so the two stay in step.
+                    foreach (var stale in peripheralInfos.Where(kv => kv.Value.BluetoothLeDevice?.ConnectionStatus != BluetoothConnectionStatus.Connected && kv.Value.TxRxCharacteristic is null && kv.Value.BulkCharacteristic is null).ToList())
+                    {
+                        peripheralInfos.Remove(stale.Key);
+                        DiscoveredPeripherals.Remove(stale.Value.Peripheral);
+                    }
 
                     deviceWatcher.Start();
 
@@ -85,9 +88,13 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
                         ob.OnCompleted();
                     });
 
-                    // Disposing the subscription does nothing; the watcher only stops through
-                    // StopScan or the token.
-                    return () => { };
+                    // Disposing the subscription stops the watcher, unless the observable already
+                    // completed after the first enumeration pass; StopScan and the token also stop it.
+                    return () =>
+                    {
+                        if (scanningObserver == ob)
+                            StopScan();
+                    };
                 });
         }
         public void StopScan()
@@ -147,7 +154,8 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
                 var tcs = new TaskCompletionSource<Peripheral?>(TaskCreationOptions.RunContinuationsAsynchronously);
                 Scan(peripheralId, cancellationToken)
                     .Timeout(TimeSpan.FromSeconds(10))
-                    .Subscribe(tcs.SetResult, tcs.SetException);
+                    .Subscribe(p => tcs.TrySetResult(p), tcs.SetException,
+                        () => tcs.TrySetException(new Exception("Peripheral not found")));
                 peripheral = await tcs.Task;
             }
 
@@ -411,8 +419,8 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
             if (sender == deviceWatcher)
             {
                 logger.LogDebug($"Enumeration completed. Found {peripheralInfos.Count}");
-                // Completing here ends the observable after the first enumeration pass, while the
-                // watcher keeps running until StopScan.
+                // Completing here ends the observable after the first enumeration pass; disposing
+                // the subscription then stops the watcher.
                 scanningObserver?.OnCompleted();
             }
         }
@@ -426,26 +434,27 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
                     {
                         try
                         {
-                            // A device reported twice is added only once.
-                            if (!peripheralInfos.ContainsKey(deviceInfo.Id))
+                            // A device reported twice is added only once; one kept from an
+                            // earlier scan is reported again.
+                            if (!peripheralInfos.TryGetValue(deviceInfo.Id, out var known))
                             {
-                                var peripheral = new Peripheral(deviceInfo.Name) { Adapter = this };
-                                peripheralInfos.Add(deviceInfo.Id, new WinDeviceInformation(deviceInfo, peripheral));
-                                DiscoveredPeripherals.Add(peripheral);
+                                known = new WinDeviceInformation(deviceInfo, new Peripheral(deviceInfo.Name) { Adapter = this });
+                                peripheralInfos.Add(deviceInfo.Id, known);
+                                DiscoveredPeripherals.Add(known.Peripheral);
 
                                 logger.LogDebug("Added " + deviceInfo.Id + ":" + deviceInfo.Name);
-
-                                if (scanningName == null)
-                                    scanningObserver?.OnNext(peripheral);
-                                else if (scanningName == peripheral.Id)
-                                {
-                                    logger.LogDebug("Found what I'm looking for " + deviceInfo.Id + ":" + deviceInfo.Name);
-                                    // Stops the watcher before emitting so that no further Added
-                                    // events reach the completed observer.
-                                    StopScan();
-                                    scanningObserver?.OnNext(peripheral);
-                                    scanningObserver?.OnCompleted();
-                                }
+                            }
+                            var peripheral = known.Peripheral;
+                            if (scanningName == null)
+                                scanningObserver?.OnNext(peripheral);
+                            else if (scanningName == peripheral.Id)
+                            {
+                                logger.LogDebug("Found what I'm looking for " + deviceInfo.Id + ":" + deviceInfo.Name);
+                                // Stops the watcher before emitting so that no further Added
+                                // events reach the completed observer.
+                                StopScan();
+                                scanningObserver?.OnNext(peripheral);
+                                scanningObserver?.OnCompleted();
                             }
                         }
                         catch (Exception e)
@@ -541,12 +550,12 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
         /// </summary>
         private async void Characteristic_ValueChanged(string prefix, GattCharacteristic sender, GattValueChangedEventArgs args)
         {
-            var sourceDevice = sender.Service.Device.DeviceId;
-            var peripheral = peripheralInfos[sourceDevice].Peripheral;
             byte[] data = args.CharacteristicValue.ToArray();
             logger.LogDebug($"{prefix}<-{BitConverter.ToString(data)}");
             try
             {
+                var sourceDevice = sender.Service.Device.DeviceId;
+                var peripheral = peripheralInfos[sourceDevice].Peripheral;
                 await ProcessIncomingBufferAsync(peripheral!, data);
             }
             catch (Exception e)
