@@ -22,7 +22,7 @@ public partial class CountryDropdownControl : ContentView
         nameof(SelectedCountry),
         typeof(Country),
         typeof(CountryDropdownControl),
-        defaultBindingMode: BindingMode.OneWay);
+        defaultBindingMode: BindingMode.TwoWay);
 
     public event EventHandler? Closing;
     public event EventHandler? Opening;
