@@ -130,6 +130,15 @@ public partial class DropdownContent : TemplatedView {
 
 	private static async Task<Point> GetLocationOnScreenAsync(VisualElement element) {
 		await Task.Yield();
-		return new Point(element.X, element.Y);
+		double x = 0, y = 0;
+		for (Element? current = element; current is VisualElement visual; current = current.Parent) {
+			x += visual.X;
+			y += visual.Y;
+			if (visual is ScrollView scrollView) {
+				x -= scrollView.ScrollX;
+				y -= scrollView.ScrollY;
+			}
+		}
+		return new Point(x, y);
 	}
 }
