@@ -116,15 +116,20 @@ public partial class ExternalImageSourceControl : ContentView
             // the current bitmap.
             cancellationToken.ThrowIfCancellationRequested();
 
+            SKBitmap? oldBitmap;
             using (bitmapGate.EnterScope())
             {
-                bitmap?.Dispose();
+                oldBitmap = bitmap;
                 bitmap = newBitmap;
             }
 
             // ConfigureAwait(false) leaves this on a pool thread, and the canvas may only be
             // invalidated from the UI thread.
-            MainThread.BeginInvokeOnMainThread(() => CanvasView.InvalidateSurface());
+            MainThread.BeginInvokeOnMainThread(() =>
+            {
+                oldBitmap?.Dispose();
+                CanvasView.InvalidateSurface();
+            });
         }
         catch (OperationCanceledException)
         {
