@@ -51,23 +51,30 @@ public sealed class ImageCacheService : IImageCacheService, IDisposable
         // ExecutionAndPublication makes the fetch start once, even when several callers race
         // through GetOrAdd for the same URL.
         var lazy = inflight.GetOrAdd(url, key => new Lazy<Task<string>>(
-            () => FetchOrGetCachePathAsync(key, cancellationToken)!,
+            () => FetchAndForgetAsync(key)!,
             LazyThreadSafetyMode.ExecutionAndPublication));
 
         try
         {
-            var path = await lazy.Value.ConfigureAwait(false);
+            var path = await lazy.Value.WaitAsync(cancellationToken).ConfigureAwait(false);
             return path is null ? null : File.OpenRead(path);
         }
         catch
         {
-            inflight.TryRemove(url, out _);
             return null;
+        }
+    }
+
+    private async Task<string?> FetchAndForgetAsync(string url)
+    {
+        try
+        {
+            return await FetchOrGetCachePathAsync(url, CancellationToken.None).ConfigureAwait(false);
         }
         finally
         {
-            // The entry is dropped once finished, so the next request checks freshness on disk
-            // again instead of reusing a completed task.
+            // The entry is dropped once the fetch ends, not when a waiter gives up, so the next
+            // request checks freshness on disk again instead of reusing a completed task.
             inflight.TryRemove(url, out _);
         }
     }
