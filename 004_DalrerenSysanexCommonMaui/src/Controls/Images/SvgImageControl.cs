@@ -32,6 +32,7 @@ public class SvgImageControl : SKCanvasView
     private int _cachedWidth;
     private int _cachedHeight;
     private SKColor? _cachedTintColor;
+    private int _loadVersion;
 
     public string Source
     {
@@ -63,6 +64,7 @@ public class SvgImageControl : SKCanvasView
     {
         // Old state is cleared first, so a paint during parsing shows nothing rather than the
         // previous image.
+        var version = ++_loadVersion;
         InvalidateCache();
 
         _picture?.Dispose();
@@ -88,6 +90,14 @@ public class SvgImageControl : SKCanvasView
 
                 return (task, result);
             });
+
+            if (version != _loadVersion)
+            {
+                // A newer source was set while this one was parsing, so this result is dropped.
+                picture?.Dispose();
+                svg.Dispose();
+                return;
+            }
 
             _svg = svg;
             _picture = picture;
