@@ -100,9 +100,13 @@ public partial class BionicTextPhoneLayout : TemplatedView
         var allCountries = Countries.All();
         var searchText = e.NewTextValue ?? string.Empty;
 
-        // Drops every character except ASCII letters and digits, so "+44" becomes "44" and takes
-        // the dialling-code branch below.
-        searchText = AlphaNumericRegex().Replace(searchText, "");
+        // Drops every character except ASCII letters and digits only when what is left is a dialling
+        // code or nothing, so "+44" becomes "44" and takes the dialling-code branch below. Name
+        // searches keep their spaces, hyphens and accented letters.
+        var strippedText = AlphaNumericRegex().Replace(searchText, "");
+        searchText = (string.IsNullOrEmpty(strippedText) ? !searchText.Any(char.IsLetter) : PhoneCodeRegex().IsMatch(strippedText))
+            ? strippedText
+            : searchText.Trim();
 
         if (string.IsNullOrWhiteSpace(searchText))
         {
