@@ -398,6 +398,15 @@ public class InstructionMarkdownControl : ContentView
                             TextColor = ColorTokens.TextDark
                         });
                     }
+                    else
+                    {
+                        fs.Spans.Add(new Span
+                        {
+                            Text = ExtractInlineText(emphasis),
+                            FontFamily = "GeologicaLight",
+                            FontAttributes = FontAttributes.Italic
+                        });
+                    }
                     break;
 
                 // Soft line breaks are also LineBreakInline, so a line wrapped in the source
