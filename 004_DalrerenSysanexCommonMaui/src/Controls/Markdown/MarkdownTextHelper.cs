@@ -89,6 +89,14 @@ internal static class MarkdownTextHelper
                                 Text = ExtractText(emphasis),
                             });
                         }
+                        else if (emphasis.DelimiterCount == 1)
+                        {
+                            formattedString.Spans.Add(new MarkdownBodySpan
+                            {
+                                Text = ExtractText(emphasis),
+                                FontAttributes = FontAttributes.Italic,
+                            });
+                        }
                         break;
                     }
 
