@@ -35,7 +35,22 @@ namespace Dalreren.Sysanex.Common.Maui.Controls.Notes
                 nameof(NoteContent),
                 typeof(IList<View>),
                 typeof(BionicNote),
+                propertyChanged: OnNoteContentPropertyChanged,
                 defaultValueCreator: _ => new ObservableCollection<View>());
+
+        private static void OnNoteContentPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var note = (BionicNote)bindable;
+            if (oldValue is INotifyCollectionChanged oldCollection)
+            {
+                oldCollection.CollectionChanged -= note.OnNoteContentChanged;
+            }
+            if (newValue is INotifyCollectionChanged newCollection)
+            {
+                newCollection.CollectionChanged += note.OnNoteContentChanged;
+            }
+            note.UpdateContentItems();
+        }
 
 
         /// <summary>
