@@ -98,6 +98,15 @@ public sealed class PeripheralSettingRadioControlViewModel
 
   protected override void ValueChanged(double? value)
   {
+    PeripheralSettingChoiceViewModel? matched = choices
+      .FirstOrDefault(choice => choice.IsSelected && choice.Value == value)
+      ?? choices.FirstOrDefault(choice => choice.Value == value);
+
+    foreach (PeripheralSettingChoiceViewModel choice in choices)
+    {
+      choice.IsSelected = ReferenceEquals(choice, matched);
+    }
+
     base.ValueChanged(value);
     this.OnPropertyChanged(nameof(SelectedChoice));
     this.OnPropertyChanged(nameof(SelectedChoiceLabel));
