@@ -105,9 +105,11 @@ public sealed class PeripheralSettingRangeControlViewModel
       // 4, 5.
       double firstStep = Math.Ceiling(min / step) * step;
 
-      // The 0.0001 slack keeps max reachable despite drift from repeated addition.
-      for (double value = firstStep; value <= max + 0.0001; value += step)
+      // The 0.0001 slack keeps max reachable despite floating-point rounding.
+      for (long index = 0; firstStep + (index * step) <= max + 0.0001; index++)
       {
+        double value = Tidy(firstStep + (index * step));
+
         // Min and max are added on their own, so grid points within 0.0001 of them are skipped.
         if (Math.Abs(value - min) > 0.0001 && Math.Abs(value - max) > 0.0001)
         {
@@ -126,6 +128,13 @@ public sealed class PeripheralSettingRangeControlViewModel
         : value.ToString(trimmedFormat, CultureInfo.CurrentCulture);
 
       yield return new PeripheralSettingChoiceViewModel(label, string.Empty, value);
+    }
+
+    static double Tidy(double value)
+    {
+      return double.Parse(
+        value.ToString("G15", CultureInfo.InvariantCulture),
+        CultureInfo.InvariantCulture);
     }
 
     void AddValue(double value)
