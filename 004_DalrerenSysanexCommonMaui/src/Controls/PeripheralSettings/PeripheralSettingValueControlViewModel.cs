@@ -16,6 +16,7 @@ public abstract partial class PeripheralSettingValueControlViewModel
   private readonly IPeripheralSettingInteractionContext? context;
   private readonly string? variableId;
   private SettingWriteState writeState;
+  private bool hasQueuedEdit;
 
   [ObservableProperty]
   public partial double? Value { get; set; }
@@ -64,6 +65,7 @@ public abstract partial class PeripheralSettingValueControlViewModel
 
     if (writeState.IsWritePending)
     {
+      hasQueuedEdit = true;
       return;
     }
 
@@ -122,18 +124,26 @@ public abstract partial class PeripheralSettingValueControlViewModel
 
     // Coalesces edits: if 1 is being written while the user picks 2 then 3, success of 1 sends
     // only 3.
-    if (writeState.TryGetLatestRequestedToWrite(out double next))
+    if (hasQueuedEdit && writeState.TryGetLatestRequestedToWrite(out double next))
     {
+      hasQueuedEdit = false;
       PublishWriteRequest(next);
+      return;
     }
+
+    hasQueuedEdit = false;
+    SetValueSilently(confirmedValue);
+    writeState = writeState.ApplyServerValue(confirmedValue);
   }
 
   private void HandleWriteFailed(double failedValue)
   {
     writeState = writeState.OnFailed();
+    var queued = hasQueuedEdit;
+    hasQueuedEdit = false;
 
     // If the user has already picked another value, that value is sent instead of rolling back.
-    if (writeState.IsLatestRequestedDifferentFrom(failedValue, out double next))
+    if (queued && writeState.IsLatestRequestedDifferentFrom(failedValue, out double next))
     {
       PublishWriteRequest(next);
       return;
