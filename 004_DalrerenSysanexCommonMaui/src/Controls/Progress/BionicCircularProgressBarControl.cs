@@ -53,6 +53,7 @@ public class BionicCircularProgressBarControl : GraphicsView
 		}
 		else
 		{
+			view.AbortAnimation("ProgressAnimation");
 			drawable.Progress = (double)newValue;
             view.Invalidate();
 		}
