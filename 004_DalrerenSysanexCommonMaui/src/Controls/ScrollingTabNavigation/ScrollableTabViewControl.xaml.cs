@@ -77,8 +77,7 @@ public partial class ScrollableTabViewControl
 
     private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        // Only additions are applied, and each is appended at the end; other collection changes
-        // leave the tabs as they are.
+        // Additions are appended at the end; other collection changes rebuild all tabs.
         switch (e.Action)
         {
             case NotifyCollectionChangedAction.Add:
@@ -86,6 +85,9 @@ public partial class ScrollableTabViewControl
                 {
                     AddTab(item);
                 }
+                break;
+            default:
+                BuildTabItems();
                 break;
         }
     }
@@ -97,10 +99,10 @@ public partial class ScrollableTabViewControl
             return;
         }
 
-        // Resumes from the number of tabs already shown, so a repeat call appends only the entries
-        // past that count and never duplicates a tab.
-        var added = TabView.Items.Count;
-        for (var i = added; i < TabItems.Count; i++)
+        // Clears the tabs already shown and rebuilds from the whole collection, so a repeat call
+        // never duplicates a tab.
+        TabView.Items.Clear();
+        for (var i = 0; i < TabItems.Count; i++)
         {
             AddTab(TabItems[i]);
         }
