@@ -187,7 +187,7 @@ public partial class SettingsCardControl : TemplatedView
             HeightRequest = IdiomSize(60, 80)
         };
         RegisterName("CardImage", cardImage);
-        cardImage.SetBinding(Image.SourceProperty, TemplateBinding("Source"));
+        cardImage.SetBinding(Image.SourceProperty, TemplateBinding("LeftIconSource"));
         cardGrid.Children.Add(cardImage);
 
         var contentGrid = new Grid
