@@ -148,7 +148,7 @@ namespace Dalreren.Sysanex.Common.Maui.Controls.Stepper
             if (string.IsNullOrWhiteSpace(text) || text.EndsWith('.') || text.StartsWith('.'))
                 return;
 
-            if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out double result))
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double result))
             {
                 result = RoundToStep(result);
 
