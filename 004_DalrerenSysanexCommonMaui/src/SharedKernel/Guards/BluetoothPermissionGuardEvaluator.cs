@@ -38,7 +38,7 @@ public sealed class BluetoothPermissionGuardEvaluator
         // a Bluetooth error.
         return bleAccessState switch
         {
-            AdapterAccessState.PermissionDenied or AdapterAccessState.OperatingSystemDisabled
+            AdapterAccessState.Disabled or AdapterAccessState.OperatingSystemDisabled
                 => BluetoothErrors.BluetoothDisabled,
 
             AdapterAccessState.Available
