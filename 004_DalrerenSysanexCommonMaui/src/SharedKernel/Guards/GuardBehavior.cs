@@ -23,10 +23,10 @@ public sealed class GuardBehavior<TMessage, TResponse>(IEnumerable<IGuardEvaluat
         foreach (IGuardEvaluator evaluator in evaluators.Where(e => e.CanEvaluate(message)))
         {
             ErrorOr<Success> result = await evaluator.EvaluateAsync(message, cancellationToken);
-            // Boxing through object allows the cast to TResponse; it only succeeds at runtime when
-            // TResponse is ErrorOr<Success>.
+            // The errors convert to TResponse at runtime through the implicit conversion that
+            // ErrorOr<T> defines from a list of errors.
             if (result.IsError)
-                return (TResponse)(object)result;
+                return (TResponse)(dynamic)result.Errors;
         }
 
         return await next(message, cancellationToken);
