@@ -151,7 +151,7 @@ namespace PelteMex.Brokers.EventMessages
         public void RegisterFirmwareAppModeEventHandler(object recipient, Action<string> firmwareEventHandler)
         {
             // This registers for plain string messages. It therefore receives every string
-            // published on the default weak channel, from both publish methods below.
+            // published on the default weak channel, such as from PublishDeviceAppModeFirmwareEvent.
             RegisterMessageHandler(recipient, firmwareEventHandler);
         }
 
@@ -179,9 +179,9 @@ namespace PelteMex.Brokers.EventMessages
 
         public void PublishFirmwareEvent(Firmware firmware)
         {
-            // Only the version string is sent, so string recipients get it and Firmware-typed
-            // handlers are not invoked.
-            PublishMessage(firmware.VersionString);
+            // The Firmware object is sent, so Firmware-typed handlers receive it and string
+            // recipients do not.
+            PublishMessage(firmware);
         }
     }
 }
