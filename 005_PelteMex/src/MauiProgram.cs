@@ -166,7 +166,32 @@ namespace PelteMex
                             titleBar.ButtonPressedBackgroundColor = buttonPressedColor;
 
                             // Save the results of the FieldUpdateTestGroup when the window is closing
-                            appWindow.Closing += async (s, e) => await FieldUpdateTestGroup.Instance.SaveResultsAsync();
+                            var resultsSaved = false;
+                            var savingResults = false;
+                            appWindow.Closing += async (s, e) =>
+                            {
+                                if (resultsSaved)
+                                {
+                                    return;
+                                }
+
+                                e.Cancel = true;
+                                if (savingResults)
+                                {
+                                    return;
+                                }
+
+                                savingResults = true;
+                                try
+                                {
+                                    await FieldUpdateTestGroup.Instance.SaveResultsAsync();
+                                }
+                                finally
+                                {
+                                    resultsSaved = true;
+                                    window.Close();
+                                }
+                            };
                         });
                     });
                 })

@@ -57,6 +57,9 @@ namespace Microsoft.UI.Xaml
         internal nint Handle { get; }
         public bool ExtendsContentIntoTitleBar { get; set; }
         public AppWindow AppWindow => AppWindow.GetFromWindowId(new WindowId((ulong)Handle));
+
+        /// <summary>The host's run ends once the UI settles after the close request, so there is nothing more to do here.</summary>
+        public void Close() { }
     }
 }
 
