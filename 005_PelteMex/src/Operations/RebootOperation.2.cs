@@ -40,7 +40,6 @@ public class RebootOperation(PeripheralAppMode peripheralAppMode, double progres
                                {
                                    // The awaited task faults with the same error.
                                    rebootCompleted.SetException(e);
-                                   throw e;
                                },
                                () =>
                                {
