@@ -36,7 +36,6 @@ public class RebootOperation(
             .Subscribe(args => onProgressChanged(AdjustProgress(40), rebootingString), e =>
             {
                 rebootCompleted.SetException(e);
-                throw e;
             }, () =>
             {
                 rebootCompleted.SetResult(true);
