@@ -144,10 +144,34 @@ public static class MauiProgram
                     titleBar.ButtonPressedForegroundColor = closeButtonBackgroundColor;
                     titleBar.ButtonPressedBackgroundColor = closeButtonBackgroundColor;
 
-                    // The handler is async void, so Closing does not wait for SaveResultsAsync.
-                    // The window may close before the results are written.
+                    // Closing does not wait for an async handler, so the first close is cancelled
+                    // and the window is closed again once SaveResultsAsync has finished.
+                    var closeAfterSave = false;
+                    var savingResults = false;
                     winuiAppWindow.Closing += async (s, e) =>
-                        await FieldUpdateTestGroup.Instance.SaveResultsAsync();
+                    {
+                        if (closeAfterSave)
+                        {
+                            return;
+                        }
+
+                        e.Cancel = true;
+                        if (savingResults)
+                        {
+                            return;
+                        }
+
+                        savingResults = true;
+                        try
+                        {
+                            await FieldUpdateTestGroup.Instance.SaveResultsAsync();
+                        }
+                        finally
+                        {
+                            closeAfterSave = true;
+                            window.Close();
+                        }
+                    };
                 }));
             })
             .UseFFImageLoading()
