@@ -20,9 +20,9 @@ public class PeripheralService : IPeripheralService
     public async ValueTask UpsertPeripheralAsync(Peripheral peripheral)
     {
         var peripheralToUpdate = await storageBroker.SelectPeripheralByIdAsync(peripheral.Id);
-        // The created timestamp is reset on every upsert, updates included. It always holds the
-        // time of the last write.
-        peripheral.Created = DateTime.UtcNow;
+        // The created timestamp is set when the peripheral is first stored. Updates keep the
+        // stored creation time.
+        peripheral.Created = peripheralToUpdate?.Created ?? DateTime.UtcNow;
         // Insert or update is decided by whether the id is already stored.
         if (peripheralToUpdate is null)
         {
