@@ -69,7 +69,7 @@ public class AppSettings
 
     public DateTime LastLogin
     {
-        // DateTime values are stored as strings and parsed back, and a value that cannot be parsed
+        // DateTime values are stored natively and read back as DateTime; a missing value
         // comes back as DateTime.MinValue.
         get => Get(nameof(LastLogin), DateTime.MinValue);
         set => Save(nameof(LastLogin), value);
@@ -177,7 +177,7 @@ public class AppSettings
     {
         if (typeof(T) == typeof(DateTime))
         {
-            DateTime.TryParse(Preferences.Default.Get(key, default_!.ToString()!), out var dateTime);
+            DateTime dateTime = Preferences.Default.Get(key, (DateTime)(object)default_!);
             return (T)(object)dateTime;
         }
         else
