@@ -207,14 +207,13 @@ public class AppSettings
         Preferences.Default.Set(key, value);
 
     /// <summary>
-    /// DateTime values go through text parsed with the current culture; a value that does not parse
-    /// yields DateTime.MinValue.
+    /// DateTime values are read back in the same native form that Save stores them in.
     /// </summary>
     private static T Get<T>(string key, T default_)
     {
         if (typeof(T) == typeof(DateTime))
         {
-            DateTime.TryParse(Preferences.Default.Get(key, ((DateTime)(object)default_).ToString()), out DateTime dt);
+            DateTime dt = Preferences.Default.Get(key, (DateTime)(object)default_);
             return (T)(object)dt;
         }
 
