@@ -161,10 +161,20 @@ public sealed class FieldUpdateTestGroup
     {
         // Reads a copy rather than the live log file; File.Copy throws if the log file does not
         // exist yet.
-        string copyName = string.Concat(Path.GetTempFileName(), "_field_update_log.txt");
-        File.Copy(AppSettings.LogFilePath, copyName);
+        string tempName = Path.GetTempFileName();
+        string copyName = string.Concat(tempName, "_field_update_log.txt");
+        string[] logEntries;
 
-        string[] logEntries = File.ReadAllLines(copyName);
+        try
+        {
+            File.Copy(AppSettings.LogFilePath, copyName);
+            logEntries = File.ReadAllLines(copyName);
+        }
+        finally
+        {
+            File.Delete(copyName);
+            File.Delete(tempName);
+        }
 
         if (includeInTest)
         {
