@@ -182,14 +182,14 @@ namespace PelteMex.ViewModels
                     await CheckBatteryLevelAsync();
                     var (minimumSupportedFirmwareVersion, minimumSupportedFirmwareNumber) =
                         PeripheralType.SupportedMinimumVersion();
-                    // Dots are removed and the rest is parsed as one integer, so "1.2.3" becomes
-                    // 123 and is compared with the numeric form from SupportedMinimumVersion. This
-                    // throws FormatException on a null or non-numeric version, which the catch
-                    // below reports as ErrorMessage.
+                    // The version is compared component by component with the dotted form from
+                    // SupportedMinimumVersion, so "1.10" is newer than "1.9". This throws on a
+                    // null or non-numeric version, which the catch below reports as ErrorMessage.
                     var currentFirmwareVersion =
-                        int.Parse(DiscoveredPeripheralView.FirmwareVersion.Replace(".", string.Empty));
+                        DiscoveredPeripheralView.FirmwareVersion;
                     MinimumSupportedFirmwareVersion = minimumSupportedFirmwareVersion;
-                    FirmwareVersionNotSupported = minimumSupportedFirmwareNumber > currentFirmwareVersion;
+                    FirmwareVersionNotSupported =
+                        CompareVersions(minimumSupportedFirmwareVersion, currentFirmwareVersion) > 0;
                 }
 
                 UpdateOperations();
@@ -202,6 +202,19 @@ namespace PelteMex.ViewModels
                 logger.LogError(e);
                 ErrorMessage = e.Message;
             }
+        }
+
+        private static int CompareVersions(string first, string second)
+        {
+            var x = first.Split('.').Select(int.Parse).ToArray();
+            var y = second.Split('.').Select(int.Parse).ToArray();
+            for (var i = 0; i < Math.Max(x.Length, y.Length); i++)
+            {
+                var c = (i < x.Length ? x[i] : 0).CompareTo(i < y.Length ? y[i] : 0);
+                if (c != 0) return c;
+            }
+
+            return 0;
         }
 
         private bool OperationSelected() => SelectedPeripheralOperation is not null;
