@@ -34,6 +34,7 @@ public partial class PeripheralOperationViewModel : ObservableObject
     private readonly ICloudApiService cloudApiService;
     private FirmwareRelease? latestFirmwareRelease;
     private List<FirmwareRelease> otherAvailableFirmwareReleases = [];
+    private FirmwareRelease? installedFirmwareRelease;
     
     [ObservableProperty]
     private PeripheralView? discoveredPeripheralView;
@@ -149,6 +150,22 @@ public partial class PeripheralOperationViewModel : ObservableObject
         BatteryTooLow = batteryLevel < MinimumBatteryLevel;
     }
     
+    private static int CompareVersions(string left, string right)
+    {
+        var leftParts = left.Split('.').Select(int.Parse).ToArray();
+        var rightParts = right.Split('.').Select(int.Parse).ToArray();
+        for (var i = 0; i < Math.Max(leftParts.Length, rightParts.Length); i++)
+        {
+            var leftPart = i < leftParts.Length ? leftParts[i] : 0;
+            var rightPart = i < rightParts.Length ? rightParts[i] : 0;
+            if (leftPart != rightPart)
+            {
+                return leftPart.CompareTo(rightPart);
+            }
+        }
+        return 0;
+    }
+
     private bool FirmwareNeedsUpdate()
     {
         if (latestFirmwareRelease == null || latestFirmwareRelease.Firmwares.Count == 0)
@@ -298,13 +315,12 @@ public partial class PeripheralOperationViewModel : ObservableObject
                 await CheckBatteryLevelAsync();
 
                 var (minimumVersionString, minimumVersionInt) = PeripheralType.SupportedMinimumVersion();
-                // Drops the dots and parses the rest as one integer, so "1.2.3" becomes 123 and is
-                // compared with the integer half of the minimum version. A version that is null or
-                // has non-digits throws here and ends in the outer catch.
-                var currentVersion = int.Parse(DiscoveredPeripheralView!.FirmwareVersion!.Replace(".", ""));
+                // Compares the version part by part with the string half of the minimum version.
+                // A version that is null or has non-digits throws here and ends in the outer catch.
+                var currentVersion = DiscoveredPeripheralView!.FirmwareVersion!;
 
                 MinimumSupportedFirmwareVersion = minimumVersionString;
-                FirmwareVersionNotSupported = minimumVersionInt > currentVersion;
+                FirmwareVersionNotSupported = CompareVersions(minimumVersionString, currentVersion) > 0;
             }
 
             UpdateOperations();
@@ -353,7 +369,11 @@ public partial class PeripheralOperationViewModel : ObservableObject
             {
                 OperationReadyForValidation = true;
                 FieldUpdateTestGroup.Instance.CompleteTest(FieldUpdateTestGroup.Instance.UpdatePeripheralTest, DiscoveredPeripheralView!.Id);
-                FieldUpdateTestGroup.Instance.AddResultToTest(FieldUpdateTestGroup.Instance.UpdatePeripheralTest, "new_firmware_version", latestFirmwareRelease!.Version); 
+                var operationIndex = PeripheralOperations.IndexOf(SelectedPeripheralOperation);
+                installedFirmwareRelease = operationIndex >= 0 && operationIndex < otherAvailableFirmwareReleases.Count
+                    ? otherAvailableFirmwareReleases[operationIndex]
+                    : latestFirmwareRelease;
+                FieldUpdateTestGroup.Instance.AddResultToTest(FieldUpdateTestGroup.Instance.UpdatePeripheralTest, "new_firmware_version", installedFirmwareRelease!.Version); 
                 return;
             }
             
@@ -443,7 +463,7 @@ public partial class PeripheralOperationViewModel : ObservableObject
         {
             ["peripheralType"] = PeripheralType,
             ["peripheral"] = DiscoveredPeripheralView!,
-            ["firmwareRelease"] = latestFirmwareRelease!
+            ["firmwareRelease"] = installedFirmwareRelease ?? latestFirmwareRelease!
         };
 
         if (SkipOperationAndValidation)
