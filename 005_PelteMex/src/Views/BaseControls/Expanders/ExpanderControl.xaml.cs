@@ -145,9 +145,10 @@ public partial class ExpanderControl : ContentView
     protected override void OnApplyTemplate()
     {
         base.OnApplyTemplate();
-        // headerIcon stays null until the template is applied, so RotateHeaderIcon must not run
-        // before this; an IsExpanded value set earlier reaches a null headerIcon.
+        // headerIcon stays null until the template is applied, so a rotation requested earlier is
+        // skipped and the current IsExpanded value is applied here.
         headerIcon = (Image)GetTemplateChild("headerIcon");
+        RotateHeaderIcon(IsExpanded ? -180 : 0);
     }
 
     /// <summary>
@@ -168,7 +169,8 @@ public partial class ExpanderControl : ContentView
     {
         // Rotation is set directly, not animated, so the icon snaps to the new angle. Setting the
         // same angle twice, from the event and from IsExpanded, has no further effect.
-        headerIcon.Rotation = angle;
+        if (headerIcon != null)
+            headerIcon.Rotation = angle;
     }
 
     Image headerIcon;
