@@ -36,6 +36,7 @@ public class CloudinaryImageControl : CachedImageView
         {
             // Inherits the control's context only when the image has none of its own, so an
             // explicitly bound image is left alone.
+            ((CloudinaryImageControl)bindable).inheritsBindingContext = newImage.BindingContext is null;
             if (newImage.BindingContext is null)
             {
                 newImage.BindingContext = bindable.BindingContext;
@@ -104,11 +105,17 @@ public class CloudinaryImageControl : CachedImageView
         }
     }
 
+    bool inheritsBindingContext;
+
     protected override void OnBindingContextChanged()
     {
-        // Covers an image assigned before the control received its binding context.
-        if (CloudinaryImage is not null && CloudinaryImage.BindingContext is null)
+        base.OnBindingContextChanged();
+
+        // Covers an image assigned before the control received its binding context, and keeps
+        // an image that took the control's context in step with later contexts.
+        if (CloudinaryImage is not null && (CloudinaryImage.BindingContext is null || inheritsBindingContext))
         {
+            inheritsBindingContext = true;
             CloudinaryImage.BindingContext = BindingContext;
         }
     }
