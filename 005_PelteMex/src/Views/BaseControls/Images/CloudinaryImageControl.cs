@@ -44,9 +44,13 @@ public class CloudinaryImageControl : CachedImageView
 
         // Take the control's context only when the new image has none, so a context assigned on
         // purpose is kept.
-        if (newValue is CloudinaryImage newCi && newCi.BindingContext is null)
+        if (newValue is CloudinaryImage newCi)
         {
-            newCi.BindingContext = bindable.BindingContext;
+            ((CloudinaryImageControl)bindable).inheritsBindingContext = newCi.BindingContext is null;
+            if (newCi.BindingContext is null)
+            {
+                newCi.BindingContext = bindable.BindingContext;
+            }
         }
     }
 
@@ -105,10 +109,16 @@ public class CloudinaryImageControl : CachedImageView
         }
     }
 
+    bool inheritsBindingContext;
+
     protected override void OnBindingContextChanged()
     {
-        if (CloudinaryImage.BindingContext is null)
+        base.OnBindingContextChanged();
+
+        // An image that took the control's context follows later contexts too.
+        if (CloudinaryImage is not null && (CloudinaryImage.BindingContext is null || inheritsBindingContext))
         {
+            inheritsBindingContext = true;
             CloudinaryImage.BindingContext = BindingContext;
         }
     }
