@@ -50,8 +50,8 @@ public partial class PeripheralOperationPage : ContentPage
         releaseCodePopup.SetBinding(BindingContextProperty, new Binding(nameof(BindingContext), source: this));
         releaseCodePopup.SetBinding(SfPopup.IsOpenProperty, new Binding(nameof(PeripheralOperationViewModel.FirmwareReleaseCodePopupIsOpen), BindingMode.TwoWay));
 
-        var peripheralView = new ContentView();
-        peripheralView.SetBinding(BindingContextProperty, nameof(PeripheralOperationViewModel.DiscoveredPeripheralView));
+        var peripheralView = new PelteMex.Views.Controls.Peripherals.PeripheralInfoControl();
+        peripheralView.SetBinding(PelteMex.Views.Controls.Peripherals.PeripheralInfoControl.PeripheralViewProperty, nameof(PeripheralOperationViewModel.DiscoveredPeripheralView));
 
         var fetchingIndicator = new ActivityIndicator();
         fetchingIndicator.SetBinding(ActivityIndicator.IsRunningProperty, nameof(PeripheralOperationViewModel.IsFetchingLatestFirmware));
