@@ -120,7 +120,6 @@ public class UpdateFirmwareOperation : Operation
                  (exception) =>
                  {
                      tcs.SetException(exception);
-                     throw exception;
                  },
                 () =>
                 {

@@ -105,7 +105,6 @@ public class UpdateFirmwareOperation(
                 {
                     // Faulting tcs makes the await below rethrow the upload error.
                     tcs.SetException(e);
-                    throw e;
                 }, () =>
                 {
                     tcs.SetResult(true);
