@@ -20,14 +20,14 @@ public class PeripheralService : IPeripheralService
     }
 
     /// <summary>
-    /// Inserts when no row has this id, otherwise updates. Created is reset to the current UTC time
-    /// on every call, updates included.
+    /// Inserts when no row has this id, otherwise updates. Created is set to the current UTC time
+    /// when the peripheral is first stored; updates keep the stored creation time.
     /// </summary>
     public async ValueTask UpsertPeripheralAsync(Peripheral peripheral)
     {
         var existingPeripheral = await this.storageBroker.SelectPeripheralByIdAsync(peripheral.Id);
 
-        peripheral.Created = DateTime.UtcNow;
+        peripheral.Created = existingPeripheral?.Created ?? DateTime.UtcNow;
 
         if (existingPeripheral is null)
         {
