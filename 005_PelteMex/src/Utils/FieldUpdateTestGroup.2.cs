@@ -137,9 +137,19 @@ public sealed class FieldUpdateTestGroup
     {
         // The log is copied first and the copy is read, because the live log file is still open
         // for writing.
-        var tempLogPath = Path.GetTempFileName() + "_field_update_log.txt";
-        File.Copy(AppSettings.LogFilePath, tempLogPath);
-        string[] fileLines = File.ReadAllLines(tempLogPath);
+        var tempName = Path.GetTempFileName();
+        var tempLogPath = tempName + "_field_update_log.txt";
+        string[] fileLines;
+        try
+        {
+            File.Copy(AppSettings.LogFilePath, tempLogPath);
+            fileLines = File.ReadAllLines(tempLogPath);
+        }
+        finally
+        {
+            File.Delete(tempLogPath);
+            File.Delete(tempName);
+        }
         if (includeInTest)
         {
             // If the stored marker is past the end of the log, for example after a new day's file
