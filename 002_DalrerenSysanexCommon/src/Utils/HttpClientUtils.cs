@@ -72,9 +72,10 @@ public static class HttpClientUtils
     {
         Uri uri = new (url);
         HttpClient httpClient = GetHttpClient(headers);
-        // The Accept value is appended to the default headers on every call, so it builds up on a
-        // shared client.
-        httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
+        // The Accept value is added to the default headers only when not already present.
+        var accept = new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json");
+        if (!httpClient.DefaultRequestHeaders.Accept.Contains(accept))
+            httpClient.DefaultRequestHeaders.Accept.Add(accept);
         // A null or empty body sends no content at all instead of an empty JSON string.
         StringContent content = !string.IsNullOrEmpty(json) ? new StringContent(json, Encoding.UTF8, "application/json") : null;
         HttpResponseMessage resp = null;
