@@ -71,6 +71,7 @@ public class CircularProgressBarControl : GraphicsView
             }
             else
             {
+                circularProgressBar.AbortAnimation("ProgressAnimation");
                 drawable.Progress = (double)newValue;
                 circularProgressBar.Invalidate();
             }
