@@ -36,8 +36,8 @@ namespace Dalreren.Sysanex.Common.Clients.DeviceInfos
             }
             catch (Exception exception)
             {
-                // Other exceptions cast to null, so the wrapper has no inner exception.
-                throw new DeviceInfoClientException(exception as Xeption);
+                // Other exceptions are wrapped in an Xeption, so the wrapper keeps the cause.
+                throw new DeviceInfoClientException(new Xeption(exception.Message, exception));
             }
         }
 

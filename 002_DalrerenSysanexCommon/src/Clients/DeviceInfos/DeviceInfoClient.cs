@@ -38,8 +38,8 @@ namespace Dalreren.Sysanex.Common.Clients.DeviceInfos
             }
             catch (Exception exception)
             {
-                // Anything that is not an Xeption is passed on as null.
-                throw new DeviceInfoClientException(exception as Xeptions.Xeption);
+                // Anything else is wrapped in an Xeption, so the cause is kept.
+                throw new DeviceInfoClientException(new Xeptions.Xeption(exception.Message, exception));
             }
         }
     }

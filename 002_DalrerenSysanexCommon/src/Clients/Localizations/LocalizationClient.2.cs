@@ -48,9 +48,8 @@ namespace Dalreren.Sysanex.Common.Clients.Localizations
             }
             catch (Exception exception)
             {
-                // Exceptions that are not Xeptions become null here, so the wrapper carries no
-                // inner exception.
-                throw new LocalizationClientException(exception as Xeption);
+                // Any other exception is wrapped in an Xeption, so the wrapper keeps the cause.
+                throw new LocalizationClientException(new Xeption(exception.Message, exception));
             }
         }
 
@@ -62,7 +61,7 @@ namespace Dalreren.Sysanex.Common.Clients.Localizations
             }
             catch (Exception exception)
             {
-                throw new LocalizationClientException(exception as Xeption);
+                throw new LocalizationClientException(new Xeption(exception.Message, exception));
             }
         }
 

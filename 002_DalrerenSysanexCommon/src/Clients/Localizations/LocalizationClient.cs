@@ -62,8 +62,8 @@ namespace Dalreren.Sysanex.Common.Clients.Localizations
             }
             catch (Exception exception)
             {
-                // A failure that is not an Xeption is passed on as a null inner exception.
-                throw new LocalizationClientException(exception as Xeptions.Xeption);
+                // Any other failure is wrapped in an Xeption, so the cause is kept.
+                throw new LocalizationClientException(new Xeptions.Xeption(exception.Message, exception));
             }
         }
 
@@ -75,7 +75,7 @@ namespace Dalreren.Sysanex.Common.Clients.Localizations
             }
             catch (Exception exception)
             {
-                throw new LocalizationClientException(exception as Xeptions.Xeption);
+                throw new LocalizationClientException(new Xeptions.Xeption(exception.Message, exception));
             }
         }
     }

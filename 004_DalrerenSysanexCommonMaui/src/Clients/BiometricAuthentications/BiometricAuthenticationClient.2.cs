@@ -78,10 +78,9 @@ namespace Dalreren.Sysanex.Common.Maui.Clients.BiometricAuthentications
             }
             catch (Exception unknownServiceException)
             {
-                // The `as` cast yields null when the thrown exception does not derive from
-                // Xeption, so the client exception then carries no inner exception.
+                // The thrown exception is kept as the cause of the inner Xeption.
                 throw new BiometricAuthenticationClientException(
-                    unknownServiceException as Xeption);
+                    new Xeption(unknownServiceException.Message, unknownServiceException));
             }
         }
 
@@ -118,7 +117,7 @@ namespace Dalreren.Sysanex.Common.Maui.Clients.BiometricAuthentications
             catch (Exception unknownServiceException)
             {
                 throw new BiometricAuthenticationClientException(
-                    unknownServiceException as Xeption);
+                    new Xeption(unknownServiceException.Message, unknownServiceException));
             }
         }
     }

@@ -84,7 +84,7 @@ internal class BiometricAuthenticationClient : IBiometricAuthenticationClient
         }
         catch (Exception exception)
         {
-            var biometricAuthenticationClientException = new BiometricAuthenticationClientException(exception as Xeptions.Xeption);
+            var biometricAuthenticationClientException = new BiometricAuthenticationClientException(new Xeptions.Xeption(exception.Message, exception));
             
             throw biometricAuthenticationClientException;
         }
@@ -126,7 +126,7 @@ internal class BiometricAuthenticationClient : IBiometricAuthenticationClient
         }
         catch (Exception exception)
         {
-            var biometricAuthenticationClientException = new BiometricAuthenticationClientException(exception as Xeptions.Xeption);
+            var biometricAuthenticationClientException = new BiometricAuthenticationClientException(new Xeptions.Xeption(exception.Message, exception));
             
             throw biometricAuthenticationClientException;
         }

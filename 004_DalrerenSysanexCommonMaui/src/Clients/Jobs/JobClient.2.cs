@@ -17,8 +17,8 @@ public class JobClient
         }
         catch (Exception exception)
         {
-            // A non-Xeption failure becomes a null inner exception.
-            throw new JobClientException(exception as Xeptions.Xeption);
+            // The failure is kept as the cause of the inner Xeption.
+            throw new JobClientException(new Xeptions.Xeption(exception.Message, exception));
         }
     }
 

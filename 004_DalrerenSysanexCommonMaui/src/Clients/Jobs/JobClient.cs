@@ -7,8 +7,7 @@ namespace Dalreren.Sysanex.Common.Maui.Clients.Jobs;
 public class JobClient
 {
     /// <summary>
-    /// Wraps any exception in JobClientException. Exceptions that are not Xeptions are passed on as
-    /// null.
+    /// Wraps any exception in JobClientException, through an Xeption that keeps it as the cause.
     /// </summary>
     private static async Task TryCatch(TaskFunction taskFunction)
     {
@@ -18,7 +17,7 @@ public class JobClient
         }
         catch (Exception exception)
         {
-            var jobClientException = new JobClientException(exception as Xeptions.Xeption);
+            var jobClientException = new JobClientException(new Xeptions.Xeption(exception.Message, exception));
             throw jobClientException;
         }
     }

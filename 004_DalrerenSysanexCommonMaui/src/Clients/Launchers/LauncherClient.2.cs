@@ -25,7 +25,7 @@ public class LauncherClient : ILauncherClient
 
     /// <summary>
     /// This always fails: the PlatformNotSupportedException is wrapped in a LauncherClientException
-    /// whose inner cause is null.
+    /// whose inner Xeption keeps it as the cause.
     /// </summary>
     public async Task LaunchUserAppInStoreAsync() =>
         await TryCatch(async () =>
@@ -41,8 +41,8 @@ public class LauncherClient : ILauncherClient
         }
         catch (Exception exception)
         {
-            // The "as" cast gives null for non-Xeption exceptions, so their details are lost.
-            throw new LauncherClientException(exception as Xeptions.Xeption);
+            // The exception is kept as the cause of the inner Xeption.
+            throw new LauncherClientException(new Xeptions.Xeption(exception.Message, exception));
         }
     }
 

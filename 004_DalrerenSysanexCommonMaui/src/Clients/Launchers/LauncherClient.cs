@@ -29,8 +29,8 @@ public class LauncherClient : ILauncherClient
         TryCatch(async () => throw new PlatformNotSupportedException());
 
     /// <summary>
-    /// Every exception is wrapped in LauncherClientException. An inner exception that is not a
-    /// Xeption becomes null through the as cast.
+    /// Every exception is wrapped in LauncherClientException, through an Xeption that keeps it as
+    /// the cause.
     /// </summary>
     private static async Task TryCatch(TaskFunction taskFunction)
     {
@@ -40,7 +40,7 @@ public class LauncherClient : ILauncherClient
         }
         catch (Exception exception)
         {
-            var launcherClientException = new LauncherClientException(exception as Xeptions.Xeption);
+            var launcherClientException = new LauncherClientException(new Xeptions.Xeption(exception.Message, exception));
             throw launcherClientException;
         }
     }
