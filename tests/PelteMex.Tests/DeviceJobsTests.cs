@@ -97,6 +97,26 @@ public class DeviceJobsTests
     }
 
     [Fact]
+    public void UpdateToALimitedRelease_RecordsAndValidatesTheInstalledRelease()
+    {
+        using var cloud = new Cloud();
+        using var app = App.SignedIn(cloud, new() { ["BIONIC_DEVICE_TYPE"] = "PowerKnee", ["BIONIC_DEVICE_MAIN_APP"] = "PKK3MMR0300003" });
+        app.FindDevice("Power Knee™", "521234", "03.00.003");
+        app.Do("tap I have an access code", @"Enter access code");
+        app.Send("type input POWER-BETA-35");
+        app.Do("tap Submit", @"- Update firmware \| New version 03.05.000(.|\n)*- Update firmware \| New version 03.04.000");
+        app.Do("tap New version 03.05.000", @"03.05.000 [^\n]*\(selected\)");
+        app.Send("tap Start");
+        app.Do("wait Update successfully completed", @"Your device was updated to version 03.05.000.");
+        app.Do("tap Next", @"== PeripheralValidationPage ==(.|\n)*\[Run validation\]");
+        app.Send("tap Run validation");
+        app.Do("wait Validation complete", @"\(100%\)\s+Completed\s+Validation complete");
+        app.Do("tap Complete", "== CompletionPage ==");
+        Rows(app, "SELECT r.TestName, r.ReturnCode, r._results FROM TestResults r WHERE r.TestName LIKE 'Update%' OR r.TestName LIKE 'Verify%' ORDER BY r.TestName",
+            @"^Update Bionic Peripheral\|11\|{""old_firmware_version"":""03.00.003"",""new_firmware_version"":""03.05.000""}\nVerify Bionic Peripheral\|11\|.*""expected_firmwares"":\[""PKK3MMT0305000""\],""actual_firmwares"":\[""PKK3MMT0305000""\]");
+    }
+
+    [Fact]
     public void LimitedReleaseByAccessCode_LowBatteryFailsTheUpdate_RetryCancelAndRebootToMain()
     {
         using var cloud = new Cloud();
