@@ -26,7 +26,7 @@ public sealed class Host : IPlatformApplication
             var mauiApp = createApp();
             host.Services = mauiApp.Services;
             IPlatformApplication.Current = host;
-            var context = new MauiContext(host.Services);
+            var context = new MauiContext(new HostServices(host.Services, host.Ui));
             host.Application = host.Services.GetRequiredService<IApplication>();
             var window = host.Window = (Window)host.Application.CreateWindow(new ActivationState(context));
             window.Handler = new HeadlessHandler(context);

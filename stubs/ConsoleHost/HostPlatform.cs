@@ -94,6 +94,34 @@ public sealed class UiThread : IDispatcher, IDispatcherProvider
     }
 }
 
+/// <summary>Animation frames on the UI thread, as the platform's ticker gives them (MAUI's own fires on a timer thread).</summary>
+sealed class UiTicker(UiThread ui) : Microsoft.Maui.Animations.ITicker
+{
+    readonly IDispatcherTimer timer = ui.CreateTimer();
+    public Action? Fire { get; set; }
+    public bool IsRunning => timer.IsRunning;
+    public int MaxFps { get; set; } = 60;
+    public bool SystemEnabled => true;
+
+    public void Start()
+    {
+        timer.Interval = TimeSpan.FromSeconds(1.0 / MaxFps);
+        timer.Tick -= OnTick;
+        timer.Tick += OnTick;
+        timer.Start();
+    }
+
+    public void Stop() => timer.Stop();
+    void OnTick(object? sender, EventArgs e) => Fire?.Invoke();
+}
+
+/// <summary>The app's services, with the animation manager driven by the UI thread's ticker.</summary>
+sealed class HostServices(IServiceProvider services, UiThread ui) : IServiceProvider
+{
+    readonly Microsoft.Maui.Animations.IAnimationManager animations = new Microsoft.Maui.Animations.AnimationManager(new UiTicker(ui));
+    public object? GetService(Type serviceType) => serviceType == typeof(Microsoft.Maui.Animations.IAnimationManager) ? animations : services.GetService(serviceType);
+}
+
 /// <summary>Key-value files under the host's data folder: Preferences and SecureStorage.</summary>
 sealed class FileStore(string path)
 {
