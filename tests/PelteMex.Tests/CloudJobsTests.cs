@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PelteMex.Tests;
 
-/// <summary>Issue 9: the jobs that talk to the cloud (log in, terms and conditions, translations, sync), driven as a user does.</summary>
+/// <summary>The jobs that talk to the cloud (log in, terms and conditions, translations, sync), driven as a user does.</summary>
 public class CloudJobsTests
 {
     /// <summary>The page shows the text (within one screen; screens start with "== Page ==").</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PelteMex.Tests;
 
-/// <summary>Issue 10: device type, finding, updating and validating the simulated device, driven as a user does.</summary>
+/// <summary>Device type, finding, updating and validating the simulated device, driven as a user does.</summary>
 public class DeviceJobsTests
 {
     /// <summary>Rows of a query on the app's database (XDG_DATA_HOME/Dalreren/Bionic Connect/Db), once one matches.</summary>

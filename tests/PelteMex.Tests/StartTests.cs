@@ -3,7 +3,7 @@ using Xunit;
 
 namespace PelteMex.Tests;
 
-/// <summary>Issue 8: the app's start, the language selection and the startup page, driven as a user does.</summary>
+/// <summary>The app's start, the language selection and the startup page, driven as a user does.</summary>
 public class StartTests
 {
     static readonly Version AppVersion = AssemblyName.GetAssemblyName(Path.Combine(
