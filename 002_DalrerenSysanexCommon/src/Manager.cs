@@ -177,7 +177,7 @@ public class Manager
 		dbContextCreator = configurator.DbContextCreator;
 
 		//Shared stuff
-		services.AddTransient<ISysaNextorageBroker>((s) => new SysaNextorageBroker(GetContext()));
+		services.AddTransient<ISysaNexStorageBroker>((s) => new SysaNexStorageBroker(GetContext()));
 
 		// Seeding runs here, before any service provider is set, so a creator that relies on the
 		// provider receives null at this point.

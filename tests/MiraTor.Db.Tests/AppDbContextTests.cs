@@ -17,7 +17,7 @@ public class AppDbContextTests
         using (var context = new AppDbContext(options))
             Assert.True(context.Database.EnsureCreated());
 
-        var broker = new SysaNextorageBroker(new AppDbContext(options));
+        var broker = new SysaNexStorageBroker(new AppDbContext(options));
         var peripheral = new Peripheral { Id = "P-1", DisplayName = "Knee 42", Type = "Rheo3", PinCode = "123456" };
         await broker.InsertPeripheralAsync(peripheral);
         var suite = new TestSuiteResult { Id = "S-1", Name = "Field update", PeripheralId = "P-1", ReturnCode = TestReturnCode.Passed };

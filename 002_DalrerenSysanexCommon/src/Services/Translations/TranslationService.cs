@@ -15,9 +15,9 @@ namespace Dalreren.Sysanex.Common.Services.Translations
     /// </summary>
     public class TranslationService : ITranslationService
     {
-        private ISysaNextorageBroker sv;
+        private ISysaNexStorageBroker sv;
 
-        public TranslationService(ISysaNextorageBroker storageBroker)
+        public TranslationService(ISysaNexStorageBroker storageBroker)
         {
             this.sv = storageBroker;
         }

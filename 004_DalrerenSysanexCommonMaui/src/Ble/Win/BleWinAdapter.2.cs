@@ -247,8 +247,8 @@ public partial class BleWinAdapter : BaseAdapter<BleWinAdapter>, IPeripheralAdap
         // deviceInfo ready for a fresh connect.
         deviceInfo.TxRxCharacteristic = null;
         deviceInfo.BulkCharacteristic = null;
-        deviceInfo.SysaNexervice?.Dispose();
-        deviceInfo.SysaNexervice = null;
+        deviceInfo.SysaNexService?.Dispose();
+        deviceInfo.SysaNexService = null;
         deviceInfo.BatteryService?.Dispose();
         deviceInfo.BatteryService = null;
         deviceInfo.BluetoothLeDevice?.Dispose();

@@ -180,7 +180,7 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
                 if (pairingResult.Status is not (DevicePairingResultStatus.Paired or DevicePairingResultStatus.AlreadyPaired))
                     throw new Exception($"Unable to pair {pairingResult.Status}");
             }
-            if (deviceInfo.BatteryService == null || deviceInfo.SysaNexervice == null)
+            if (deviceInfo.BatteryService == null || deviceInfo.SysaNexService == null)
             {
                 if (deviceInfo.BluetoothLeDevice is null)
                     throw new Exception("Bluetooth adapter is null");
@@ -198,11 +198,11 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
                 // Both services are required; a missing one throws and the fields keep their
                 // earlier values.
                 deviceInfo.BatteryService = result.Services.FirstOrDefault(srv => srv.Uuid == GattServiceUuids.Battery) ?? throw new Exception("Battery service not found");
-                deviceInfo.SysaNexervice = result.Services.FirstOrDefault(srv => srv.Uuid == BionicBleConstants.ServiceGuid) ?? throw new Exception("Bionic Service not found");
+                deviceInfo.SysaNexService = result.Services.FirstOrDefault(srv => srv.Uuid == BionicBleConstants.ServiceGuid) ?? throw new Exception("Bionic Service not found");
             }
             if (deviceInfo.TxRxCharacteristic == null || deviceInfo.BulkCharacteristic == null)
             {
-                var resultDs = await deviceInfo.SysaNexervice.GetCharacteristicsAsync(BluetoothCacheMode.Cached);
+                var resultDs = await deviceInfo.SysaNexService.GetCharacteristicsAsync(BluetoothCacheMode.Cached);
                 if (resultDs.Status != GattCommunicationStatus.Success)
                     throw new Exception($"Unable to get bulk/toptx characteristics {resultDs.Status}");
 
@@ -263,8 +263,8 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
             // for this peripheral and it drops out of GetConnectedPeripherals.
             deviceInfo.TxRxCharacteristic = null;
             deviceInfo.BulkCharacteristic = null;
-            deviceInfo.SysaNexervice?.Dispose();
-            deviceInfo.SysaNexervice = null;
+            deviceInfo.SysaNexService?.Dispose();
+            deviceInfo.SysaNexService = null;
             deviceInfo.BatteryService?.Dispose();
             deviceInfo.BatteryService = null;
             deviceInfo.BluetoothLeDevice?.Dispose();

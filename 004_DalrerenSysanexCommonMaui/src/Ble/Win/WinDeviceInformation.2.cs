@@ -24,7 +24,7 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
 
         internal BluetoothLEDevice BluetoothLeDevice { get; set; }
 
-        internal GattDeviceService SysaNexervice { get; set; }
+        internal GattDeviceService SysaNexService { get; set; }
 
         internal GattDeviceService BatteryService { get; set; }
 

@@ -23,7 +23,7 @@ namespace Dalreren.Sysanex.Common.Maui.Ble.Win
         internal DeviceInformation DeviceInformation { get; set; }
         internal Peripheral Peripheral { get; set; }
         internal BluetoothLEDevice? BluetoothLeDevice { get; set; }
-        internal GattDeviceService? SysaNexervice { get; set; }
+        internal GattDeviceService? SysaNexService { get; set; }
         internal GattDeviceService? BatteryService { get; set; }
         internal GattCharacteristic? TxRxCharacteristic { get; set; }
         internal GattCharacteristic? BulkCharacteristic { get; set; }

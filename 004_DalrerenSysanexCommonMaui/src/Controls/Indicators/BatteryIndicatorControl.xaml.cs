@@ -38,11 +38,11 @@ public partial class BatteryIndicatorControl : ContentView
         // zero or negative shows empty.
         var (icon, color) = BatteryLevel switch
         {
-            > 75 => (SysaNexvgIcons.BatteryFull, ColorTokens.PositiveBackground),
-            > 50 => (SysaNexvgIcons.Battery75, ColorTokens.PositiveBackground),
-            > 25 => (SysaNexvgIcons.Battery50, ColorTokens.WarningLightBackground),
-            > 0 => (SysaNexvgIcons.Battery25, ColorTokens.NegativeBackground),
-            _ => (SysaNexvgIcons.BatteryNone, ColorTokens.BackgroundDark)
+            > 75 => (SysaNexSvgIcons.BatteryFull, ColorTokens.PositiveBackground),
+            > 50 => (SysaNexSvgIcons.Battery75, ColorTokens.PositiveBackground),
+            > 25 => (SysaNexSvgIcons.Battery50, ColorTokens.WarningLightBackground),
+            > 0 => (SysaNexSvgIcons.Battery25, ColorTokens.NegativeBackground),
+            _ => (SysaNexSvgIcons.BatteryNone, ColorTokens.BackgroundDark)
         };
 
         SvgImageControl.Source = icon;

@@ -317,10 +317,10 @@ public partial class SettingsCardControl : TemplatedView
         settingValueStateLabel.SetValue(VisualElement.StyleProperty, GetResource("Body2Label"));
         settingStack.Children.Add(settingValueStateLabel);
 
-        var switchControl = new SysaNexwitchControl { HorizontalOptions = LayoutOptions.Start };
+        var switchControl = new SysaNexSwitchControl { HorizontalOptions = LayoutOptions.Start };
         // The switch reads the card's IsSwitchOn. IsSwitchOn defaults to two-way, so a binding on
         // the card can receive the value back.
-        switchControl.SetBinding(SysaNexwitchControl.IsOnProperty, TemplateBinding("IsSwitchOn"));
+        switchControl.SetBinding(SysaNexSwitchControl.IsOnProperty, TemplateBinding("IsSwitchOn"));
         switchControl.SetBinding(VisualElement.IsVisibleProperty, TemplateBinding("IsEnabled"));
         settingStack.Children.Add(switchControl);
 

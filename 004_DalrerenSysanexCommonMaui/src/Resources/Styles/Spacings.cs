@@ -11,20 +11,20 @@ public partial class Spacings : ResourceDictionary
 
 		// Values are copied once, so the idiom at construction decides them; Spacing4x is 16 on
 		// phone, 20 on tablet.
-		this["Spacing1x"] = SysaNexpacings.Spacing1x;
-		this["Spacing2x"] = SysaNexpacings.Spacing2x;
-		this["Spacing3x"] = SysaNexpacings.Spacing3x;
-		this["Spacing4x"] = SysaNexpacings.Spacing4x;
-		this["Spacing5x"] = SysaNexpacings.Spacing5x;
-		this["Spacing6x"] = SysaNexpacings.Spacing6x;
-		this["Spacing7x"] = SysaNexpacings.Spacing7x;
-		this["Spacing8x"] = SysaNexpacings.Spacing8x;
-		this["Spacing9x"] = SysaNexpacings.Spacing9x;
-		this["Spacing10x"] = SysaNexpacings.Spacing10x;
+		this["Spacing1x"] = SysaNexSpacings.Spacing1x;
+		this["Spacing2x"] = SysaNexSpacings.Spacing2x;
+		this["Spacing3x"] = SysaNexSpacings.Spacing3x;
+		this["Spacing4x"] = SysaNexSpacings.Spacing4x;
+		this["Spacing5x"] = SysaNexSpacings.Spacing5x;
+		this["Spacing6x"] = SysaNexSpacings.Spacing6x;
+		this["Spacing7x"] = SysaNexSpacings.Spacing7x;
+		this["Spacing8x"] = SysaNexSpacings.Spacing8x;
+		this["Spacing9x"] = SysaNexSpacings.Spacing9x;
+		this["Spacing10x"] = SysaNexSpacings.Spacing10x;
 	}
 }
 
-public static class SysaNexpacings
+public static class SysaNexSpacings
 {
 	/// <summary>
 	/// Read again on every property access; nothing is cached.

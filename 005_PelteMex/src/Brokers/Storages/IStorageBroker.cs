@@ -5,6 +5,6 @@ namespace PelteMex.Brokers.Storages;
 /// <summary>
 /// The app's storage broker: every table operation comes from the common broker over AppDbContext.
 /// </summary>
-public interface IStorageBroker : ISysaNextorageBroker
+public interface IStorageBroker : ISysaNexStorageBroker
 {
 }

@@ -6,7 +6,7 @@ namespace PelteMex.Brokers.Storages;
 /// <summary>
 /// All storage behaviour comes from the base broker, which uses the injected AppDbContext.
 /// </summary>
-public class StorageBroker : SysaNextorageBroker, IStorageBroker
+public class StorageBroker : SysaNexStorageBroker, IStorageBroker
 {
     public StorageBroker(AppDbContext appDbContext)
         : base(appDbContext) { }

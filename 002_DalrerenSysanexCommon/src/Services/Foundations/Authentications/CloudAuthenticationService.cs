@@ -18,14 +18,14 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Authentications
     internal class CloudAuthenticationService : ICloudAuthenticationService
     {
         private readonly ICloudApiBroker cloudApiBroker;
-        private readonly ISysaNextorageBroker storageBroker;
+        private readonly ISysaNexStorageBroker storageBroker;
         private readonly ISecureStorageBroker secureStorageBroker;
         private readonly IDeviceInfoBroker deviceInfoBroker;
         private readonly CloudApiConfiguration cloudApiConfiguration;
 
         public CloudAuthenticationService(
             ICloudApiBroker cloudApiBroker,
-            ISysaNextorageBroker storageBroker,
+            ISysaNexStorageBroker storageBroker,
             ISecureStorageBroker secureStorageBroker,
             IDeviceInfoBroker deviceInfoBroker,
             CloudApiConfiguration cloudApiConfiguration)

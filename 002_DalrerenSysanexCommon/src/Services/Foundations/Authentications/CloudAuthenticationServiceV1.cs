@@ -20,12 +20,12 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Authentications
 		private delegate ValueTask ReturningNothingFunction();
 
 		private readonly ICloudApiBroker cloudApiBroker;
-		private readonly ISysaNextorageBroker storageBroker;
+		private readonly ISysaNexStorageBroker storageBroker;
 		private readonly ISecureStorageBroker secureStorageBroker;
 		private readonly IDeviceInfoBroker deviceInfoBroker;
 		private readonly CloudApiConfiguration cloudApiConfiguration;
 
-		public CloudAuthenticationServiceV1(ICloudApiBroker cloudApiBroker, ISysaNextorageBroker storageBroker, ISecureStorageBroker secureStorageBroker, IDeviceInfoBroker deviceInfoBroker, CloudApiConfiguration cloudApiConfiguration)
+		public CloudAuthenticationServiceV1(ICloudApiBroker cloudApiBroker, ISysaNexStorageBroker storageBroker, ISecureStorageBroker secureStorageBroker, IDeviceInfoBroker deviceInfoBroker, CloudApiConfiguration cloudApiConfiguration)
 		{
 			this.cloudApiBroker = cloudApiBroker;
 			this.storageBroker = storageBroker;

@@ -29,7 +29,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
         private readonly ISecureStorageBroker secureStorageBroker;
         private readonly IDateTimeBroker dateTimeBroker;
         private readonly IDeviceInfoBroker deviceInfoBroker;
-        private readonly ISysaNextorageBroker sysaNextorageBroker;
+        private readonly ISysaNexStorageBroker sysaNexStorageBroker;
         private readonly CloudApiConfiguration cloudApiConfiguration;
 
         public Task<UserInfoResponse> GetUserInfoAsync() =>
@@ -52,11 +52,11 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
             string settingKey = LastTimeAgreed + "_" + currentUser.Id;
 
             Setting? setting =
-                await this.sysaNextorageBroker.SelectSettingByIdAsync(settingKey).ConfigureAwait(false);
+                await this.sysaNexStorageBroker.SelectSettingByIdAsync(settingKey).ConfigureAwait(false);
 
             // Only locally stored terms whose Id is in the request are considered. Requested ids
             // without a stored term are ignored once a setting exists.
-            List<TranslationTerm> relevantTerms = this.sysaNextorageBroker
+            List<TranslationTerm> relevantTerms = this.sysaNexStorageBroker
                 .SelectAllTranslationTerms()
                 .Where(term => agreementRequest.Agreements.Contains(term.Id))
                 .ToList();
@@ -93,13 +93,13 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
 
             string settingKey = LastTimeAgreed + "_" + currentUser.Id;
 
-            List<TranslationTerm> possiblyUnacceptedAgreements = this.sysaNextorageBroker
+            List<TranslationTerm> possiblyUnacceptedAgreements = this.sysaNexStorageBroker
                 .SelectAllTranslationTerms()
                 .Where(term => agreementRequest.Agreements.Contains(term.Id))
                 .ToList();
 
             Setting? setting =
-                await this.sysaNextorageBroker.SelectSettingByIdAsync(settingKey).ConfigureAwait(false);
+                await this.sysaNexStorageBroker.SelectSettingByIdAsync(settingKey).ConfigureAwait(false);
 
             // The saved value is the newest Modified among the requested stored terms, not the
             // acceptance time. This lets GetUnacceptedAgreementsAsync compare it against later
@@ -120,7 +120,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
                     Modified = now
                 };
 
-                await this.sysaNextorageBroker.InsertSettingAsync(setting);
+                await this.sysaNexStorageBroker.InsertSettingAsync(setting);
             }
             else
             {
@@ -128,7 +128,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
                 // running under a compatible culture.
                 setting.Value = latestAgreementDate.ToString();
                 setting.Modified = now;
-                await this.sysaNextorageBroker.UpdateSettingAsync(setting);
+                await this.sysaNexStorageBroker.UpdateSettingAsync(setting);
             }
 
             // One event is written per requested id, duplicates included, all stamped with the
@@ -136,7 +136,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
             // events leaves the date updated without the full set of events.
             foreach (string agreement in agreementRequest.Agreements)
             {
-                await this.sysaNextorageBroker.InsertEventAsync(new()
+                await this.sysaNexStorageBroker.InsertEventAsync(new()
                 {
                     Id = Guid.NewGuid().ToString(),
                     What = $"User Accepted Agreement: {agreement}",
@@ -159,7 +159,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
             BionicCredential bionicCredentials = await
                 this.secureStorageBroker.SelectBionicCredentialAsync(this.deviceInfoBroker.GetCurrentClientId()).ConfigureAwait(false);
 
-            return await this.sysaNextorageBroker.SelectUserByIdAsync(bionicCredentials.CurrentUserId).ConfigureAwait(false);
+            return await this.sysaNexStorageBroker.SelectUserByIdAsync(bionicCredentials.CurrentUserId).ConfigureAwait(false);
         }
 
         public Task<PagedContentManagementResult<T>> GetPagedContentAsync<T>(string queryString, CancellationToken cancellationToken) =>
@@ -175,14 +175,14 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.CloudApis
             ISecureStorageBroker secureStorageBroker,
             IDateTimeBroker dateTimeBroker,
             IDeviceInfoBroker deviceInfoBroker,
-            ISysaNextorageBroker sysaNextorageBroker,
+            ISysaNexStorageBroker sysaNexStorageBroker,
             CloudApiConfiguration cloudApiConfiguration)
         {
             this.cloudApiBroker = cloudApiBroker;
             this.secureStorageBroker = secureStorageBroker;
             this.dateTimeBroker = dateTimeBroker;
             this.deviceInfoBroker = deviceInfoBroker;
-            this.sysaNextorageBroker = sysaNextorageBroker;
+            this.sysaNexStorageBroker = sysaNexStorageBroker;
             this.cloudApiConfiguration = cloudApiConfiguration;
         }
 

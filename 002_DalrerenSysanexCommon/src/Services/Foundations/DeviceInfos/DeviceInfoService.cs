@@ -16,13 +16,13 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.DeviceInfos
     {
         private readonly IDateTimeBroker dateTimeBroker;
         private readonly IDeviceInfoBroker deviceInfoBroker;
-        private readonly ISysaNextorageBroker storageBroker;
+        private readonly ISysaNexStorageBroker storageBroker;
         private readonly ISecureStorageBroker secureStorageBroker;
 
         public DeviceInfoService(
             IDateTimeBroker dateTimeBroker,
             IDeviceInfoBroker deviceInfoBroker,
-            ISysaNextorageBroker storageBroker,
+            ISysaNexStorageBroker storageBroker,
             ISecureStorageBroker secureStorageBroker)
         {
             this.dateTimeBroker = dateTimeBroker;

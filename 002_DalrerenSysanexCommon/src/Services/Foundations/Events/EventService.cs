@@ -15,14 +15,14 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Events
     internal class EventService : IEventService
     {
         private readonly IDateTimeBroker dateTimeBroker;
-        private readonly ISysaNextorageBroker storageBroker;
+        private readonly ISysaNexStorageBroker storageBroker;
         private readonly ISecureStorageBroker secureStorageBroker;
         private readonly IDeviceInfoBroker deviceInfoBroker;
         private readonly CloudApiConfiguration cloudApiConfiguration;
 
         public EventService(
             IDateTimeBroker dateTimeBroker, 
-            ISysaNextorageBroker storageBroker, 
+            ISysaNexStorageBroker storageBroker, 
             ISecureStorageBroker secureStorageBroker, 
             IDeviceInfoBroker deviceInfoBroker,
             CloudApiConfiguration cloudApiConfiguration)

@@ -15,12 +15,12 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Localizations
     internal class LocalizationService : ILocalizationService
     {
         private readonly ILocalizationBroker localizationBroker;
-        private readonly ISysaNextorageBroker sysaNextorageBroker;
+        private readonly ISysaNexStorageBroker sysaNexStorageBroker;
 
-        public LocalizationService(ILocalizationBroker localizationBroker, ISysaNextorageBroker sysaNextorageBroker)
+        public LocalizationService(ILocalizationBroker localizationBroker, ISysaNexStorageBroker sysaNexStorageBroker)
         {
             this.localizationBroker = localizationBroker;
-            this.sysaNextorageBroker = sysaNextorageBroker;
+            this.sysaNexStorageBroker = sysaNexStorageBroker;
         }
 
         public Language GetCurrentLanguage() => TryCatch(() =>
@@ -30,7 +30,7 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Localizations
 
             // The fallback chain is exact culture name, then two-letter language, then "en-US". An
             // "en-US" row must exist, or First throws and the call fails.
-            var languages = sysaNextorageBroker.SelectAllLanguages();
+            var languages = sysaNexStorageBroker.SelectAllLanguages();
 
             var language = languages.FirstOrDefault(l => l.Id == currentCultureInfo.Name);
 

@@ -8,12 +8,12 @@ namespace Dalreren.Sysanex.Common.Services.Foundations.Localizations;
 internal class LocalizationService: ILocalizationService
 {
     private readonly ILocalizationBroker localizationBroker;
-    private readonly ISysaNextorageBroker sysaNextorageBroker;
+    private readonly ISysaNexStorageBroker sysaNexStorageBroker;
 
-    public LocalizationService(ILocalizationBroker localizationBroker, ISysaNextorageBroker sysaNextorageBroker)
+    public LocalizationService(ILocalizationBroker localizationBroker, ISysaNexStorageBroker sysaNexStorageBroker)
     {
         this.localizationBroker = localizationBroker;
-        this.sysaNextorageBroker = sysaNextorageBroker;
+        this.sysaNexStorageBroker = sysaNexStorageBroker;
     }
 
     public Language GetCurrentLanguage() =>
@@ -21,7 +21,7 @@ internal class LocalizationService: ILocalizationService
     {
         const string defaultLanguageId = "en-US";
         var currentCultureInfo = this.localizationBroker.GetCurrentCulture();
-        var languages = sysaNextorageBroker.SelectAllLanguages();
+        var languages = sysaNexStorageBroker.SelectAllLanguages();
         // Lookup order is exact culture name, then the same two-letter language, then en-US. First
         // throws if en-US is not stored, and TryCatch wraps that exception.
         var result = languages.FirstOrDefault(l => l.Id == currentCultureInfo.Name);

@@ -5,7 +5,7 @@ namespace Dalreren.Sysanex.Common.Maui.Utils;
 /// with a terminal cap and one bar per charged quarter, coloured like the background token the
 /// BatteryIndicatorControl pairs them with.
 /// </summary>
-public static class SysaNexvgIcons
+public static class SysaNexSvgIcons
 {
     public static readonly string BatteryFull = Battery(4, "#00A385");
     public static readonly string Battery75 = Battery(3, "#00A385");

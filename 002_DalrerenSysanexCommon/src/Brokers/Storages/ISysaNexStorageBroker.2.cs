@@ -7,7 +7,7 @@ namespace Dalreren.Sysanex.Common.Brokers.Storages;
 /// <summary>
 /// Local database access; each entity has select, insert, update and delete members.
 /// </summary>
-public interface ISysaNextorageBroker
+public interface ISysaNexStorageBroker
 {
     /// <summary>
     /// Returns a query that runs only when enumerated, so filters added by the caller run in the

@@ -3,7 +3,7 @@ using Microsoft.Maui.Graphics;
 
 namespace Dalreren.Sysanex.Common.Maui.Controls.Notes
 {
-    public partial class SysaNexuccessNote : BionicNote
+    public partial class SysaNexSuccessNote : BionicNote
     {
         protected override Color GetNoteBackground()
         {

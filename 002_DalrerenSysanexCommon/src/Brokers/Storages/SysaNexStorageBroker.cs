@@ -10,7 +10,7 @@ namespace Dalreren.Sysanex.Common.Brokers.Storages
     /// shape: SelectAll returns a query, and the other methods are async and hand back what the
     /// context returns.
     /// </summary>
-    public class SysaNextorageBroker : ISysaNextorageBroker
+    public class SysaNexStorageBroker : ISysaNexStorageBroker
     {
         /// <summary>
         /// This is the only state. Every method shares this one context, so the broker's lifetime
@@ -46,7 +46,7 @@ namespace Dalreren.Sysanex.Common.Brokers.Storages
         /// The constructor sits among the client methods but has no tie to them. The context is
         /// injected and never created or disposed here.
         /// </summary>
-        public SysaNextorageBroker(BionicDbContext bionicDbContext) =>
+        public SysaNexStorageBroker(BionicDbContext bionicDbContext) =>
             this.bionicDbContext = bionicDbContext;
 
         public IQueryable<Customer> SelectAllCustomers() =>

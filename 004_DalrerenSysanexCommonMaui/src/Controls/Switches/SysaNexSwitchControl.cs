@@ -6,16 +6,16 @@ using Microsoft.Maui.Graphics;
 
 namespace Dalreren.Sysanex.Common.Maui.Controls.Switches;
 
-public class SysaNexwitchControl : GraphicsView
+public class SysaNexSwitchControl : GraphicsView
 {
     public static readonly BindableProperty TrackBackgroundProperty =
-        BindableProperty.Create(nameof(TrackBackground), typeof(Brush), typeof(SysaNexwitchControl));
+        BindableProperty.Create(nameof(TrackBackground), typeof(Brush), typeof(SysaNexSwitchControl));
 
     public static readonly BindableProperty ThumbBackgroundProperty =
-        BindableProperty.Create(nameof(ThumbBackground), typeof(Brush), typeof(SysaNexwitchControl));
+        BindableProperty.Create(nameof(ThumbBackground), typeof(Brush), typeof(SysaNexSwitchControl));
 
     public static readonly BindableProperty IsOnProperty =
-        BindableProperty.Create(nameof(IsOn), typeof(bool), typeof(SysaNexwitchControl), false, BindingMode.TwoWay);
+        BindableProperty.Create(nameof(IsOn), typeof(bool), typeof(SysaNexSwitchControl), false, BindingMode.TwoWay);
 
     private const string StateOn = "On";
     private const string StateOff = "Off";
@@ -25,7 +25,7 @@ public class SysaNexwitchControl : GraphicsView
     private IAnimationManager _animationManager;
     private int _animationSequence;
 
-    public SysaNexwitchControl()
+    public SysaNexSwitchControl()
     {
         HeightRequest = 30;
         WidthRequest = 50;

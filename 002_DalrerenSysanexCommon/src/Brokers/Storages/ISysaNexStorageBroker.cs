@@ -9,7 +9,7 @@ namespace Dalreren.Sysanex.Common.Brokers.Storages;
 /// Select methods return IQueryable, so filters and projections compose before the query runs.
 /// Inserts return non-null entities, while updates, deletes and batch results are nullable.
 /// </summary>
-public interface ISysaNextorageBroker
+public interface ISysaNexStorageBroker
 {
     IQueryable<Client> SelectAllClients();
     ValueTask<Client?> SelectClientByIdAsync(string clientId);
