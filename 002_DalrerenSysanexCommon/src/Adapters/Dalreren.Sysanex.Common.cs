@@ -188,7 +188,7 @@ public class SerialPortAdapterHelper
         ushort crcInt;
         if(protocol == 0xAA)
         {
-            eBuffer = new byte[buffer.Length + SerialPortBuffer.KEADER_LEN_AA];
+            eBuffer = new byte[buffer.Length + SerialPortBuffer.HEADER_LEN_AA];
             eBuffer[0] = 0xAA;
             // The cast keeps only the low 8 bits, so an AA payload must be at most 255 bytes.
             eBuffer[1] = (byte)(buffer.Length);
@@ -199,7 +199,7 @@ public class SerialPortAdapterHelper
         }
         else if(protocol == 0xAB)
         {
-            eBuffer = new byte[buffer.Length + SerialPortBuffer.KEADER_LEN_AB];
+            eBuffer = new byte[buffer.Length + SerialPortBuffer.HEADER_LEN_AB];
             eBuffer[0] = 0xAB;
             var lenBytes = BitConverter.GetBytes((ushort)buffer.Length);
 
@@ -261,8 +261,8 @@ public class SerialPortBuffer
     /// Header lengths include the 2 CRC bytes: AA is marker, length and CRC (4 bytes); AB is
     /// marker, 2 length bytes and CRC (5 bytes).
     /// </summary>
-    public const int KEADER_LEN_AA = 4;
-    public const int KEADER_LEN_AB = 5;
+    public const int HEADER_LEN_AA = 4;
+    public const int HEADER_LEN_AB = 5;
 
     private readonly ILogger<SerialPortBuffer> logger = Manager.Instance.LoggerFactory.CreateLogger<SerialPortBuffer>();
 
@@ -318,7 +318,7 @@ public class SerialPortBuffer
         }
 
         // Count minus header and CRC bytes; while a frame is still arriving this can be negative.
-        return (cmd.Count - (cmd[0] == 0xAA ?  KEADER_LEN_AA : KEADER_LEN_AB));
+        return (cmd.Count - (cmd[0] == 0xAA ?  HEADER_LEN_AA : HEADER_LEN_AB));
     }
 
     /// <summary>
@@ -347,14 +347,14 @@ public class SerialPortBuffer
     /// </summary>
     public bool Done()
     {
-        if (cmd.Count >= SerialPortBuffer.KEADER_LEN_AA && cmd[0] == 0xAA)
+        if (cmd.Count >= SerialPortBuffer.HEADER_LEN_AA && cmd[0] == 0xAA)
         {
-            return ExpectedDataLength() == cmd.Count - SerialPortBuffer.KEADER_LEN_AA;
+            return ExpectedDataLength() == cmd.Count - SerialPortBuffer.HEADER_LEN_AA;
         }
 
-        if (cmd.Count >= SerialPortBuffer.KEADER_LEN_AB && cmd[0] == 0xAB)
+        if (cmd.Count >= SerialPortBuffer.HEADER_LEN_AB && cmd[0] == 0xAB)
         {
-            return ExpectedDataLength() == cmd.Count - SerialPortBuffer.KEADER_LEN_AB;
+            return ExpectedDataLength() == cmd.Count - SerialPortBuffer.HEADER_LEN_AB;
         }
 
         return false;
@@ -370,8 +370,8 @@ public class SerialPortBuffer
         // OnDataReceived calls this only after Done().
         var headerLen = cmd[0] switch
         {
-            0xAA => KEADER_LEN_AA,
-            _ => KEADER_LEN_AB
+            0xAA => HEADER_LEN_AA,
+            _ => HEADER_LEN_AB
         };
 
         if (cmd.Count < headerLen)
@@ -392,8 +392,8 @@ public class SerialPortBuffer
     {
         var headerLen = cmd[0] switch
         {
-            0xAA => KEADER_LEN_AA, 
-            _ => KEADER_LEN_AB
+            0xAA => HEADER_LEN_AA, 
+            _ => HEADER_LEN_AB
         };
 
         if (cmd.Count < headerLen)
