@@ -13,7 +13,7 @@ namespace Dalreren.Sysanex.Common.Constants;
 public class Constant
 {
     private readonly Microsoft.Extensions.Logging.ILogger<Constant> logger;
-    private static readonly Dalreren.Sysanex.Common.Utils.ExpressionEvaluator bionicExpresso = new Dalreren.Sysanex.Common.Utils.ExpressionEvaluator();
+    private static readonly Dalreren.Sysanex.Common.Utils.ExpressionEvaluator expressionEvaluator = new Dalreren.Sysanex.Common.Utils.ExpressionEvaluator();
 
     public string Name { get; set; }
     public string? Description { get; set; }
@@ -57,7 +57,7 @@ public class Constant
         try
         {
             // A null string converts to an empty span, so a missing flag string gives def.
-            return o == ReadOnlySpan<char>.Empty ? def : bionicExpresso.Evaluate(o, (s) =>
+            return o == ReadOnlySpan<char>.Empty ? def : expressionEvaluator.Evaluate(o, (s) =>
             {
                 var constant = Parent?.Parent?.GetConstant(s) ?? null;
 

@@ -65,7 +65,7 @@ namespace Dalreren.Sysanex.Common.Constants
         /// <summary>
         /// One evaluator is shared by every Constant.
         /// </summary>
-        private readonly static ExpressionEvaluator bionicExpresso = new ExpressionEvaluator();
+        private readonly static ExpressionEvaluator expressionEvaluator = new ExpressionEvaluator();
         /// <summary>
         /// The values from a few of the value fields like <see cref="SupportFlags"/>, 
         /// <see cref="Value"/>, and so forth can reference another constant.
@@ -78,7 +78,7 @@ namespace Dalreren.Sysanex.Common.Constants
                 // A null source returns def without evaluating. Names in the expression are looked
                 // up in Parent.Parent, and an unknown name logs and stands in as def. Any
                 // exception is logged and def is returned, so this method does not throw.
-                return o == ReadOnlySpan<char>.Empty ? def : bionicExpresso.Evaluate(
+                return o == ReadOnlySpan<char>.Empty ? def : expressionEvaluator.Evaluate(
                     o,
                     (s) =>
                     {
