@@ -22,9 +22,7 @@ internal class BiometricAuthenticationBroker : IBiometricAuthenticationBroker
     {
         // Passing false means a device PIN or passcode fallback does not count, so only biometric
         // sign-in reports as available.
-        bool successfullyIdentified = await fingerprint.IsAvailableAsync(allowAlternativeAuthentication: false);
-
-        return successfullyIdentified;
+        return await fingerprint.IsAvailableAsync(allowAlternativeAuthentication: false);
     }
 
     public async Task<FingerprintAuthenticationResult> AuthenticateAsync(
