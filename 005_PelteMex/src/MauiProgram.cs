@@ -293,11 +293,11 @@ namespace PelteMex
                     // The comparison uses CultureInfo.Name, the normalised form of the configured
                     // id, so "en-us" in config matches a stored "en-US", and OrdinalIgnoreCase
                     // stops case alone from adding a second row.
-                    var allNewSupportedCultureInfos = supportedCultureInfos.Where(supportedCultureInfo => !existingLanguageNames.Contains(supportedCultureInfo.Name)).Select(AsLanguage).ToArray();
+                    var newLanguages = supportedCultureInfos.Where(supportedCultureInfo => !existingLanguageNames.Contains(supportedCultureInfo.Name)).Select(AsLanguage).ToArray();
 
-                    if (allNewSupportedCultureInfos.Length is not 0)
+                    if (newLanguages.Length is not 0)
                     {
-                        await context.Set<Language>().AddRangeAsync(allNewSupportedCultureInfos, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+                        await context.Set<Language>().AddRangeAsync(newLanguages, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
                     }
 
                     var anyCountries = await context.Set<Country>().AnyAsync(cancellationToken).ConfigureAwait(false);
@@ -318,11 +318,11 @@ namespace PelteMex
                     var supportedCultureInfos = supportedResourceLanguages.Select(langId => new CultureInfo(langId)).ToArray();
 
                     var existingLanguageNames = context.Set<Language>().Select(language => language.Id).ToHashSet(StringComparer.OrdinalIgnoreCase);
-                    var allNewSupportedCultureInfos = supportedCultureInfos.Where(supportedCultureInfo => !existingLanguageNames.Contains(supportedCultureInfo.Name)).Select(AsLanguage).ToArray();
+                    var newLanguages = supportedCultureInfos.Where(supportedCultureInfo => !existingLanguageNames.Contains(supportedCultureInfo.Name)).Select(AsLanguage).ToArray();
 
-                    if (allNewSupportedCultureInfos.Length is not 0)
+                    if (newLanguages.Length is not 0)
                     {
-                        context.Set<Language>().AddRange(allNewSupportedCultureInfos);
+                        context.Set<Language>().AddRange(newLanguages);
                     }
 
                     if (!context.Set<Country>().Any())

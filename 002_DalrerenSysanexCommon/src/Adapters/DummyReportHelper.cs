@@ -238,16 +238,15 @@ public static class DummyReportHelper
         List<byte> bytes = new List<byte>();
         if (datatype == "DATETIME32")
         {
-            var y2000 = new DateTime(2019, 08, 29);
-            var epochms = DateUtils.DateTimeToEpocSec(y2000);
-            // The value is in seconds, even though the variable name says ms.
-            var time =rand.NextUInt32(0, (uint)epochms);
+            var cutoff = new DateTime(2019, 08, 29);
+            var epochSeconds = DateUtils.DateTimeToEpocSec(cutoff);
+            var time =rand.NextUInt32(0, (uint)epochSeconds);
             bytes.AddRange(BitConverter.GetBytes(time));
         }
         else if (datatype == "DATETIME64")
         {
-            var y2000 = new DateTime(2019, 08, 29);
-            var epochms = DateUtils.DateTimeToEpocMs(y2000);
+            var cutoff = new DateTime(2019, 08, 29);
+            var epochms = DateUtils.DateTimeToEpocMs(cutoff);
             var time = rand.NextUInt64(0, (ulong)epochms);
             bytes.AddRange(BitConverter.GetBytes(time));
         }

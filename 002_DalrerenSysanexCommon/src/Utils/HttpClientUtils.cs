@@ -124,9 +124,8 @@ public static class HttpClientUtils
             if (jsonStr is not null)
             {
 
-                // Despite its name, true here means the text is parsed as an object; it becomes
-                // false only for trimmed text that does not start with '{'.
-                var isArray = true;
+                // The text is parsed as an object unless it does not start with '{'.
+                var isObject = true;
 
                 if (bool.TryParse(jsonStr, out bool b))
                 {
@@ -143,7 +142,7 @@ public static class HttpClientUtils
                         JsonString = jsonStr.Trim();
                         // The check uses the untrimmed text, so leading whitespace before '{'
                         // sends an object down the list path, where parsing fails.
-                        isArray = jsonStr.StartsWith('{');
+                        isObject = jsonStr.StartsWith('{');
                     }
                 }
 
@@ -154,7 +153,7 @@ public static class HttpClientUtils
                 {
                     try
                     {
-                        if (isArray)
+                        if (isObject)
                         {
                             JsonDictionary = JsonSerializer.Deserialize<Dictionary<string, object>>(JsonString);
                         }

@@ -31,8 +31,8 @@ public static class KnownOperationCollections
     {
         // The weights sum to 100 (10 + 5 + 75 + 5 + 5), and each of the two final reboots takes
         // finalRebootProgressWeight.
-        const double snapshotProgressWeight = 5;
-        const double rebootProgressWeight = 10;
+        const double snapshotProgressWeight = 10;
+        const double rebootProgressWeight = 5;
         const double updateFirmwareProgressWeight = 75;
         const double finalRebootProgressWeight = 5;
         var progressOffset = 0d;
@@ -43,16 +43,16 @@ public static class KnownOperationCollections
         {
             new PeripheralSnapshotOperation(
                     deviceAppInfo,
-                    progressWeight: rebootProgressWeight,
+                    progressWeight: snapshotProgressWeight,
                     progressOffset: progressOffset),
             new RebootOperation(
                     PeripheralAppMode.Bootloader,
-                    progressWeight: snapshotProgressWeight,
-                    progressOffset: progressOffset += rebootProgressWeight)
+                    progressWeight: rebootProgressWeight,
+                    progressOffset: progressOffset += snapshotProgressWeight)
         };
 
         // The offset is now 15, where the first firmware step begins.
-        progressOffset += snapshotProgressWeight;
+        progressOffset += rebootProgressWeight;
 
         // A new firmware is kept when ForceUpdate is set or a current firmware of the same type
         // has a different version. A type with no current firmware is skipped unless forced, and

@@ -71,13 +71,13 @@ public class UpdateFirmwareOperation : Operation
         var bulkType = (ushort)bt.LongValue();
 
         var batteryLevelInPercentage = await peripheralAdapterBroker.ReadBatteryForPeripheralByIdAsync(peripheral.Id);
-        var batteryLevelLimits = config.GetMinimumBatteryLevel(peripheral.FromPeripheral());
+        var minimumBatteryLevel = config.GetMinimumBatteryLevel(peripheral.FromPeripheral());
 
         // A reading equal to the configured minimum is allowed. Only a lower level aborts before
         // the upload starts.
-        if (batteryLevelInPercentage < batteryLevelLimits)
+        if (batteryLevelInPercentage < minimumBatteryLevel)
         {
-            throw new BatteryTooLowException(batteryLevelLimits);
+            throw new BatteryTooLowException(minimumBatteryLevel);
         }
 
         BulkUploadInfo bui = new(

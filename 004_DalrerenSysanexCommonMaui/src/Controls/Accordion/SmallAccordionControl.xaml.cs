@@ -43,7 +43,7 @@ public partial class SmallAccordionControl : ContentView
         BindableProperty.Create(nameof(OpenedCommand), typeof(ICommand), typeof(SmallAccordionControl),
             defaultBindingMode: BindingMode.TwoWay);
 
-    private SfAccordion testAccordion;
+    private SfAccordion accordion;
 
     /// <summary>
     ///     Initializes a new instance of the <see cref="SmallAccordionControl" /> class.
@@ -115,25 +115,25 @@ public partial class SmallAccordionControl : ContentView
         headerIcon.Setters.Add(new Setter { Property = VisualElement.WidthRequestProperty, Value = iconSize });
         Resources.Add("HeaderIcon", headerIcon);
 
-        testAccordion = new SfAccordion
+        accordion = new SfAccordion
         {
             StyleId = "testAccordion",
             ExpandMode = AccordionExpandMode.MultipleOrNone,
             HorizontalOptions = LayoutOptions.Fill,
             HeaderIconPosition = ExpanderIconPosition.None
         };
-        testAccordion.SetBinding(BindableObject.BindingContextProperty, new Binding(".", source: this));
-        testAccordion.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(nameof(AccordionItems)));
-        BindableLayout.SetItemTemplate(testAccordion, CreateSectionItemTemplate(testAccordion, new DataTemplate(CreateChildItemTemplateContent)));
+        accordion.SetBinding(BindableObject.BindingContextProperty, new Binding(".", source: this));
+        accordion.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(nameof(AccordionItems)));
+        BindableLayout.SetItemTemplate(accordion, CreateSectionItemTemplate(accordion, new DataTemplate(CreateChildItemTemplateContent)));
 
         var openingBehavior = new EventToCommandBehavior { EventName = "Expanding" };
         openingBehavior.SetBinding(EventToCommandBehavior.CommandProperty, new Binding(nameof(OpeningCommand)));
-        testAccordion.Behaviors.Add(openingBehavior);
+        accordion.Behaviors.Add(openingBehavior);
 
         var openedBehavior = new EventToCommandBehavior { EventName = "Expanded" };
         openedBehavior.SetBinding(EventToCommandBehavior.CommandProperty, new Binding(nameof(OpenedCommand)));
-        testAccordion.Behaviors.Add(openedBehavior);
+        accordion.Behaviors.Add(openedBehavior);
 
-        Content = testAccordion;
+        Content = accordion;
     }
 }

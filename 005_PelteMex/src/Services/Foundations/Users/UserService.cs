@@ -25,10 +25,10 @@ namespace PelteMex.Services.Foundations.Users
         public ValueTask<User> GetCurrentUserAsync() =>
         TryCatch(async () =>
         {
-            var cognitoUser = await authenticationClient.GetCurrentUserAsync().ConfigureAwait(false);
-            Manager.Instance.CurrentUser = cognitoUser;
+            var currentUser = await authenticationClient.GetCurrentUserAsync().ConfigureAwait(false);
+            Manager.Instance.CurrentUser = currentUser;
 
-            return cognitoUser;
+            return currentUser;
         });
 
         public ValueTask<bool> VerifyUserIsAuthenticatedAsync() =>
