@@ -78,13 +78,13 @@ public class BionicDbContextHelper
         modelBuilder.Entity<Models.Country>(x =>
         {
             x.Property(co => co.Id)
-                .HasMaxLength(4);
+                .HasMaxLength(LENGTH_4);
             x.Property(co => co.Alpha3)
-                .HasMaxLength(3);
+                .HasMaxLength(LENGTH_3);
             x.Property(co => co.Name)
                 .HasMaxLength(LENGTH_64);
             x.Property(co => co.Num3)
-                .HasMaxLength(3);
+                .HasMaxLength(LENGTH_3);
 
             x.HasIndex(co => co.Name);
             x.HasIndex(co => co.Alpha3);
@@ -243,7 +243,7 @@ public class BionicDbContextHelper
             x.Property(l => l.NativeName)
                 .HasMaxLength(LENGTH_64);
             x.Property(l => l.TwoLetterISOLanguageName)
-                .HasMaxLength(2);
+                .HasMaxLength(LENGTH_2);
 
             x.HasIndex(l => l.Name);
             x.HasIndex(l => l.NativeName);

@@ -357,7 +357,7 @@ public class DummyAdapter : BaseAdapter<DummyAdapter>, IPeripheralAdapter
         throw new NotSupportedException("Bulk upload is not supported by the dummy adapter");
     }
     
-    public override async Task SendBufferAsync(Peripheral peripheral, byte[] buffer, int packetPostDelay = 5, CancellationToken cancellationToken = default)
+    public override async Task SendBufferAsync(Peripheral peripheral, byte[] buffer, int packetPostDelay = SEND_BUFFER_POST_DELAY_MS, CancellationToken cancellationToken = default)
     {
         // The buffer must hold at least 5 bytes; the id is read little-endian from offsets 1..4,
         // after a leading byte.

@@ -507,7 +507,7 @@ public class VirtualAdapter : BaseAdapter<VirtualAdapter>, IPeripheralAdapter
         throw new NotSupportedException();
     }
 
-    public override Task SendBufferAsync(Peripheral peripheral, byte[] buffer, int packetPostDelay = 5,
+    public override Task SendBufferAsync(Peripheral peripheral, byte[] buffer, int packetPostDelay = SEND_BUFFER_POST_DELAY_MS,
         CancellationToken cancellationToken = default)
     {
         // The variable id is read from bytes 1–4 in platform byte order. A buffer shorter than 5

@@ -164,7 +164,7 @@ namespace Dalreren.Sysanex.Common.Models.Reports
 
                         var ev = new Event
                         {
-                            EventTypeId = 666,
+                            EventTypeId = (long)ClientEventType.Log,
                             ClientId = ClientId,
                             PeripheralId = PeripheralId
                         };

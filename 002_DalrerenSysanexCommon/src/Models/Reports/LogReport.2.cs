@@ -145,8 +145,8 @@ namespace Dalreren.Sysanex.Common.Models.Reports
 					{
 						logger.LogTrace("LOG_MESSAGE");
 
-						// Free-text log messages are stored as events with the fixed type 666.
-						Event logMessage = new Event {EventTypeId = 666, ClientId = ClientId, PeripheralId = PeripheralId};
+						// Free-text log messages are stored as events of type ClientEventType.Log.
+						Event logMessage = new Event {EventTypeId = (long)ClientEventType.Log, ClientId = ClientId, PeripheralId = PeripheralId};
 
 						uint timestampS2 = BitConverter.ToUInt32(bulk, idx);
 						idx += 4;

@@ -49,10 +49,9 @@ public class SyncPacketService : ISyncPacketService
         // tracked. MarkSyncedDataAsPushedAsync attaches them to a new context.
         using var context = Manager.Instance.GetContext();
 
-        // The highest bit of BaseFlags marks a row as sent, and this value must equal the constant
-        // in MarkSyncedDataAsPushedAsync. A row is selected while this bit is clear, whatever the
-        // other bits hold.
-        const uint hasBeenPushedFlag = 0x80000000u;
+        // The highest bit of BaseFlags marks a row as sent. A row is selected while this bit is
+        // clear, whatever the other bits hold.
+        const uint hasBeenPushedFlag = BaseModel.HasBeenPushedFlag;
 
         // Clients and peripherals have no limit or ordering, so every pending row of these goes
         // into each packet.
@@ -140,7 +139,7 @@ public class SyncPacketService : ISyncPacketService
         // A new context is needed because the packet's entities are detached from the context that
         // loaded them, or came from deserialization.
         await using var ctx = Manager.Instance.GetContext();
-        const uint hasBeenPushedFlag = 0x80000000u;
+        const uint hasBeenPushedFlag = BaseModel.HasBeenPushedFlag;
 
         // OR keeps all other bits of BaseFlags, and setting the bit on a row that already has it
         // changes nothing.

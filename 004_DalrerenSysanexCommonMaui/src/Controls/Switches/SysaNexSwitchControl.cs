@@ -255,7 +255,7 @@ public sealed class SwitchDrawable : IDrawable
         var thumbRect = new RectF(thumbX, thumbY, ThumbSize, ThumbSize);
 
         canvas.SaveState();
-        canvas.SetShadow(new SizeF(0f, ShadowOffsetY), ShadowBlur, ShadowColor);
+        canvas.SetShadow(new SizeF(ShadowOffsetX, ShadowOffsetY), ShadowBlur, ShadowColor);
 
         if (ThumbPaint is SolidColorBrush thumb)
         {
