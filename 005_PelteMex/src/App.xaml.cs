@@ -19,7 +19,6 @@ public partial class App : Microsoft.Maui.Controls.Application
 	/// </summary>
 	protected override Window CreateWindow(IActivationState? activationState)
 	{
-		var mainWindow = new MainWindow();
-		return mainWindow;
+		return new MainWindow();
 	}
 }

@@ -1359,8 +1359,7 @@ public abstract class BaseAdapter<T>
         var buffer = ByteHelper.GetVariableBuffer(variableId, flags);
         await SendBufferAsync(peripheral, buffer).ConfigureAwait(false);
         // There is no timeout; if the device never replies, this await never completes.
-        var result = await tcs.Task.ConfigureAwait(false);
-        return result;
+        return await tcs.Task.ConfigureAwait(false);
     }
 
     public virtual IObservable<Variable> GetVariable(Peripheral? peripheral, long variableId)
@@ -1490,8 +1489,7 @@ public abstract class BaseAdapter<T>
         var buffer = ByteHelper.SetVariableBuffer(variable, flags);
         await SendBufferAsync(peripheral, buffer);
 
-        var result = await tcs.Task;
-        return result;
+        return await tcs.Task;
     }
 
     public virtual async Task SetVariableAsync(Peripheral? peripheral, Variable variable, byte flags,

@@ -182,7 +182,7 @@ public class SerialPortAdapterHelper
     /// AA frame: marker, 1 length byte, data, 2 CRC bytes. AB frame: marker, 2 length bytes, data,
     /// 2 CRC bytes. A 3-byte payload under AA gives 7 bytes: AA 03 d0 d1 d2 c0 c1.
     /// </summary>
-    public static byte[] EncodeBuffer(byte[] buffer, byte protocol = (byte)0xAA)
+    public static byte[] EncodeBuffer(byte[] buffer, byte protocol = 0xAA)
     {
         byte[] eBuffer;
         ushort crcInt;
@@ -330,7 +330,7 @@ public class SerialPortBuffer
         // Needs more than the length byte(s) present before it trusts the length field.
         if (cmd.Count > 2 && cmd[0] == 0xAA)
         {
-            return (int)cmd[1];
+            return cmd[1];
         }
 
         if(cmd.Count > 3 && cmd[0] == 0xAB)
@@ -419,8 +419,7 @@ public class SerialPortBuffer
             _ => 3
         };
 
-        var dataBytes = bytesCopy.GetRange(headerLen, ExpectedDataLength()).ToArray();
-        return dataBytes;
+        return bytesCopy.GetRange(headerLen, ExpectedDataLength()).ToArray();
     }
 
     /// <summary>
@@ -539,7 +538,7 @@ public class ThreadSafeBulk
             {
                 logger.LogWarning("Asking for CRC for empty bulk!");
                 // An empty bulk yields 0, which is also a possible CRC of real data.
-                return (ushort)0x0;
+                return 0;
             }
             return CRC16Utils.CRC16([.. bulk]);
         }

@@ -91,8 +91,7 @@ public static class VirtualReportHelper
 	private static uint MakeDateTime32(System.Random rand)
 	{
 		var maxTime = (uint)DateUtils.DateTimeToEpocSec(new DateTime(2019, 08, 29));
-		var time = rand.NextUInt32(0, maxTime);
-		return time;
+		return rand.NextUInt32(0, maxTime);
 	}
 	/// <summary>
 	/// Layout is a 4-byte master timestamp, a count byte of 10, then 10 records of 15 bytes each,

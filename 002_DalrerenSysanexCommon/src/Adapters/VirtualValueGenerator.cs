@@ -78,8 +78,7 @@ public class ProbabilisticValueGenerator : VirtualValueGenerator
 			value += incrementValue;  // 10% chance of increase
 		}
 
-		var clamped = Math.Clamp(value, minValue, maxValue);
-		return clamped;
+		return Math.Clamp(value, minValue, maxValue);
 	}
 }
 

@@ -145,8 +145,7 @@ HUV88mZyzLhZgi479VCF9ggiqwgXrtreFQIDAQAB
 
             X509Certificate2 cert = new X509Certificate2(sslStream.RemoteCertificate!);
 
-            var certificatePinning = new CertificatePinning(host, cert);
-            return certificatePinning;
+            return new CertificatePinning(host, cert);
         }
         catch (Exception)
         {
@@ -166,8 +165,7 @@ HUV88mZyzLhZgi479VCF9ggiqwgXrtreFQIDAQAB
         // through this client is checked against the pin.
         handler.ServerCertificateCustomValidationCallback = ServerCertificateCustomValidateCallback;
 
-        var httpClient = new HttpClient(handler, disposeHandle);
-        return httpClient;
+        return new HttpClient(handler, disposeHandle);
     }
 
     /// <summary>

@@ -50,8 +50,7 @@ public class BaseConverter
 			decimalNumber /= radix;
 		}
 
-		string result = new String(charArray, index + 1, BitsInLong - index - 1);
-		return result;
+		return new String(charArray, index + 1, BitsInLong - index - 1);
 	}
 
 	public static UInt64 String2Dec(ReadOnlySpan<char> number, uint radix)

@@ -45,7 +45,7 @@ namespace Dalreren.Sysanex.Common.Utils
             }
             else if (ByteHelper.IsNumericObject(obj))
             {
-                string s = (string)obj.ToString();
+                string s = obj.ToString();
                 res = CRC16(s);
             }
             else if (obj is JsonElement)

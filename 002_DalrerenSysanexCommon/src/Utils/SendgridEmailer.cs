@@ -28,8 +28,7 @@ namespace Dalreren.Sysanex.Common.Utils
                 var content = new StringContent(Json, Encoding.UTF8, "application/json");                
                 // The response is returned unchecked, so callers must read the status code.
                 // Transport exceptions propagate to the caller.
-                var resp = await client.PostAsync(url, content);
-                return resp;
+                return await client.PostAsync(url, content);
             } catch (Exception) {
                 throw;
             }
@@ -170,8 +169,7 @@ namespace Dalreren.Sysanex.Common.Utils
             json = json.Replace("__cnt__", cnt);
             if(apikey == null)
                 throw new ArgumentNullException(nameof(apikey));
-            var mailer = new SendgridEmailer(json, apikey);
-            return mailer;
+            return new SendgridEmailer(json, apikey);
         }
     }
 

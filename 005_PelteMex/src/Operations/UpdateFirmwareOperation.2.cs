@@ -86,7 +86,7 @@ public class UpdateFirmwareOperation : Operation
             firmware.ActualContent,
             3,
             1,
-            (byte)18
+            18
             );
 
         var applyingChangesString = localizationService.GetLocalizedString("device_applying_changes");

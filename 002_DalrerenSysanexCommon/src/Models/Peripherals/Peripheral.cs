@@ -273,14 +273,12 @@ namespace Dalreren.Sysanex.Common.Models.Peripherals
         /// <returns>Battery as Int</returns>
         public async Task<int> ReadBatteryInformationAsync()
         {
-            var battery = await Adapter.ReadBatteryForPeripheralByIdAsync(Id);
-            return battery;
+            return await Adapter.ReadBatteryForPeripheralByIdAsync(Id);
         }
 
         public async Task<PeripheralInfo> ReadPeripheralInformationAsync(CancellationToken cancellationToken = default)
         {
-            var info = await Adapter.ReadPeripheralInformationAsync(this, cancellationToken);
-            return info;
+            return await Adapter.ReadPeripheralInformationAsync(this, cancellationToken);
         }
 
 

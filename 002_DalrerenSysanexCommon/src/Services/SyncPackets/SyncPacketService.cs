@@ -109,7 +109,7 @@ public class SyncPacketService : ISyncPacketService
 
         // Each packet gets a new Guid id and a UTC creation time, so two calls never share an id,
         // even with identical contents.
-        var syncPacket = new SyncPacket
+        return new SyncPacket
         {
             Id = Guid.NewGuid().ToString(),
             Created = DateTime.UtcNow,
@@ -122,7 +122,6 @@ public class SyncPacketService : ISyncPacketService
             TestSuiteResults = testSuiteResults,
             TestResults = testResults
         };
-        return syncPacket;
     }
 
     /// <summary>
@@ -219,8 +218,7 @@ public class SyncPacketService : ISyncPacketService
         var jsonAsString = (new StreamReader(memoryStreamOut)).ReadToEnd().Trim('\0');
         try
         {
-            var syncPacket = JsonSerializer.Deserialize<SyncPacket>(jsonAsString, JsonSerializerOptions);
-            return syncPacket;
+            return JsonSerializer.Deserialize<SyncPacket>(jsonAsString, JsonSerializerOptions);
         }
         catch (JsonException jex)
         {
@@ -228,8 +226,7 @@ public class SyncPacketService : ISyncPacketService
             // whatever follows that point, and then parsed once more. A second failure is not
             // caught.
             jsonAsString = jsonAsString[..(int)jex.BytePositionInLine!.Value];
-            var syncPacket = JsonSerializer.Deserialize<SyncPacket>(jsonAsString, JsonSerializerOptions);
-            return syncPacket;
+            return JsonSerializer.Deserialize<SyncPacket>(jsonAsString, JsonSerializerOptions);
         }
     }
 
@@ -261,8 +258,7 @@ public class SyncPacketService : ISyncPacketService
     /// the resulting JSON string.</returns>                                                                       
     public string ConvertToJson(SyncPacket syncPacket)
     {
-        var jsonString = JsonSerializer.Serialize(syncPacket, JsonSerializerOptions);
-        return jsonString;
+        return JsonSerializer.Serialize(syncPacket, JsonSerializerOptions);
     }
     
 }

@@ -51,7 +51,7 @@ public partial class SmallAccordionControl : ContentView
 
 		var arrowImage = new Image
 		{
-			Source = (ImageSource)BionicIcon.ArrowRightSource,
+			Source = BionicIcon.ArrowRightSource,
 			HorizontalOptions = LayoutOptions.Center,
 			VerticalOptions = LayoutOptions.Center,
 			HeightRequest = 16d,

@@ -20,8 +20,7 @@ public sealed class ExternalImageService : IExternalImageService
             return null;
 
         var url = BuildUrl(source, width, height);
-        var imageStream = await _imageCacheService.GetImageStreamAsync(url, cancellationToken).ConfigureAwait(false);
-        return imageStream;
+        return await _imageCacheService.GetImageStreamAsync(url, cancellationToken).ConfigureAwait(false);
     }
 
     private static string BuildUrl(string source, double width, double height)
@@ -53,8 +52,6 @@ public sealed class ExternalImageService : IExternalImageService
         // Requests go to this host instead of the default distribution.
         url.SecureDistribution(CloudHostName);
         
-        var urlString = url.BuildUrl();
-
-        return urlString;
+        return url.BuildUrl();
     }
 }

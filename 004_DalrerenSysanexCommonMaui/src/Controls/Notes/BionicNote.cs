@@ -106,7 +106,7 @@ namespace Dalreren.Sysanex.Common.Maui.Controls.Notes
             if (_noteIcon is not null)
             {
                 // The string goes through ImageSource's conversion from string.
-                _noteIcon.Source = (ImageSource)GetIconSource();
+                _noteIcon.Source = GetIconSource();
             }
             // Items added before the template existed were ignored, so they are placed now.
             UpdateContentItems();

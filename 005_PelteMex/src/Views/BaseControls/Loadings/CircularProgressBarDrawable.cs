@@ -5,7 +5,7 @@ namespace PelteMex.Views.BaseControls.Loadings;
 
 public class CircularProgressBarDrawable : IDrawable
 {
-    private readonly Font BoldFont = new("OpenSans-Bold", (int)FontWeights.Bold);
+    private readonly Font BoldFont = new("OpenSans-Bold", FontWeights.Bold);
 
     public double Progress { get; set; }
 
@@ -106,7 +106,7 @@ public class CircularProgressBarDrawable : IDrawable
 
         // The text box covers the circle's square so centered text lands at the ring center; the
         // label shows Math.Round, so 99.6 reads 100% while the arc is still open.
-        boundsRectangle = new((double)circleX, (double)circleY, MathF.Ceiling(circleRadius * 2), MathF.Ceiling(circleRadius * 2));
+        boundsRectangle = new(circleX, circleY, MathF.Ceiling(circleRadius * 2), MathF.Ceiling(circleRadius * 2));
 
         canvas.DrawString(
             $"{Math.Round(Progress)}%", 

@@ -23,9 +23,7 @@ internal class MauiLocalStorageBroker : ILocalStorageBroker
     public DateTime RetrieveTranslationCutOffDate()
     {
         // Read back as the DateTime it is stored as; a missing key leaves DateTime.MinValue.
-        DateTime cutOffDate = RetrieveValueByKey<DateTime>(TranslationCutOffKey);
-
-        return cutOffDate;
+        return RetrieveValueByKey<DateTime>(TranslationCutOffKey);
     }
 
     public void StoreTranslationCutOffDate(DateTime translationCutOffDate) =>
