@@ -21,6 +21,9 @@ namespace Dalreren.Sysanex.Common.Testing
     public class ConditionEvaluator
     {
 
+        // "$(...)" with balanced brackets inside, so "$(a) and $(b)" captures "a" alone.
+        private const string InlineExpressionPattern = @"\$\(((?:(?>[^()]+)|\((?<d>)|\)(?<-d>))+(?(d)(?!)))\)";
+
         private static readonly ILogger slogger = Manager.Instance.LoggerFactory.CreateLogger<ConditionEvaluator>();
 
         private static List<Assembly> ResolveAssemblies(string[] asses)
@@ -102,9 +105,7 @@ namespace Dalreren.Sysanex.Common.Testing
 
                 if (txt.Contains("$("))
                 {
-                    // The pattern balances brackets, so "$(a) and $(b)" captures "a" alone.
-                    string mch = @"\$\(((?:(?>[^()]+)|\((?<d>)|\)(?<-d>))+(?(d)(?!)))\)";
-                    var match = Regex.Match(txt, mch);
+                    var match = Regex.Match(txt, InlineExpressionPattern);
                     if (match.Success)
                     {
                         // Only the captured expression's value is returned; any text around
@@ -134,7 +135,7 @@ namespace Dalreren.Sysanex.Common.Testing
 
         public static async Task<string> EvaluateStringLine(string txt, TestBase tb)
         {
-            return await EvaluateCodeBlocks("$(", @"\$\(((?:(?>[^()]+)|\((?<d>)|\)(?<-d>))+(?(d)(?!)))\)", txt, tb, false);
+            return await EvaluateCodeBlocks("$(", InlineExpressionPattern, txt, tb, false);
         }
 
         public static async Task<string> EvaluateStringBlocks(string txt, TestBase tb)
