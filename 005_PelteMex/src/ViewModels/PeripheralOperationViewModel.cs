@@ -150,22 +150,6 @@ public partial class PeripheralOperationViewModel : ObservableObject
         BatteryTooLow = batteryLevel < MinimumBatteryLevel;
     }
     
-    private static int CompareVersions(string left, string right)
-    {
-        var leftParts = left.Split('.').Select(int.Parse).ToArray();
-        var rightParts = right.Split('.').Select(int.Parse).ToArray();
-        for (var i = 0; i < Math.Max(leftParts.Length, rightParts.Length); i++)
-        {
-            var leftPart = i < leftParts.Length ? leftParts[i] : 0;
-            var rightPart = i < rightParts.Length ? rightParts[i] : 0;
-            if (leftPart != rightPart)
-            {
-                return leftPart.CompareTo(rightPart);
-            }
-        }
-        return 0;
-    }
-
     private bool FirmwareNeedsUpdate()
     {
         if (latestFirmwareRelease == null || latestFirmwareRelease.Firmwares.Count == 0)
@@ -315,12 +299,13 @@ public partial class PeripheralOperationViewModel : ObservableObject
                 await CheckBatteryLevelAsync();
 
                 var (minimumVersionString, minimumVersionInt) = PeripheralType.SupportedMinimumVersion();
-                // Compares the version part by part with the string half of the minimum version.
-                // A version that is null or has non-digits throws here and ends in the outer catch.
-                var currentVersion = DiscoveredPeripheralView!.FirmwareVersion!;
+                // Drops the dots and parses the rest as one integer, so "1.2.3" becomes 123 and is
+                // compared with the integer half of the minimum version. A version that is null or
+                // has non-digits throws here and ends in the outer catch.
+                var currentVersion = int.Parse(DiscoveredPeripheralView!.FirmwareVersion!.Replace(".", ""));
 
                 MinimumSupportedFirmwareVersion = minimumVersionString;
-                FirmwareVersionNotSupported = CompareVersions(minimumVersionString, currentVersion) > 0;
+                FirmwareVersionNotSupported = minimumVersionInt > currentVersion;
             }
 
             UpdateOperations();
