@@ -255,18 +255,17 @@ public class VirtualAdapterHandler
 					{
 						if (info.Handler != null)
 						{
-							var updated = info.Handler(variableInfos[key].Variable);
+							var updated = info.Handler(info.Variable);
 							updated.Created = DateTime.UtcNow;
 							updated.Id = Guid.NewGuid().ToString();
-							variableInfos[info.Key].Variable = updated;
+							info.Variable = updated;
 						}
 
 						// Only notifying entries update the adapter's last value. Every tracked entry
 						// is still reported through InvokeVariableProcessed.
 						if (info.Notify)
 						{
-							adapter.VariableHandler.SetLastValue(variableInfos[key].Peripheral, 
-																 variableInfos[key].Variable);
+							adapter.VariableHandler.SetLastValue(info.Peripheral, info.Variable);
 						}
 
 						return (info.Peripheral, info.Variable);
