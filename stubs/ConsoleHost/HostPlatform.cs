@@ -95,9 +95,10 @@ public sealed class UiThread : IDispatcher, IDispatcherProvider
 }
 
 /// <summary>Animation frames on the UI thread, as the platform's ticker gives them (MAUI's own fires on a timer thread).</summary>
-sealed class UiTicker(UiThread ui) : Microsoft.Maui.Animations.ITicker
+sealed class UiTicker : Microsoft.Maui.Animations.ITicker
 {
-    readonly IDispatcherTimer timer = ui.CreateTimer();
+    readonly IDispatcherTimer timer;
+    public UiTicker(UiThread ui) { timer = ui.CreateTimer(); timer.Tick += (_, _) => Fire?.Invoke(); }
     public Action? Fire { get; set; }
     public bool IsRunning => timer.IsRunning;
     public int MaxFps { get; set; } = 60;
@@ -106,13 +107,10 @@ sealed class UiTicker(UiThread ui) : Microsoft.Maui.Animations.ITicker
     public void Start()
     {
         timer.Interval = TimeSpan.FromSeconds(1.0 / MaxFps);
-        timer.Tick -= OnTick;
-        timer.Tick += OnTick;
         timer.Start();
     }
 
     public void Stop() => timer.Stop();
-    void OnTick(object? sender, EventArgs e) => Fire?.Invoke();
 }
 
 /// <summary>The app's services, with the animation manager driven by the UI thread's ticker.</summary>
