@@ -50,22 +50,9 @@ namespace Dalreren.Sysanex.Common.Utils {
 		/// <param name="failure">Failure action to take if timeout</param>
 		public static void RunAndWait(int timeout, Action<ManualResetEventSlim> action, Action success, Action failure)
         {
-			var done = new ManualResetEventSlim();
-			var failed = false;
 			// The outer task does the waiting so the caller is never blocked.
 			Task.Run(() => {
-				//Run the action under a new task so that it does not
-				//interfere this task
-				Task.Run(() => {
-					try {
-						action(done);
-					} catch (Exception) {
-						failed = true;
-						done.Set();
-					}
-				});
-				done.Wait(timeout);
-				if (done.IsSet && !failed)
+				if (RunAndWait(timeout, action))
 					success();
 				else
 					failure();
