@@ -121,17 +121,17 @@ public abstract partial class PeripheralSettingValueControlViewModel
   private void HandleWriteSucceeded(double confirmedValue)
   {
     writeState = writeState.OnSucceeded(confirmedValue);
+    var queued = hasQueuedEdit;
+    hasQueuedEdit = false;
 
     // Coalesces edits: if 1 is being written while the user picks 2 then 3, success of 1 sends
     // only 3.
-    if (hasQueuedEdit && writeState.TryGetLatestRequestedToWrite(out double next))
+    if (queued && writeState.TryGetLatestRequestedToWrite(out double next))
     {
-      hasQueuedEdit = false;
       PublishWriteRequest(next);
       return;
     }
 
-    hasQueuedEdit = false;
     SetValueSilently(confirmedValue);
     writeState = writeState.ApplyServerValue(confirmedValue);
   }
