@@ -4,6 +4,7 @@ using Dalreren.Sysanex.Common;
 using Dalreren.Sysanex.Common.Adapters;
 using Dalreren.Sysanex.Common.Constants;
 using Dalreren.Sysanex.Common.Extensions;
+using Dalreren.Sysanex.Common.Maui.Ble.Win;
 using Dalreren.Sysanex.Common.Maui.Extensions;
 using Dalreren.Sysanex.Common.Models;
 using Dalreren.Sysanex.Common.Models.Peripherals;
@@ -111,6 +112,18 @@ public class DeviceTests
         Assert.Equal((Device.Versions["BOOTLOADER"], "BOOTLOADER"), (await Revision(peripheral), Device.Mode));
         await Within(Adapter.Reboot(peripheral, "HOST_MAIN_APP"));
         Assert.Equal(Device.Versions["MAIN_APP"], await Revision(peripheral));
+    }
+
+    [Fact]
+    public async Task Reboot_replies_packed_in_one_buffer_are_each_handled_once()
+    {
+        var adapter = (BleWinAdapter)Adapter;
+        var peripheral = new Peripheral { Id = "packed" }; // not linked: the reboot request fails, and its handler stays for the replies
+        var replies = new List<RebootEventArgs>();
+        await adapter.RebootAsync(peripheral, "HOST_MAIN_APP", 0, (_, e) => replies.Add(e));
+        byte[] Reply(string flag) => [0xB7, 1, 0, (byte)BionicConstants.Instance.GetConstant("FLAGS_REBOOT_RET." + flag).LongValue()];
+        await Task.Run(() => adapter.ProcessIncomingBufferAsync(peripheral, [.. Reply("SUPPORTED"), .. Reply("COMPLETE")])).WaitAsync(TimeSpan.FromSeconds(5));
+        Assert.Equal([(true, false), (false, true)], replies.Skip(1).Select(e => (e.WillReboot, e.DidReboot)));
     }
 
     [Fact]

@@ -284,9 +284,7 @@ public abstract class BaseAdapter<T>
                     return;
                 }
 
-                // A zero result leaves idx unchanged. The reboot handler always returns 4, so a
-                // reboot reply found past index 4 moves idx back or leaves it in place, and the
-                // same reply is processed again.
+                // A zero result leaves idx unchanged.
                 if (nextId > 0)
                     idx = nextId;
             }
@@ -669,8 +667,7 @@ public abstract class BaseAdapter<T>
                 WillReboot = true,
                 RebootFlag = rebootFlag
             });
-            // This returns a fixed index of 4, not idx + 4.
-            return Task.FromResult(4);
+            return Task.FromResult(idx + 4);
         }
 
         if (rebootFlag == NoRebootSSW)
@@ -684,7 +681,7 @@ public abstract class BaseAdapter<T>
                 WillReboot = false,
                 RebootFlag = rebootFlag
             });
-            return Task.FromResult(4);
+            return Task.FromResult(idx + 4);
         }
 
         if (rebootFlag != RebootedSSW)
@@ -698,7 +695,7 @@ public abstract class BaseAdapter<T>
                 RebootFlag = rebootFlag
             });
 
-            return Task.FromResult(4);
+            return Task.FromResult(idx + 4);
         }
 
         logger.LogInformation("Peripheral has reboot");
@@ -720,7 +717,7 @@ public abstract class BaseAdapter<T>
             });
         }
 
-        return Task.FromResult(4);
+        return Task.FromResult(idx + 4);
     }
 
     private int ProcessBulkBuffer(Peripheral? peripheral, byte[] buffer, int idx = 0)
