@@ -1502,6 +1502,7 @@ public abstract class BaseAdapter<T>
                 Variable = null
             });
             logger.LogError("Not connected");
+            return;
         }
 
         var confirmation = flags == BionicConstants.Instance.Common.FLAGS_SET_VARIABLE.SEND_CONFIRMATION;
