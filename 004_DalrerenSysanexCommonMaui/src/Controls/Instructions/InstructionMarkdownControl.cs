@@ -340,8 +340,8 @@ public class InstructionMarkdownControl : ContentView
     }
 
     /// <summary>
-    /// Only literal text and emphasis, recursively, contribute; other inlines such as links or code
-    /// add nothing.
+    /// Only literal text, emphasis and link text, recursively, contribute; other inlines such as
+    /// images or code add nothing.
     /// </summary>
     private static string ExtractInlineText(ContainerInline? inline)
     {
@@ -363,6 +363,10 @@ public class InstructionMarkdownControl : ContentView
             else if (leaf is EmphasisInline emphasis)
             {
                 sb.Append(ExtractInlineText(emphasis));
+            }
+            else if (leaf is LinkInline { IsImage: false } link)
+            {
+                sb.Append(ExtractInlineText(link));
             }
         }
         return sb.ToString();
@@ -407,6 +411,14 @@ public class InstructionMarkdownControl : ContentView
                             FontAttributes = FontAttributes.Italic
                         });
                     }
+                    break;
+
+                case LinkInline { IsImage: false } link:
+                    fs.Spans.Add(new Span
+                    {
+                        Text = ExtractInlineText(link),
+                        FontFamily = "GeologicaLight"
+                    });
                     break;
 
                 // Soft line breaks are also LineBreakInline, so a line wrapped in the source
