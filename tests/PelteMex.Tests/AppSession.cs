@@ -45,6 +45,9 @@ public class Session : IDisposable
 
     public void Send(string line) => process.StandardInput.WriteLine(line);
 
+    /// <summary>Ends the process, as a server that goes away.</summary>
+    public void Stop() => process.Kill(true);
+
     public void Dispose()
     {
         if (!process.HasExited) process.Kill(true);

@@ -79,6 +79,14 @@ public class CloudJobsTests
         app.Send("tap Log in");
         Await(app, "== TermsAndConditionsPage ==");
         Assert.True(SignedIn(app));
+
+        // With the cloud gone, I agree fails: the terms stay up and no error escapes the app.
+        app.Send("tap I have read and accept the privacy notice");
+        app.Do("tap I have read and accept the terms of use", On("TermsAndConditionsPage", Enabled("I agree")));
+        cloud.Stop();
+        app.Send("tap I agree");
+        var shown = Await(app, On("TermsAndConditionsPage", Enabled("I agree"))) + app.Do("show", "== TermsAndConditionsPage ==");
+        Assert.DoesNotContain("[error]", shown);
     }
 
     [Fact]

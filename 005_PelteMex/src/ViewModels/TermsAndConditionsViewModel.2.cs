@@ -49,14 +49,14 @@ public partial class TermsAndConditionsViewModel : ObservableObject
     /// The command stays disabled until AgreedToTerms returns true.
     /// </summary>
     [RelayCommand(CanExecute = nameof(AgreedToTerms))]
-    public async Task AgreeToTermsAndConditionsAsync()
+    public async Task AgreeToTermsAndConditionsAsync() => await TryCatch(async () =>
     {
         // Agreements are accepted before navigating, so if that call throws, the user stays on
         // this page.
         await cloudApiService.AcceptAgreementsAsync();
         // Navigating to a new root means the terms page cannot be reached again with Back.
         await navigationBroker.NavigateToNewRootAsync(typeof(PeripheralTypeSelectionPage));
-    }
+    });
 
     [RelayCommand]
     public async Task NavigateToDalrerenGlobalAsync()

@@ -48,11 +48,11 @@ public partial class TermsAndConditionsViewModel : ObservableObject
     /// skips it.
     /// </summary>
     [RelayCommand(CanExecute = nameof(AgreedToTerms))]
-    public async Task AgreeToTermsAndConditionsAsync()
+    public async Task AgreeToTermsAndConditionsAsync() => await TryCatch(async () =>
     {
         await cloudApiService.AcceptAgreementsAsync();
         await navigationBroker.NavigateToNewRootAsync(typeof(PeripheralTypeSelectionPage));
-    }
+    });
 
     [RelayCommand]
     public async Task NavigateToDalrerenGlobalAsync() =>
